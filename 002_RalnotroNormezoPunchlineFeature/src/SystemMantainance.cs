@@ -1,0 +1,57 @@
+using System.IO;
+using Ralnotro.Lannemex.Punchline.Enviroment;
+
+namespace Ralnotro.Normezo.Punchline.Feature
+{
+    public class SystemMantainance
+    {
+        /// <summary>
+        /// The database file sits at a fixed location under the "db" folder of the application's
+        /// data path, and both export and import work against it.
+        /// </summary>
+        private static readonly string SYSTEM_DB_NAME =Path.Combine(AppVariables.BASE_DATA_PATH,"db") +"\\welnodor.punchline.s3db";
+
+        public void Export(string targetFileFullName)
+        {
+            if (File.Exists(targetFileFullName))
+            {
+                File.Delete(targetFileFullName);
+            }
+            File.Copy(SYSTEM_DB_NAME, targetFileFullName);
+        }
+
+        /// <summary>
+        /// The version check runs before anything touches the live database, so a rejected source
+        /// file leaves the current database as it was.
+        /// </summary>
+        public void Import(string sourceFillFullName)
+        {
+            try
+            {
+                DatabaseUpdater.CheckDatabaseVersion(sourceFillFullName);
+            }
+            catch (InvalidDatabaseVersionException)
+            {
+                // A version mismatch is rethrown unchanged so that callers can tell it apart from
+                // an unreadable file.
+                throw;
+            }
+            catch 
+            {
+                // Any other failure while reading the source is reported as an invalid or damaged
+                // file, and the original exception is not kept.
+                throw new InvalidDatabaseFileException(string.Format("Cannot read database file {0}, it might be format error or damaged", sourceFillFullName));
+            }
+
+            // The existing database is deleted before the copy because File.Copy without overwrite
+            // throws when the target exists. If that copy then fails, no database is left in
+            // place.
+            if (File.Exists(SYSTEM_DB_NAME))
+            {
+                File.Delete(SYSTEM_DB_NAME);
+            }
+
+            File.Copy(sourceFillFullName, SYSTEM_DB_NAME);
+        }
+    }
+}

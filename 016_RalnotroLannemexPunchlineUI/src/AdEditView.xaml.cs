@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Ralnotro.Lannemex.Punchline.Entities.Basic;
+using Ralnotro.Lannemex.Punchline.UIControls;
+using Ralnotro.Lannemex.Punchline.Entities.Extension;
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    public partial class AdEditView : EntityEditBaseView
+    {
+        public AdEditView()
+        {
+            // Creates the seven XAML-named edit items; their fields stay null before this call.
+            InitializeComponent();          
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Ralnotro.Lannemex.Punchline.UICommon;
+
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    public partial class AdGroupCollectionEditView : UserControl
+    {
+        public AdGroupCollectionEditView()
+        {
+            // Named edit items such as PriceEditItem are null before this call.
+            InitializeComponent();
+        }
+    }
+}

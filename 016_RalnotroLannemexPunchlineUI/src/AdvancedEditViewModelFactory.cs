@@ -1,0 +1,47 @@
+using Ralnotro.Lannemex.Punchline.UICommon;
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    /// <summary>
+    /// 高级编辑功能ViewModel工厂类
+    /// </summary>
+    public static class AdvancedEditViewModelFactory
+    {
+        /// <summary>
+        /// Returns a fresh view model per call, so settings never carry over between edits; None or
+        /// an unknown type gives null.
+        /// </summary>
+        public static AdvancedEditViewModel GetAdvancedEditViewModel(AdvancedEditType advancedEditType)
+        {
+            switch (advancedEditType)
+            {
+                case AdvancedEditType.None:
+                    return null;
+
+                case AdvancedEditType.Replace:
+                    return new ReplaceEditViewModel();
+
+                case AdvancedEditType.Append:
+                    return new AppendEditViewModel();
+
+                case AdvancedEditType.Numeric:
+                    return new NumericAdvancedEditViewModel();
+
+                case AdvancedEditType.AdvancedUrl:
+                    return new UrlAdvancedEditViewModel();
+
+                // Exact and broad negative keywords get separate view models even though they
+                // share a single panel.
+                case AdvancedEditType.AdGroupExactNegativeKeywords:
+                    return new AdGroupExactNegativeKeywordsAdvancedEditViewModel();
+
+                case AdvancedEditType.AdGroupNegativeKeywords:
+                    return new AdGroupNegativeKeywordsAdvancedEditViewModel();
+
+                default:
+                    System.Diagnostics.Debug.WriteLine("未处理的类型!");
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System.Windows.Controls;
+using Ralnotro.Lannemex.Punchline.Entities;
+using Ralnotro.Lannemex.Punchline.UICommon;
+using Ralnotro.Lannemex.Punchline.UIControls;
+using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
+using Ralnotro.Lannemex.Punchline.EntityQuery;
+using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
+using Ralnotro.Lannemex.Punchline.EntityQuery.Facets;
+using Ralnotro.Lannemex.Punchline.Metadata;
+using Ralnotro.Lannemex.Punchline.Entities.StatisticDataReport;
+using Ralnotro.Lannemex.Punchline.UI.Resource;
+using System.Windows;
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    /// <summary>
+    /// Columns 构建器
+    /// </summary>
+    public abstract class BaseColumnBuilder
+    {
+        /// <summary>
+        /// 返回Column集合，供DataTable生成列使用
+        /// </summary>
+        /// <returns></returns>
+        public virtual ColumnInfoMuster GetColumnCollection()
+        {
+            // The property group is added before the metric group, so the grid shows property
+            // columns first.
+            ColumnInfoMuster muster = new ColumnInfoMuster();
+            muster.Add(GetPropertyColumnCollection());
+            muster.Add(GetStatisticsColumnCollection());
+            return muster;
+        }
+
+        /// <summary>
+        /// 对原始属性添加列
+        /// </summary>
+        /// <returns></returns>
+        public virtual ColumnInfoCollection GetPropertyColumnCollection()
+        {
+            ColumnInfoCollection columns = new ColumnInfoCollection();
+            columns.Header = "属性";
+
+            // One column per property config of this builder's entity type, in the order the
+            // configs are returned.
+            var propertyConfigs = PropertyConfigs.GetPropertyConfig(EntityType);
+            foreach (var propertyConfig in propertyConfigs)
+            {
+                var column = new ColumnInfo(propertyConfig);
+                columns.Add(column);
+            }
+            return columns;
+        }
+
+        public virtual ColumnInfoCollection GetStatisticsColumnCollection()
+        {
+            // The metric group is empty here with only its header; subclasses override this to add
+            // metric columns.
+            return new ColumnInfoCollection()
+            {
+                Header = "指标"
+            };
+        }
+
+        /// <summary>
+        /// Decides which property configs GetPropertyColumnCollection reads.
+        /// </summary>
+        public abstract EntityType EntityType { get; }
+
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using Ralnotro.Lannemex.Punchline.UICommon.Infrastructure;
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    public partial class EntityReportPanel : Page
+    {
+        public EntityReportPanel()
+        {
+            this.InitializeComponent();
+            
+            // Set after InitializeComponent; each panel gets a new view model instance.
+            this.DataContext = new EntityReportPanelViewModel();
+
+        }
+    }
+}

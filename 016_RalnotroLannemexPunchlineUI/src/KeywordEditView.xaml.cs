@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using Ralnotro.Lannemex.Punchline.UIControls;
+using Ralnotro.Lannemex.Punchline.Entities.Basic;
+using Ralnotro.Lannemex.Punchline.Entities.Extension;
+
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    public partial class KeywordEditView : EntityEditBaseView
+    {
+        public KeywordEditView()
+        {
+            // Assigns the seven named edit items, including BelongedAdGrouopEditItem; use them
+            // only after this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Ralnotro.Lannemex.Punchline.UI
+{
+    using System.Windows.Controls;
+
+    public partial class NumericAdvancedEditView : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent loads the XAML; before it runs, the LayoutRoot grid field is null.
+        /// </summary>
+        public NumericAdvancedEditView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Threading;
+using Ralnotro.Lannemex.Punchline.Entities;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
+
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    /// <summary>
+    /// Downloads every option for the chosen campaigns of one account, in normal mode.
+    /// </summary>
+    public class DownloadFromNewestCampaignsManager : BaseDownloadManager
+    {
+        private DownloadFromNewestCampaignsQuery _downloadQuery;
+
+        public void Download(DownloadFromNewestCampaignsQuery downloadQuery)
+        {
+            // The query is held in a field that DoDownload reads later on the worker thread.
+            _downloadQuery = downloadQuery;
+            AsyncWorker.Run();
+        }
+
+        protected override void DoDownload()
+        {
+            if (IsSavePassword)
+            {
+                // DownloadOption.All is passed here, so the query's Option property is ignored.
+                EntityDownloadCenter.Download(_downloadQuery.AccountKey,
+                                              _downloadQuery.CampaignIDs,
+                                              DownloadOption.All,
+                                              DownloadMode.Normal,
+                                              CancellationToken.None);
+            }
+            else
+            {
+                // The password lookup requires an entry for the query's account key when no
+                // password is saved.
+                EntityDownloadCenter.Download(_downloadQuery.AccountKey,
+                                              AccountPassword.Passwords[_downloadQuery.AccountKey],
+                                              _downloadQuery.CampaignIDs,
+                                              DownloadOption.All,
+                                              DownloadMode.Normal,
+                                              CancellationToken.None);
+            }
+        }
+    }
+}

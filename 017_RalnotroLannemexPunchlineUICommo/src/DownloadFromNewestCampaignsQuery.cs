@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
+
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    /// <summary>
+    /// Names the account and the campaign IDs that DownloadFromNewestCampaignsManager downloads.
+    /// </summary>
+    public class DownloadFromNewestCampaignsQuery : BaseDownloadQuery
+    {
+        public int AccountKey { get; set; }
+
+        public IEnumerable<long> CampaignIDs { get; set; }
+
+
+        /// <summary>
+        /// The manager always downloads with DownloadOption.All and never reads this property.
+        /// </summary>
+        public DownloadOption Option { get; set; }
+    }
+}

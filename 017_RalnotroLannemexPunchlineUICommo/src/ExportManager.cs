@@ -1,0 +1,12 @@
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    /// <summary>
+    /// Holds no state; constructing it has no side effects.
+    /// </summary>
+    public class ExportManager
+    {
+        public ExportManager()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    /// <summary>
+    /// Receives the switcher used for navigation and state changes.
+    /// </summary>
+    public interface IViewSwitchable
+    {
+        IViewSwitcher ViewSwitcher { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    public class VisualCommand<T> : VisualCommand
+    {
+        private readonly Action<T> _tAction;
+
+        public VisualCommand(Action<T> objectAction)
+            : this(objectAction, true)
+        {
+
+        }
+
+        public VisualCommand(Action<T> tAction, bool alwaysExecutable):base(alwaysExecutable)
+        {
+            _tAction = tAction;
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            // When the command is always executable, which is the default, the parameter type is
+            // not checked.
+            return _tAction != null && (AlwaysExecutable || parameter is T);
+        }
+
+        public override void Execute(object parameter)
+        {
+            if (_tAction != null)
+            {
+                // The cast throws unless the parameter is a T, or null when T is a reference type.
+                _tAction((T)parameter);
+            }
+        }
+    }
+}

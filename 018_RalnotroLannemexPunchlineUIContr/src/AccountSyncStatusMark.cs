@@ -1,0 +1,51 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+
+using Ralnotro.Lannemex.Punchline.Entities;
+
+namespace Ralnotro.Lannemex.Punchline.UIControls
+{
+    /// <summary>
+    /// 帐户修改状态图标控件
+    /// </summary>
+    public class AccountSyncStatusMark : SyncStatusMark
+    {
+        /// <summary>
+        /// Replaces the base mapping completely. ConflictStatus is ignored and ToolTipText is never
+        /// set. Only Updated and Warning assign an icon. Every other status leaves ImageSource as
+        /// it was, so the icon is not cleared when the status returns to Syncronized.
+        /// </summary>
+        protected override void SetImageSource()
+        {
+            switch (this.SyncStatus)
+            {
+                case SyncStatusType.None:
+                    break;
+                case SyncStatusType.Syncronized:
+                    break;
+                case SyncStatusType.Created:
+                    break;
+                case SyncStatusType.Updated:
+                    this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/UpdatedStatus.png", UriKind.RelativeOrAbsolute));
+                    break;
+                case SyncStatusType.Deleted:
+                    break;
+                case SyncStatusType.Warning:
+                    this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/Warning.png", UriKind.RelativeOrAbsolute));
+                    break;
+                case SyncStatusType.Unknown:
+                    break;
+                case SyncStatusType.Yesterday:
+                    break;
+                case SyncStatusType.SevenDaysAgo:
+                    break;
+                case SyncStatusType.ThirtyDaysAgo:
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using Ralnotro.Lannemex.Punchline.EntityQuery;
+using Ralnotro.Lannemex.Punchline.UICommon;
+using ValueType = Ralnotro.Lannemex.Punchline.UICommon.ValueType;
+
+
+namespace Ralnotro.Lannemex.Punchline.UIControls
+{
+    public static class CompareInputItemFactory
+    {
+
+        /// <summary>
+        /// Picks the input control for a comparison: most comparisons take one value, Include takes
+        /// a range of two.
+        /// </summary>
+        public static CompareInputItem GetCompareInputItem(CompareType compareType, ValueType valueType)
+        {
+            switch (compareType)
+            {
+                case CompareType.Equal:
+                case CompareType.Greater:
+                case CompareType.GreaterOrEqual:
+                // IsNull, IsEmpty and their negations still get a single input here, even though
+                // they do not compare against a value.
+                case CompareType.IsEmpty:
+                case CompareType.IsNotEmpty:
+                case CompareType.IsNotNull:
+                case CompareType.Like:
+                case CompareType.NotEqual:
+                case CompareType.IsNull:
+                case CompareType.Less:
+                case CompareType.LessOrEqual:
+                case CompareType.NotLike:
+                case CompareType.HasFlag:
+                case CompareType.NoFlag:
+                    return GetOneInputItem(valueType);
+                case CompareType.Include:
+                    // Include is the only comparison that yields a two-value range input.
+                    return GetTwoInputItem(valueType);
+                case CompareType.LastDay:
+                case CompareType.LastHour:
+                case CompareType.LastMinute:
+                case CompareType.LastMonth:
+                case CompareType.LastWeek:
+                case CompareType.LastYear:
+                    // Relative time ranges such as LastDay need no user input, so callers must
+                    // handle a null result.
+                    return null;
+                default:
+                    // Any CompareType not listed above throws, so a new comparison kind must be
+                    // added here before it can be used.
+                    throw new InvalidOperationException("未处理的类型!");
+            }
+        }
+
+        public static CompareInputItem GetOneInputItem(ValueType valueType)
+        {
+            switch (valueType)
+            {
+                case ValueType.Date:
+                    return new DateTimeCompareInputItem();
+                case ValueType.Int:
+                case ValueType.Long:
+                case ValueType.String:
+                    return new TextCompareInputItem();
+                case ValueType.Enum:
+                    // Enum and List values are picked from a list rather than typed.
+                    return new ComboBoxCompareInputItem();
+                case ValueType.Single:
+                case ValueType.Double:
+                case ValueType.Decimal:
+                case ValueType.All:
+                    // Floating-point, decimal and All values use free text; CommonValidation with
+                    // the item's ValueType decides what is accepted.
+                    return new TextCompareInputItem();
+                case ValueType.List:
+                    return new ComboBoxCompareInputItem();
+                default:
+                    throw new InvalidOperationException("不支持的类型!");
+            }
+        }
+
+        public static CompareInputItem GetTwoInputItem(ValueType valueType)
+        {
+            switch (valueType)
+            {
+                case ValueType.Date:
+                    return new DateTimeCompareDoubleInputItem();
+                case ValueType.Int:
+                case ValueType.Long:
+                case ValueType.String:
+                    return new TextCompareDoubleInputItem();
+                // Enum ranges fall back to two text boxes because there is no two-value combo
+                // input.
+                case ValueType.Enum:
+                case ValueType.Single:
+                case ValueType.Double:
+                case ValueType.Decimal:
+                case ValueType.All:
+                    return new TextCompareDoubleInputItem();
+                case ValueType.List:
+                // List has no range form and throws the same way as an unknown value kind.
+                default:
+                    throw new InvalidOperationException("不支持的类型!");
+            }
+        }
+    }
+}
