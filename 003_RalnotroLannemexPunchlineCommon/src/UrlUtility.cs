@@ -85,6 +85,31 @@ namespace Ralnotro.Lannemex.Punchline.Common
 			return matched;
 		}
 
+        /// <summary>
+        /// The registered domain of the url's host: the last two labels (x.com for a.b.x.com), or the
+        /// last three under a country's com/net/org/gov/edu (x.com.cn); an IP address is returned whole.
+        /// </summary>
+        public static string GetDomainFromUrl(this Uri uri)
+        {
+            var host = uri.Host;
+            if (uri.HostNameType != UriHostNameType.Dns)
+            {
+                return host;
+            }
+            var items = host.Split(_spliter, StringSplitOptions.RemoveEmptyEntries);
+            int count = 2;
+            if (items.Length > 2 && items[items.Length - 1].Length == 2
+                && Array.IndexOf(new[] { "com", "net", "org", "gov", "edu" }, items[items.Length - 2]) >= 0)
+            {
+                count = 3;
+            }
+            if (items.Length <= count)
+            {
+                return host;
+            }
+            return string.Join(".", items, items.Length - count, count);
+        }
+
         public static bool IsValidUrlString(string url)
         {
             var urlWithSheme = url;
