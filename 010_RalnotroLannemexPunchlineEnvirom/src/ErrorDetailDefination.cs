@@ -89,6 +89,7 @@ namespace Ralnotro.Lannemex.Punchline.Enviroment
                 {(ErrorCode) 50204,  new ErrorDetail {Code=ErrorCode.CreativeDestinationUrlIsNull,Reason="创意级错误",Message="creative destination url is null",Description="缺少必要参数-创意链接url"}},				
                 {(ErrorCode) 50205,  new ErrorDetail {Code=ErrorCode.CreativeIdIsNull,Reason="创意级错误",Message="creative id is null",Description="缺少必要参数-创意id"}},				
                 {(ErrorCode) 50206,  new ErrorDetail {Code=ErrorCode.CreativeIdlistIsNull,Reason="创意级错误",Message="creative idlist is null",Description="缺少必要参数-创意id列表"}},		
+                {(ErrorCode) 50207,  new ErrorDetail {Code=ErrorCode.Ad_DisplayUrl为空,Reason="创意级错误",Message="creative display url is null",Description="缺少必要参数-创意显示url"}},
 //50401
                 {(ErrorCode) 50401,  new ErrorDetail {Code=ErrorCode.TooManyActionsInOneRequest,Reason="创意级错误",Message="Too Many actions in one request",Description="一次请求操作的创意太多（1000）"}},				
                 {(ErrorCode) 50402,  new ErrorDetail {Code=ErrorCode.TheLengthOfDescriptionExceededTheLimit,Reason="创意级错误",Message="The length of description exceeded the limit",Description="创意描述过长"}},				
@@ -170,6 +171,7 @@ namespace Ralnotro.Lannemex.Punchline.Enviroment
 //100001
                 {(ErrorCode) 100001,  new ErrorDetail {Code=ErrorCode.ColumnNumberNotMatch,Reason="",Message="column number not match",Description="上传的模板列数量不符"}},				
                 {(ErrorCode) 100002,  new ErrorDetail {Code=ErrorCode.ContentTemplateError,Reason="",Message="template invalid",Description="上传的模板列格式不正确"}},		
+                {(ErrorCode) 100003,  new ErrorDetail {Code=ErrorCode.BaiduReportImportFailed,Reason="导入失败",Message="report import failed",Description="导入的报告中有未能导入的数据"}},
 //170001
                 {(ErrorCode) 170001,  new ErrorDetail {Code=ErrorCode.InvalidCreativeID,Reason="",Message="creative invalid",Description="创意ID格式不正确"}},		
 //140001
