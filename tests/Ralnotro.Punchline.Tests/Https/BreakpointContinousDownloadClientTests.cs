@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using Ralnotro.Lannemex.Punchline.Https;
+using Xunit;
+
+namespace Ralnotro.Punchline.Tests.Https
+{
+    public class BreakpointContinousDownloadClientTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "punchline-download-" + Guid.NewGuid().ToString("N"));
+        private readonly byte[] content = Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray();
+        private string rangeHeader;
+
+        public BreakpointContinousDownloadClientTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Serves content, honouring "Range: bytes=N-" with 206 and the bytes from N.
+        /// </summary>
+        private void Serve(HttpListenerContext c)
+        {
+            rangeHeader = c.Request.Headers["Range"];
+            int from = 0;
+            if (rangeHeader != null)
+            {
+                from = int.Parse(rangeHeader.Substring("bytes=".Length).TrimEnd('-'));
+                c.Response.StatusCode = 206;
+                c.Response.AddHeader("Content-Range", string.Format("bytes {0}-{1}/{2}", from, content.Length - 1, content.Length));
+            }
+            c.Response.ContentLength64 = content.Length - from;
+            c.Response.OutputStream.Write(content, from, content.Length - from);
+        }
+
+        private DownloadEventArgs Download(string url, string file, out bool continued)
+        {
+            var client = new BreakpointContinousDownloadClient();
+            var done = new ManualResetEvent(false);
+            var wasContinued = new ManualResetEvent(false);
+            DownloadEventArgs completed = null;
+            client.DownloadContinued += (s, e) => wasContinued.Set();
+            client.DownloadCompeleted += (s, e) => { completed = e; done.Set(); };
+
+            client.Download(url, file, null);
+
+            Assert.True(done.WaitOne(10000));
+            continued = wasContinued.WaitOne(2000);
+            return completed;
+        }
+
+        [Fact]
+        public void DownloadsTheWholeFile()
+        {
+            using (var server = new LocalHttpServer(Serve))
+            {
+                string file = Path.Combine(folder, "update.exe");
+                bool continued;
+
+                var e = Download(server.Url + "update.exe", file, out continued);
+
+                Assert.False(e.Cancelled);
+                Assert.False(continued);
+                Assert.Equal(content, File.ReadAllBytes(file));
+            }
+        }
+
+        [Fact]
+        public void ResumesAPartialFileWithARangeRequest()
+        {
+            using (var server = new LocalHttpServer(Serve))
+            {
+                string file = Path.Combine(folder, "update.exe");
+                File.WriteAllBytes(file, content.Take(40000).ToArray());
+                bool continued;
+
+                var e = Download(server.Url + "update.exe", file, out continued);
+
+                Assert.False(e.Cancelled);
+                Assert.True(continued);
+                Assert.Equal("bytes=40000-", rangeHeader);
+                Assert.Equal(content.Length, e.TotalSize);
+                Assert.Equal(content, File.ReadAllBytes(file));
+            }
+        }
+    }
+}
