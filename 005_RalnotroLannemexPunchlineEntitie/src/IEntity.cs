@@ -56,9 +56,4 @@ namespace Ralnotro.Lannemex.Punchline.Entities
         /// </summary>
         List<string> CompareDifference(IEntity other);
     }
-
-    public interface IChangeInfo
-    {
-        ChangeInfo ChangeInfo { get; set; }
-    }
 }
