@@ -78,7 +78,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 if (entry.FieldMappings.ContainsKey(FieldMetadata.FieldDisplayNames["ParentCampaignName"]))
                 {
                     entity.Campaign = new Campaign(){Name = entry[FieldMetadata.FieldDisplayNames["ParentCampaignName"]]};
-                    if (!EntityValidation.ValidateCampaignName(entity.Campaign.Name, ref tempCode))
+                    if (!EntityValidation.ValidateCampaignName(entity.Campaign.Name, out tempCode))
                     {
                         entity.Errors.Add(ErrorDetailDefination.ErrorDetails[tempCode]);
                     }

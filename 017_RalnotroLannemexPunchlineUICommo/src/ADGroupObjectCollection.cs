@@ -507,7 +507,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // assigned first. The validator sets it when the check fails, and its text becomes the
             // error shown.
             ErrorCode errorCode = ErrorCode.NoError;
-            return EntityValidation.ValidateAdGroupName(Name.Value, ref errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
+            return EntityValidation.ValidateAdGroupName(Name.Value, out errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
         }
 
         /// <summary>
@@ -521,7 +521,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return string.Empty;
             }
             ErrorCode errorCode = ErrorCode.NoError;
-            return EntityValidation.ValidateAdGroupPrice(Price.Value, ref errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
+            return EntityValidation.ValidateAdGroupPrice(Price.Value, out errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
         }
 
         /// <summary>
@@ -535,7 +535,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return string.Empty;
             }
             ErrorCode errorCode = ErrorCode.NoError;
-            return EntityValidation.ValidateAdGroupNegativeKeywords(NegativeKeywordsInfo.Value, ref errorCode)
+            return EntityValidation.ValidateAdGroupNegativeKeywords(NegativeKeywordsInfo.Value, out errorCode)
                 ? string.Empty
                 : ErrorDetailDefination.GetErrorDescription(errorCode);
         }
@@ -551,7 +551,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return string.Empty;
             }
             ErrorCode errorCode = ErrorCode.NoError;
-            return EntityValidation.ValidateAdGroupExactNegativeKeywords(ExactNegativeKeywordsInfo.Value, ref errorCode)
+            return EntityValidation.ValidateAdGroupExactNegativeKeywords(ExactNegativeKeywordsInfo.Value, out errorCode)
                 ? string.Empty
                 : ErrorDetailDefination.GetErrorDescription(errorCode);
         }

@@ -180,7 +180,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             }
 
             ErrorCode errorCode = ErrorCode.ControlValueValid;
-            return EntityValidation.ValidateAccountBudget(this.Budget.Value, ref errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
+            return EntityValidation.ValidateAccountBudget(this.Budget.Value, out errorCode) ? string.Empty : ErrorDetailDefination.GetErrorDescription(errorCode);
         }
     }
 }

@@ -545,7 +545,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
             ErrorCode code = ErrorCode.CommonSuccess;
             // The returned text depends only on code. An empty string means no error.
-            bool isOk = EntityValidation.ValidateAdTitle(Title.Value, ref code);
+            bool isOk = EntityValidation.ValidateAdTitle(Title.Value, out code);
             return code == ErrorCode.CommonSuccess ? string.Empty : ErrorDetailDefination.GetErrorDescription(code);
         }
 
@@ -556,7 +556,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return string.Empty;
             }
             ErrorCode code = ErrorCode.CommonSuccess;
-            bool isOk = EntityValidation.ValidateAdDescription1(Description1.Value, ref code);
+            bool isOk = EntityValidation.ValidateAdDescription1(Description1.Value, out code);
             return code == ErrorCode.CommonSuccess ? string.Empty : ErrorDetailDefination.GetErrorDescription(code);
         }
 
@@ -570,7 +570,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             ErrorCode code = ErrorCode.CommonSuccess;
             bool isRepairable = false;
 
-            bool isOk = EntityValidation.ValidateAdDestinationUrl(DestinationUrl.Value ,ref code, ref isRepairable);
+            bool isOk = EntityValidation.ValidateAdDestinationUrl(DestinationUrl.Value ,out code, out isRepairable);
             // 检查域名一致性
             if (isOk)
             {
@@ -611,7 +611,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
             // Same rules as the destination address, using the display-address validator and its
             // own domain error code.
-            bool isOk = EntityValidation.ValidateAdDisplayUrl(DisplayUrl.Value, ref code, ref isRepairable);
+            bool isOk = EntityValidation.ValidateAdDisplayUrl(DisplayUrl.Value, out code, out isRepairable);
             // 检查域名一致性
             if (isOk)
             {
@@ -655,7 +655,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             bool isRepairable = false;
 
             // Only the repairable flag matters here. The returned bool and code are not used.
-            bool isOk = EntityValidation.ValidateAdDestinationUrl(DestinationUrl.Value, ref code, ref isRepairable);
+            bool isOk = EntityValidation.ValidateAdDestinationUrl(DestinationUrl.Value, out code, out isRepairable);
             if(isRepairable)
             {
                 bool hasProtocol = false;
@@ -696,7 +696,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             ErrorCode code = ErrorCode.CommonSuccess;
             bool isRepairable = false;
 
-            bool isOk = EntityValidation.ValidateAdDisplayUrl(DisplayUrl.Value, ref code, ref isRepairable);
+            bool isOk = EntityValidation.ValidateAdDisplayUrl(DisplayUrl.Value, out code, out isRepairable);
             if (isRepairable)
             {
                 bool hasProtocol = false;
