@@ -16,7 +16,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
 
             AdGroup entity = new AdGroup()
             {
-                ValidationBehavior = ValidationBehavior.ForceReplace,
+                ValidationBehavior = ValidationBehavior.IgnoreParent,
                 BelongedAccountKey = accountKey,
                 Name = AdGroupName,
                 Campaign = new Campaign() { Name = CampaignName }

@@ -16,7 +16,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
 
             Ad entity = new Ad()
             {
-                ValidationBehavior = ValidationBehavior.ForceReplace,
+                ValidationBehavior = ValidationBehavior.IgnoreParent,
                 BelongedAccountKey = accountKey,
                 Title = entry["创意标题"],
                 Campaign = new Campaign() { Name = CampaignName },

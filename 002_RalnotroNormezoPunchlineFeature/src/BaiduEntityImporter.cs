@@ -202,7 +202,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                         p.ValidationBehavior = ValidationBehavior.None;
                         p.ChangeInfo = new ChangeInfo()
                         {
-                            OperationAction = OperationActionType.Add,
+                            OperationAction = OperationActionType.New,
                             ChangedProperties = p.ChangedFieldNames
                         };
                         p.Validate(null, null);
@@ -213,7 +213,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                             p.ChangedFieldNames.AddRange(systemFields);
                             p.ChangeInfo = new ChangeInfo()
                             {
-                                OperationAction = OperationActionType.Edit,
+                                OperationAction = OperationActionType.Update,
                                 ChangedProperties = p.ChangedFieldNames
                             };
                             p.Validate(null, null);

@@ -26,7 +26,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
 
             // All means errors found here are recorded on the entity, which later drops it from
             // import.
-            Keyword keyword = new Keyword() { ValidationBehavior = ValidationBehavior.All }; ;
+            Keyword keyword = new Keyword() { ValidationBehavior = ValidationBehavior.IgnoreParent }; ;
             keyword.BelongedAccountKey = accountKey;
 
             keyword.Name = entry["关键词名称"];

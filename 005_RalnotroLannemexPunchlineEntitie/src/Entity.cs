@@ -12,6 +12,23 @@ namespace Ralnotro.Lannemex.Punchline.Entities {
         AdGroup = 4,
         Keyword = 5,
         Ad = 6,
+        // Names the sync, query and UI code use that have no entity above; kept after Ad.
+        User = 7,
+        Project = 8,
+        KeywordConflict = 9,
+        KeywordConflictOwnership = 10,
+        Person = 11,
+        Online360 = 12,
+        PC360 = 13,
+        Others = 14,
+        All = 15,
+        Filter = 16,
+        Task = 17,
+        Report = 18,
+        Site = 19,
+        LogJob = 20,
+        Log = 21,
+        ApplicationContext = 22,
     }
 
     public enum ValidationBehavior {
@@ -62,6 +79,7 @@ namespace Ralnotro.Lannemex.Punchline.Entities {
         New = 1, //新增
         Update = 2, //更新
         Delete = 4, //删除
+        Query = 8, //查询
     }
 
     public enum RegionType {

@@ -131,7 +131,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         public override IEntity ConvertEntity(int accountKey, Entry entry, UploadParameters parameter = null)
         {
 
-            Ad result = new Ad() { ValidationBehavior = ValidationBehavior.NotNullAndCannotBeEmpty };
+            Ad result = new Ad() { ValidationBehavior = ValidationBehavior.IgnoreParent };
             result.BelongedAccountKey = accountKey;
 
             //When id exist, change other fields except parentName1, parentName2

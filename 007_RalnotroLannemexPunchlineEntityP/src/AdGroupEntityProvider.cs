@@ -63,7 +63,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
 
         public override IEntity ConvertEntity(int accountKey, Entry entry, UploadParameters parameter = null)
         {
-            AdGroup entity = new AdGroup() {ValidationBehavior = ValidationBehavior.Collect};
+            AdGroup entity = new AdGroup() {ValidationBehavior = ValidationBehavior.IgnoreParent};
             entity.BelongedAccountKey = accountKey;
             // Any non-null parameter is treated as an AdGroupUploadParameter. Rows then take their
             // campaign key from it and ignore the parent campaign name column.
@@ -305,7 +305,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                         // New groups get a bid of 0.3, active status and empty negative keyword
                         // lists. They are marked in process so they are picked up for sync.
                         entity.Price = 0.3m;
-                        entity.Status = AdGroupStatus.ACTIVE;
+                        entity.Status = AdGroupStatus.Enabled;
                         entity.SyncStatus = SyncStatusType.InProcess;
                         entity.NegativeKeywords = string.Empty;
                         addEntity.Add(entity);

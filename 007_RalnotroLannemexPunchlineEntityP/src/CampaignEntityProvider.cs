@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         public override IEntity ConvertEntity(int accountKey, Entry entry, UploadParameters parameter = null)
         {
             // Disallow validation is set before any field is assigned.
-            Campaign campaign = new Campaign { ValidationBehavior = ValidationBehavior.Disallow };
+            Campaign campaign = new Campaign { ValidationBehavior = ValidationBehavior.IgnoreParent };
             campaign.BelongedAccountKey = accountKey;
 
             //Name
@@ -258,7 +258,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                         campaign.Region = string.Empty;
                         campaign.Schedule = string.Empty;
                         campaign.StartDate = DateTime.Now;
-                        campaign.Status = CampaignStatus.Active;
+                        campaign.Status = CampaignStatus.Enabled;
                         // LocalAdd marks these rows as created locally.
                         campaign.SyncStatus = SyncStatusType.LocalAdd;
                         toBeAdded.Add(campaign);

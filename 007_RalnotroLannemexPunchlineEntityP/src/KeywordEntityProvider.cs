@@ -51,7 +51,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         public override IEntity ConvertEntity(int accountKey, Entry entry, UploadParameters parameter = null)
         {
             var keyword = new Keyword();
-            keyword.ValidationBehavior = ValidationBehavior.Create;
+            keyword.ValidationBehavior = ValidationBehavior.IgnoreParent;
             keyword.BelongedAccountKey = accountKey;
             ErrorCode returnCode = ErrorCode.Successful;
 

@@ -31,7 +31,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         {
             EntityDownloadContext result = new EntityDownloadContext();
             
-            List<long> localKeys = EntityKeyDataAccess.GetEntityIDs(EntityType.AdCampaign, EntityType.AdGroup,accountKey, parentIDs);
+            List<long> localKeys = EntityKeyDataAccess.GetEntityIDs(EntityType.Campaign, EntityType.AdGroup,accountKey, parentIDs);
             object objLock = new object();
             int totalCount = parentIDs.Count();
             int threadCount = ThreadHelper.DetermineThreadNumber(totalCount);

@@ -45,7 +45,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public override EntityDownloadContext GetChangesByParent(int accountKey, IEnumerable<long> parentIDs, CancellationToken cancelToken)
         {
             EntityDownloadContext result = new EntityDownloadContext();
-            List<long> localKeys = EntityKeyDataAccess.GetEntityIDs(EntityType.AdCampaign, EntityType.AdGroup, accountKey, parentIDs);
+            List<long> localKeys = EntityKeyDataAccess.GetEntityIDs(EntityType.Campaign, EntityType.AdGroup, accountKey, parentIDs);
 
             // The file holds the whole account, so one read with a placeholder parent of -1
             // replaces the per-campaign parallel queries.

@@ -24,7 +24,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
         public List<IEntity> GetUploadEntitiesByParent(int accountKey, EntityType sourceType, IEnumerable<int> entityKeys, CancellationToken cancelToken)
         {
-            return GetUploadEntities(accountKey, sourceType, EntityType.Adgroup, entityKeys, cancelToken);
+            return GetUploadEntities(accountKey, sourceType, EntityType.AdGroup, entityKeys, cancelToken);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     // Only groups the service accepted (ID not 0) and whose status is Active are
                     // queued for the second Edit pass. Groups that failed or are paused are left
                     // as added.
-                    if (adGroupID != 0 && ((AdGroup)adGroup).Status == AdGroupStatus.Active)
+                    if (adGroupID != 0 && ((AdGroup)adGroup).Status == AdGroupStatus.Enabled)
                     {
                         changeToPausedEntities.Add(adGroup);
                     }

@@ -66,7 +66,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         entity.ID = ID;
                         // An ID of 0 means the ad was not created. A created ad that should be
                         // paused is queued here and switched to paused by a separate call below.
-                        if (ID != 0 && ((Ad)entity).Status == AdStatus.Pause)
+                        if (ID != 0 && ((Ad)entity).Status == AdStatus.Paused)
                         {
                             changeToPausedEntities.Add(entity);
                         }
@@ -124,11 +124,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     // well.
                     if (propertyNames.Contains("Ad.Status"))
                     {
-                        if (ad.Status == AdStatus.Active)
+                        if (ad.Status == AdStatus.Enabled)
                         {
                             changeToEnabledEntities.Add(p);
                         }
-                        else if (ad.Status == AdStatus.Pause)
+                        else if (ad.Status == AdStatus.Paused)
                         {
                             changeToPausedEntities.Add(p);
                         }
@@ -242,15 +242,15 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 long creativeID = creativeInfo.GetInt("id");
 
                 string statusString = creativeInfo.GetString("status");
-                AdStatus status = AdStatus.Active;
+                AdStatus status = AdStatus.Enabled;
 
                 if (statusString == "enable")
                 {
-                    status = AdStatus.Active;
+                    status = AdStatus.Enabled;
                 }
                 else if (statusString == "pause")
                 {
-                    status = AdStatus.Pause;
+                    status = AdStatus.Paused;
                 }
                 else if (statusString == "pending")
                 {

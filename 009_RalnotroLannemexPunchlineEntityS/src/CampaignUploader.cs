@@ -82,7 +82,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
                     //Campaign写完后,如果是未开启状态,需要把改成暂停状态,先把对象存在集合里面,
                     //后续处理
-                    if (id != 0 && ((Campaign)entity).Status == CampaignStatus.UnPaused)
+                    if (id != 0 && ((Campaign)entity).Status == CampaignStatus.Enabled)
                     {
                         lock (syncObj)
                         {

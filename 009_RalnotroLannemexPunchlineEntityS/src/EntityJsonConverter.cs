@@ -51,14 +51,14 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     jo["endDate"] = new JsonValue(campaign.EndDate.Value.ToString(DATETIME_FORMAT));
                 }
                 // Every status other than Normal is sent as "pause".
-                jo["status"] = new JsonValue((campaign.Status == CampaignStatus.Normal ? "enable" : "pause"));
+                jo["status"] = new JsonValue((campaign.Status == CampaignStatus.Enabled ? "enable" : "pause"));
             }
             else if (entity.EntityType == EntityType.AdGroup)
             {
                 AdGroup adGroup = entity as AdGroup;
                 jo["campaignId"] = new JsonValue(adGroup.BelongedCampaignID);
                 jo["id"] = new JsonValue(adGroup.ID);
-                jo["status"] = new JsonValue((adGroup.Status == AdGroupStatus.Normal ? "enable" : "pause"));
+                jo["status"] = new JsonValue((adGroup.Status == AdGroupStatus.Enabled ? "enable" : "pause"));
                 jo["name"] = new JsonValue(adGroup.Name);
                 jo["price"] = new JsonValue(Convert.ToDouble(adGroup.Price));
                 // The negativeWords object is only written when at least one of the two lists is
@@ -105,18 +105,18 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 // Status is only sent for Normal and Pause. Pending and Reject are read-only
                 // states reported by the platform, so the field is omitted for them. The keyword
                 // branch below follows the same rule.
-                if (ad.Status == AdStatus.Normal || ad.Status == AdStatus.Pause)
+                if (ad.Status == AdStatus.Enabled || ad.Status == AdStatus.Paused)
                 {
-                    jo["status"] = new JsonValue((ad.Status == AdStatus.Normal ? "enable" : "pause"));
+                    jo["status"] = new JsonValue((ad.Status == AdStatus.Enabled ? "enable" : "pause"));
                 }               
             }
             else if (entity.EntityType == EntityType.Keyword)
             {
                 Keyword kw = entity as Keyword;
                 jo["id"] = new JsonValue(kw.ID);
-                if (kw.Status == KeywordStatus.Normal || kw.Status == KeywordStatus.Pause)
+                if (kw.Status == KeywordStatus.Enabled || kw.Status == KeywordStatus.Paused)
                 {
-                    jo["status"] = new JsonValue((kw.Status == KeywordStatus.Normal ? "enable" : "pause"));
+                    jo["status"] = new JsonValue((kw.Status == KeywordStatus.Enabled ? "enable" : "pause"));
                 }
                 if (!string.IsNullOrEmpty(kw.DestinationUrl))
                 {
@@ -312,11 +312,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     // place. The same holds for keyword statuses and match types below.
                     if (creativeJO.GetString("status") == "enable")
                     {
-                        ad.Status = AdStatus.Normal;
+                        ad.Status = AdStatus.Enabled;
                     }
                     else if (creativeJO.GetString("status") == "pause")
                     {
-                        ad.Status = AdStatus.Pause;
+                        ad.Status = AdStatus.Paused;
                     }
                     else if (creativeJO.GetString("status") == "pending")
                     {
@@ -369,11 +369,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
                     if (kwJO.GetString("status") == "enable")
                     {
-                        kw.Status = KeywordStatus.Normal;
+                        kw.Status = KeywordStatus.Enabled;
                     }
                     else if (kwJO.GetString("status") == "pause")
                     {
-                        kw.Status = KeywordStatus.Pause;
+                        kw.Status = KeywordStatus.Paused;
                     }
                     else if (kwJO.GetString("status") == "pending")
                     {
@@ -414,7 +414,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             g.Price = Convert.ToDecimal(jo.GetString("price"));
             // Every status other than "enable" is read back as Pause, including pending or
             // rejected values.
-            g.Status = jo.GetString("status") == "enable" ? AdGroupStatus.Normal : AdGroupStatus.Pause;
+            g.Status = jo.GetString("status") == "enable" ? AdGroupStatus.Enabled : AdGroupStatus.Paused;
             string createTime = jo.GetString("createTime");
             if (!string.IsNullOrEmpty(createTime))
             {
@@ -449,7 +449,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             // arrives as MinValue rather than null.
             campaign.StartDate = Convert.ToDateTime(jo.GetString("startDate"));
             campaign.EndDate = Convert.ToDateTime(jo.GetString("endDate"));
-            campaign.Status = jo.GetString("status") == "enable" ? CampaignStatus.Normal : CampaignStatus.Pause;
+            campaign.Status = jo.GetString("status") == "enable" ? CampaignStatus.Enabled : CampaignStatus.Paused;
 
             string createTime = jo.GetString("createTime");
             if (!string.IsNullOrEmpty(createTime))

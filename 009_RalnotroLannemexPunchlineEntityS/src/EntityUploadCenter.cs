@@ -189,7 +189,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             // Deletes run before adds and updates.
             if (deleteKeys.Count > 0)
             {
-                int deletedBatchSize = UploadConfigs.GetBatchSize(entityType, OperationActionType.Remove);
+                int deletedBatchSize = UploadConfigs.GetBatchSize(entityType, OperationActionType.Delete);
                 int deletedBatchCount = MathHelper.BatchCount(deleteKeys.Count, deletedBatchSize);
 
                 for (int i = 0; i < deletedBatchCount; i++)
@@ -214,7 +214,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
             if (addKeys.Count > 0)
             {
-                int addedBatchSize = UploadConfigs.GetBatchSize(entityType, OperationActionType.Add);
+                int addedBatchSize = UploadConfigs.GetBatchSize(entityType, OperationActionType.New);
                 int addedBatchCount = MathHelper.BatchCount(addKeys.Count, addedBatchSize);
 
                 for (int i = 0; i < addedBatchCount; i++)

@@ -136,7 +136,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         // status goes through the display-name lookup.
                         if (entry["关键词状态"]=="审核拒绝")
                         {
-                            keyword.Status = KeywordStatus.ReviewRefuse;
+                            keyword.Status = KeywordStatus.Reject;
                         }else
                         {
                             keyword.Status = EntityDisplayNameProvider.KeywordStatuses.GetKey(entry["关键词状态"]);

@@ -247,7 +247,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     if (difference.Contains("Keyword.Status"))
                     {
                         //the batch update api does not support following scenarios
-                        if (current.Status == KeywordStatus.Active)
+                        if (current.Status == KeywordStatus.Enabled)
                         {
                             changeToEnabledEntities.Add(p);
                         }
@@ -356,10 +356,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 var id = innerItem.GetInt("id");
                 var status = innerItem.GetString("status");
                 // Status strings other than the four known ones default to Active.
-                var statusResult = KeywordStatus.Active;
+                var statusResult = KeywordStatus.Enabled;
                 if (status == "enable")
                 {
-                    statusResult = KeywordStatus.Active;
+                    statusResult = KeywordStatus.Enabled;
                 }
                 else if (status == "pause")
                 {
@@ -373,7 +373,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 }
                 else if (status == "reject")
                 {
-                    statusResult = KeywordStatus.Rejected;
+                    statusResult = KeywordStatus.Reject;
                 }
                 if (!dic.ContainsKey(id))
                 {

@@ -12,7 +12,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public static readonly Dictionary<OperationActionType, Int32> AccountConfigs =
             new Dictionary<OperationActionType, Int32>()
         {
-            {OperationActionType.Add, 1},
+            {OperationActionType.New, 1},
             {OperationActionType.Update, 1},
             {OperationActionType.Delete, 1},
         };
@@ -20,7 +20,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public static readonly Dictionary<OperationActionType, Int32> CampaignConfigs =
             new Dictionary<OperationActionType, Int32>()
         {
-            {OperationActionType.Add, 1},
+            {OperationActionType.New, 1},
             {OperationActionType.Update, 1},
             {OperationActionType.Delete, 1},
         };
@@ -30,7 +30,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public static readonly Dictionary<OperationActionType, Int32> AdGroupConfigs =
             new Dictionary<OperationActionType, Int32>()
         {
-            {OperationActionType.Add, 500},
+            {OperationActionType.New, 500},
             {OperationActionType.Update, 1},
             {OperationActionType.Delete, 1},
         };
@@ -40,7 +40,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public static readonly Dictionary<OperationActionType, Int32> AdConfigs =
             new Dictionary<OperationActionType, Int32>()
         {
-            {OperationActionType.Add, 1},
+            {OperationActionType.New, 1},
             {OperationActionType.Update, 1},
             {OperationActionType.Delete, 500},
         };
@@ -50,7 +50,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public static readonly Dictionary<OperationActionType, Int32> KeywordConfigs =
             new Dictionary<OperationActionType, Int32>()
         {
-            {OperationActionType.Add, 500},
+            {OperationActionType.New, 500},
             {OperationActionType.Update, 1},
             {OperationActionType.Delete, 500},
         };

@@ -777,7 +777,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 case DownloadStageType.TopEntity:
                     CurrentStepInfo = "正在下载账户文件...";
-                    CurrentProcessingEntityType = EntityType.Unknown;//账户不显示在这里
+                    CurrentProcessingEntityType = EntityType.None;//账户不显示在这里
 
                     break;
 
@@ -808,16 +808,16 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
                 case DownloadStageType.Finish:
                     CurrentStepInfo = "计算需要同步的数量完毕!";
-                    CurrentProcessingEntityType = EntityType.Unknown;
+                    CurrentProcessingEntityType = EntityType.None;
                     break;
 
                 case DownloadStageType.Calculating:
                     CurrentStepInfo = "正在计算需要同步的数量...";
-                    CurrentProcessingEntityType = EntityType.Unknown;
+                    CurrentProcessingEntityType = EntityType.None;
                     break;
                 case DownloadStageType.Queue:
                     CurrentStepInfo = "开始下载...";
-                    CurrentProcessingEntityType = EntityType.Unknown;
+                    CurrentProcessingEntityType = EntityType.None;
                     break;
             }
 
@@ -1088,7 +1088,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 case EntityType.Keyword:
                     columnName = "Keyword.ConflictStatus";
                     break;
-                case EntityType.Creative:
+                case EntityType.Ad:
                     columnName = "Ad.ConflictStatus";
                     break;
             }

@@ -238,7 +238,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // progress window sends it.
                 foreach (var selectedEntityObject in this.DataGridItemsSourceViewModel.SelectedEntityObjects)
                 {
-                    selectedEntityObject.EntityObject.Entity.ChangeInfo.OperationAction = OperationActionType.Modify;
+                    selectedEntityObject.EntityObject.Entity.ChangeInfo.OperationAction = OperationActionType.Update;
                     selectedEntityObject.EntityObject.Entity.ChangeInfo.ChangedProperties.Add(viewModel.TargetProperty.FieldInfo.FieldName);
                 }
 

@@ -225,7 +225,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // between would make the edited set, the marked set and the submitted set differ.
                 foreach (var so in this.DataGridItemsSourceViewModel.SelectedEntityObjects)
                 {
-                    so.EntityObject.Entity.ChangeInfo.OperationAction = OperationActionType.Modify;
+                    so.EntityObject.Entity.ChangeInfo.OperationAction = OperationActionType.Update;
                     so.EntityObject.Entity.ChangeInfo.ChangedProperties.Add(viewModel.TargetProperty.FieldInfo.FieldName);
                 }
 

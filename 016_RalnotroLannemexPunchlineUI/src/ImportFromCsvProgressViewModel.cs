@@ -76,27 +76,27 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 ImportResults.Add(campaignResult);
             }
 
-            ImportFromCsvResultItem adgroupResult = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.Adgroup);
+            ImportFromCsvResultItem adgroupResult = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.AdGroup);
             if (adgroupResult == null)
             {
                 adgroupResult = new ImportFromCsvResultItem();
-                adgroupResult.EntityType = EntityType.Adgroup;
+                adgroupResult.EntityType = EntityType.AdGroup;
                 ImportResults.Add(adgroupResult);
             }
 
-            ImportFromCsvResultItem keyword1Result = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.Keyword1);
+            ImportFromCsvResultItem keyword1Result = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.Keyword);
             if (keyword1Result == null)
             {
                 keyword1Result = new ImportFromCsvResultItem();
-                keyword1Result.EntityType = EntityType.Keyword1;
+                keyword1Result.EntityType = EntityType.Keyword;
                 ImportResults.Add(keyword1Result);
             }
 
-            ImportFromCsvResultItem creativeResult = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.Creative);
+            ImportFromCsvResultItem creativeResult = ImportResults.FirstOrDefault(p => p.EntityType == EntityType.Ad);
             if (creativeResult == null)
             {
                 creativeResult = new ImportFromCsvResultItem();
-                creativeResult.EntityType = EntityType.Creative;
+                creativeResult.EntityType = EntityType.Ad;
                 ImportResults.Add(creativeResult);
             }
         }

@@ -52,10 +52,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     switch (ManagementAction)
                     {
                         case ManagementAction.Create:
-                            entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.Create;
+                            entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.New;
                             break;
                         case ManagementAction.Edit:
-                            entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.Edit;
+                            entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.Update;
                             break;
                         default:
                             entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.Query;
@@ -71,10 +71,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 switch (ManagementAction)
                 {
                     case ManagementAction.Create:
-                        ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.Create;
+                        ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.New;
                         break;
                     case ManagementAction.Edit:
-                        ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.Edit;
+                        ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.Update;
                         break;
                     default:
                         ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.Query;

@@ -37,7 +37,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 case EntityType.Keyword:
                     Settings.Default.KeywordColumnsVisibilityStates = result;
                     break;
-                case EntityType.Adgroup:
+                case EntityType.AdGroup:
                     Settings.Default.AdgroupColumnsVisibilityStates = result;
                     break;
                 case EntityType.Ad:
@@ -68,7 +68,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                         return;
                     data = Convert.FromBase64String(Settings.Default.KeywordColumnsVisibilityStates);
                     break;
-                case EntityType.Adgroup:
+                case EntityType.AdGroup:
                     if (string.IsNullOrEmpty(Settings.Default.AdgroupColumnsVisibilityStates))
                         return;
                     data = Convert.FromBase64String(Settings.Default.AdgroupColumnsVisibilityStates);

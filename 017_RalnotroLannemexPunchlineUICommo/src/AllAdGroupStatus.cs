@@ -36,8 +36,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         private static IList<DisplayAdGroupStatus> list = new List<DisplayAdGroupStatus>()
         {
-            new DisplayAdGroupStatus(AdGroupStatus.Normal),
-            new DisplayAdGroupStatus(AdGroupStatus.Pause)
+            new DisplayAdGroupStatus(AdGroupStatus.Enabled),
+            new DisplayAdGroupStatus(AdGroupStatus.Paused)
         };
     }
 }

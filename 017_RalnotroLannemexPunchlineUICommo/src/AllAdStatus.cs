@@ -37,10 +37,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         private static IList<DisplayAdStatus> list = new List<DisplayAdStatus>()
                                                          {
-                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Normal),
-                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Pause),
-                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Frozen),
-                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Ready)
+                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Enabled),
+                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Paused),
+                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Reject),
+                                                             new DisplayAdStatus(Ralnotro.Lannemex.Punchline.Entities.AdStatus.Pending)
                                                          };
 
     }

@@ -36,8 +36,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         private static IList<DisplayCampaignRegionsTypes> list = new List<DisplayCampaignRegionsTypes>
         {
-            new DisplayCampaignRegionsTypes(CampaignRegionsType.All),
-            new DisplayCampaignRegionsTypes(CampaignRegionsType.Selected),
+            new DisplayCampaignRegionsTypes(CampaignRegionsType.IsAllCampaignRegions),
+            new DisplayCampaignRegionsTypes(CampaignRegionsType.IsNotAllCampaignRegions),
         };
 
     }

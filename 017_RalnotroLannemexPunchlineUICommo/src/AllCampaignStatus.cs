@@ -34,8 +34,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         private static IList<DisplayCampaignStatus> list = new List<DisplayCampaignStatus>()
                                                                {
-                                                                   new DisplayCampaignStatus(CampaignStatus.Normal),
-                                                                   new DisplayCampaignStatus(CampaignStatus.Pause)
+                                                                   new DisplayCampaignStatus(CampaignStatus.Enabled),
+                                                                   new DisplayCampaignStatus(CampaignStatus.Paused)
                                                                };
     }
 }

@@ -35,9 +35,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         private static IList<DisplayKeywordMatchType> list = new List<DisplayKeywordMatchType>()
         {
-            new DisplayKeywordMatchType(KeywordMatchType.MatchExactly),
-            new DisplayKeywordMatchType(KeywordMatchType.MatchPhrase),
-            new DisplayKeywordMatchType(KeywordMatchType.MatchSlightly)
+            new DisplayKeywordMatchType(KeywordMatchType.Exact),
+            new DisplayKeywordMatchType(KeywordMatchType.Phrase),
+            new DisplayKeywordMatchType(KeywordMatchType.Broad)
         };
     }
 }

@@ -34,10 +34,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         private static IList<DisplayKeywordStatus> list = new List<DisplayKeywordStatus>()
         {
-            new DisplayKeywordStatus(KeywordStatus.Normal),
-            new DisplayKeywordStatus(KeywordStatus.Pause),
-            new DisplayKeywordStatus(KeywordStatus.Exceed),
-            new DisplayKeywordStatus(KeywordStatus.Unrecognized)
+            new DisplayKeywordStatus(KeywordStatus.Enabled),
+            new DisplayKeywordStatus(KeywordStatus.Paused),
+            new DisplayKeywordStatus(KeywordStatus.Reject),
+            new DisplayKeywordStatus(KeywordStatus.Pending)
         };
     }
 }

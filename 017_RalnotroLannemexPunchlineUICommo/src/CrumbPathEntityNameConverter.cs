@@ -10,7 +10,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
     /// </summary>
     public class CrumbPathEntityNameConverter:IValueConverter
     {
-        private EntityType _crumbPathItemEntityType = EntityType.AccountObject;
+        private EntityType _crumbPathItemEntityType = EntityType.Account;
 
         public EntityType CrumbPathItemEntityType
         {
@@ -31,17 +31,17 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // entity's level.
             switch(this.CrumbPathItemEntityType)
             {
-                case EntityType.AccountObject:
+                case EntityType.Account:
                     switch(entity.EntityType)
                     {
-                        case EntityType.AccountObject:
+                        case EntityType.Account:
                             AccountObject account = entity as AccountObject;
                             return account.Name;
-                        case EntityType.CampaignObject:
+                        case EntityType.Campaign:
                             CampaignObject campaign = entity as CampaignObject;
                             // Campaigns reach their account through BelongedAccount.
                             return campaign.BelongedAccount.Name;
-                        case EntityType.AdGroupObject:
+                        case EntityType.AdGroup:
                             AdGroupObject adGroup = entity as AdGroupObject;
                             // Ad groups reach their account through BelongedCampaign first.
                             return adGroup.BelongedCampaign.BelongedAccount.Name;
@@ -49,13 +49,13 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                         default:
                             return string.Empty;
                     }
-                case EntityType.CampaignObject:
+                case EntityType.Campaign:
                     switch (entity.EntityType)
                     {
-                        case EntityType.CampaignObject:
+                        case EntityType.Campaign:
                             CampaignObject campaign = entity as CampaignObject;
                             return campaign.Name;
-                        case EntityType.AdGroupObject:
+                        case EntityType.AdGroup:
                             AdGroupObject adGroup = entity as AdGroupObject;
                             return adGroup.BelongedCampaign.Name;
                         // An account selected here has no campaign above it, so the campaign
@@ -63,10 +63,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                         default:
                             return string.Empty;
                     }
-                case EntityType.AdGroupObject:
+                case EntityType.AdGroup:
                     switch (entity.EntityType)
                     {
-                        case EntityType.AdGroupObject:
+                        case EntityType.AdGroup:
                             AdGroupObject adGroup = entity as AdGroupObject;
                             return adGroup.Name;
                         // Only an ad group fills the ad group segment; every other type leaves it

@@ -13,7 +13,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// <summary>
         /// Segments default to the account level.
         /// </summary>
-        private EntityType _crumbPathItemEntityType = EntityType.AccountObject;
+        private EntityType _crumbPathItemEntityType = EntityType.Account;
 
         public EntityType CrumbPathItemEntityType
         {

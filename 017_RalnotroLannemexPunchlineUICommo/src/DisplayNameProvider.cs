@@ -46,21 +46,21 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // new AreaType member must be added here.
             switch (areaType)
             {
-                case AreaType.HB:
+                case AreaType.NorthChina:
                     return "华北";
-                case AreaType.HN:
+                case AreaType.SorthChina:
                     return "华南";
-                case AreaType.HD:
+                case AreaType.EastChina:
                     return "华东";
-                case AreaType.HZ:
+                case AreaType.CenterChina:
                     return "华中";
-                case AreaType.XN:
+                case AreaType.SorthWest:
                     return "西南";
-                case AreaType.DB:
+                case AreaType.NorthEast:
                     return "东北";
-                case AreaType.XB:
+                case AreaType.NorthWest:
                     return "西北";
-                case AreaType.QT:
+                case AreaType.OthersProvince:
                     return "其他省份";
                 default:
                     throw new System.InvalidOperationException("不支持的类型!");
@@ -186,7 +186,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                     return "推广组";
                 case EntityType.Keyword:
                     return "关键词";
-                case EntityType.Creative:
+                case EntityType.Ad:
                     return "创意";
                 default:
                     throw new System.InvalidOperationException("不支持的类型!");

@@ -30,7 +30,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         public override EntityType EntityType
         {
-            get { return EntityType.RootObject; }
+            get { return EntityType.Root; }
         }
         #endregion
     }
