@@ -166,24 +166,24 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             {
                 // Children whose SyncStatus is Waiting keep their current ConflictStatus. Only the
                 // rest are marked ParentConflict.
-                cmd.CommandText = string.Format("UPDATE AdGroup SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatus.ParentConflict, string.Join(",", entityKeys),
-                    (int)SyncStatus.Waiting);
+                cmd.CommandText = string.Format("UPDATE AdGroup SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatusType.HigherCampaignConflict, string.Join(",", entityKeys),
+                    (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
             }
 
             cmd = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction };
             using (cmd)
             {
-                cmd.CommandText = string.Format("UPDATE Keyword SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatus.ParentConflict, string.Join(",", entityKeys),
-                    (int)SyncStatus.Waiting);
+                cmd.CommandText = string.Format("UPDATE Keyword SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatusType.HigherCampaignConflict, string.Join(",", entityKeys),
+                    (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
             }
 
             cmd = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction };
             using (cmd)
             {
-                cmd.CommandText = string.Format("UPDATE Ad SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatus.ParentConflict, string.Join(",", entityKeys),
-                   (int)SyncStatus.Waiting);
+                cmd.CommandText = string.Format("UPDATE Ad SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatusType.HigherCampaignConflict, string.Join(",", entityKeys),
+                   (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
             }
         }

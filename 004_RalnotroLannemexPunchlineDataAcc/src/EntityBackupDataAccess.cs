@@ -72,7 +72,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             {
                 // Live rows in the NeedMigrateAndPendingSync state are deleted rather than kept.
                 cmd.CommandText = string.Format("DELETE FROM {0} WHERE {1} IN {2} AND SyncStatus = {3}",
-                        sourcePerspective, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)EntitySyncStatus.NeedMigrateAndPendingSync);
+                        sourcePerspective, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
             }
 
@@ -82,7 +82,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             {
                 // Rows left in Processing go back to Normal once restored.
                 cmd.CommandText = string.Format("UPDATE {0} SET SyncStatus = {1} WHERE {2} IN {3} AND SyncStatus = {4}",
-                        sourcePerspective, (int)EntitySyncStatus.Normal, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)EntitySyncStatus.Processing);
+                        sourcePerspective, (int)SyncStatusType.UpToDate, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.ChildrenDirty);
                 cmd.ExecuteNonQuery();
             }
         }
@@ -159,7 +159,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 // Matches the sync-state handling in Revoke, applied to the child table.
                 cmd.CommandText = string.Format("DELETE FROM {0} WHERE {1} IN {2} AND SyncStatus = {3}",
                         EntityDataAccessCache.EntityTypeNames[targetType],
-                        "Belonged" + EntityDataAccessCache.EntityTypeNames[sourceType] + "Key", string.Join(",", entityKeys).Parentheses(), (int)EntitySyncStatus.NeedMigrateAndPendingSync);
+                        "Belonged" + EntityDataAccessCache.EntityTypeNames[sourceType] + "Key", string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
             }
 
@@ -167,8 +167,8 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             {
                 cmd.CommandText = string.Format("UPDATE {0} SET SyncStatus = {1} WHERE {2} IN {3} AND SyncStatus = {4}",
                         EntityDataAccessCache.EntityTypeNames[targetType],
-                        (int)EntitySyncStatus.Normal,
-                        "Belonged" + EntityDataAccessCache.EntityTypeNames[sourceType] + "Key", string.Join(",", entityKeys).Parentheses(), (int)EntitySyncStatus.Processing);
+                        (int)SyncStatusType.UpToDate,
+                        "Belonged" + EntityDataAccessCache.EntityTypeNames[sourceType] + "Key", string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.ChildrenDirty);
                 cmd.ExecuteNonQuery();
             }
         }

@@ -1,3 +1,4 @@
+using Ralnotro.Lannemex.Punchline.Common;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using System;
@@ -78,6 +79,71 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 
 					// Commit only runs when every step succeeded; an exception skips it and
 					// disposing the transaction rolls the work back.
+					transaction.Commit();
+				}
+			}
+			return change;
+		}
+
+		/// <summary>
+		/// 合并下载的实体：ID与本地行相同的，用下载的值覆盖本地行（本地Key不变）；其余的新增。
+		/// 本地有而这批中没有的行保留。实体的Key回填为本地表中的Key。一个事务内完成。
+		/// </summary>
+		public virtual int Merge(IEnumerable<IEntity> entities, CancellationToken token)
+		{
+			// 没有ID字段（Account）时无法按ID匹配，只能整行覆盖
+			if (fieldID == null)
+			{
+				return Replace(entities, token);
+			}
+
+			int change = 0;
+			var fields = FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[EntityType]].Where(p => !p.IsIdentity && !p.IsPrimaryKey).ToList();
+			var entityList = entities.ToList();
+			using (SQLiteConnection conn = SqliteHelper.CreateConnection())
+			{
+				conn.Open();
+				using (SQLiteTransaction transaction = conn.BeginTransaction())
+				{
+					using (SQLiteCommand command = new SQLiteCommand() { Connection = conn, Transaction = transaction })
+					{
+						command.CommandText = string.Format("CREATE TABLE {0} AS SELECT * FROM {1} WHERE 1 = 0", perspective, originPerspective);
+						command.ExecuteNonQuery();
+
+						token.ThrowIfCancellationRequested();
+
+						Add(entityList, fields.Select(p => p.FieldName).ToList(), default(CancellationToken), transaction);
+
+						token.ThrowIfCancellationRequested();
+
+						// 本地已有的ID：覆盖
+						command.CommandText = string.Format("UPDATE {0} SET {1} FROM {2} AS t WHERE {0}.[{3}] = t.[{3}]",
+							originPerspective, string.Join(",", fields.Select(p => string.Format("[{0}] = t.[{0}]", p.Name))), perspective, fieldID.Name);
+						change = command.ExecuteNonQuery();
+
+						// 本地没有的ID：新增
+						command.CommandText = string.Format("INSERT INTO {0}({1}) SELECT {1} FROM {2} WHERE [{3}] NOT IN (SELECT [{3}] FROM {0})",
+							originPerspective, fields.Select(p => p.Name).CommaBracketJoin(), perspective, fieldID.Name);
+						change += command.ExecuteNonQuery();
+
+						token.ThrowIfCancellationRequested();
+
+						command.CommandText = string.Format("DROP TABLE {0}", perspective);
+						command.ExecuteNonQuery();
+
+						// Key回填：Add写入的是临时表的rowid
+						command.CommandText = string.Format("SELECT [{0}], [{1}] FROM {2} WHERE [{0}] IN ({3})", fieldID.Name, primaryField.Name, originPerspective, string.Join(",", entityList.Select(p => p.ID)));
+						var keys = new Dictionary<long, int>();
+						using (var reader = command.ExecuteReader())
+						{
+							while (reader.Read())
+							{
+								keys[Convert.ToInt64(reader[0])] = Convert.ToInt32(reader[1]);
+							}
+						}
+						entityList.Where(p => keys.ContainsKey(p.ID)).Everyone(p => p.Key = keys[p.ID]);
+					}
+
 					transaction.Commit();
 				}
 			}

@@ -45,7 +45,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                         else if (field.IsEncrypted)//field is stored encrypted
                         {
                             var xxx = row[field.Name] == DBNull.Value ? null : row[field.Name].ToString();
-                            var us = EncryptionFactory.Get(EncryptionType.DES)
+                            var us = EncryptionFactory.Get(EncryptionType.AES)
                                 .Decrypt(xxx, EncryptionFactory.KEY, EncryptionFactory.IV);
                             PropertyInfos[field.PropertyName].SetValue(entity, us, null);
                         }

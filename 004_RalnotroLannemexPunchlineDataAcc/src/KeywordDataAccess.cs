@@ -19,7 +19,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         {
             get
             {
-                return Entities.EntityType.KEYWORD;
+                return Entities.EntityType.Keyword;
             }
         }
 

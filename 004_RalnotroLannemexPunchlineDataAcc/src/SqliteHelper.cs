@@ -73,7 +73,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 expectVersion = Enviroment.Version.DATABASE_VERSION;
             }
 
-            using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;Password={1};", fileName, PASSWORD)))
+            using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}", fileName, PasswordPart(PASSWORD))))
             {
                 conn.Open();
                 using (SQLiteCommand cmd = new SQLiteCommand("SELECT 1 FROM sqlite_master WHERE tbl_name = 'SystemConfig' and type = 'table'", conn))
@@ -136,13 +136,13 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         /// <returns></returns>
         public static SQLiteConnection CreateConnection()
         {
-            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;Password={1};", GetDataSource(), PASSWORD));
+            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}", GetDataSource(), PasswordPart(PASSWORD)));
             return conn;
         }
 
         public static SQLiteConnection CreateConnectionWithForeign()
         {
-            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;Password={1};foreign keys=true;", GetDataSource(), PASSWORD));
+            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}foreign keys=true;", GetDataSource(), PasswordPart(PASSWORD)));
             return conn;
         }
 
@@ -152,8 +152,16 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         /// <returns></returns>
         public static SQLiteConnection CreateConnection(string password)
         {
-            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;Password={1};", GetDataSource(), password));
+            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}", GetDataSource(), PasswordPart(password)));
             return conn;
+        }
+
+        /// <summary>
+        /// 密码为空时不写Password键（无密码的数据库不能带Password键打开）
+        /// </summary>
+        static string PasswordPart(string password)
+        {
+            return string.IsNullOrEmpty(password) ? string.Empty : string.Format("Password={0};", password);
         }
 
         public static void ChangePassword(string oldPassword, string newPassword)

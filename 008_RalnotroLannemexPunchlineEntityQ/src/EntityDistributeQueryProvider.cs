@@ -128,13 +128,13 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
             string preserpctiveStr = string.Empty;
             switch (distributeQuery.PerspectiveType)
             {
-                case PerspectiveType.BackupSelected:
+                case PerspectiveType.Backup:
                     preserpctiveStr = EntityDataAccessCache.EntityTypeNames[distributeQuery.TargetType] + "_Backup";
                     break;
-                case PerspectiveType.ConflictSelected:
+                case PerspectiveType.Conflict:
                     preserpctiveStr = EntityDataAccessCache.EntityTypeNames[distributeQuery.TargetType] + "_Conflict";
                     break;
-                case PerspectiveType.ServerSelected:
+                case PerspectiveType.Entity:
                 // Unknown perspective values fall back to the server view.
                 default:
                     preserpctiveStr = EntityDataAccessCache.PrimaryFields[distributeQuery.TargetType].QueryPerspective;

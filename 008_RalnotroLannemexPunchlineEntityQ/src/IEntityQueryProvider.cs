@@ -8,6 +8,6 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
         /// Returns the general result contract; callers cast it to the distribute, series or
         /// summary shape.
         /// </summary>
-        IEntityResultSet Query(IEntityQuery query, CancellationToken cancelToken);
+        IEntityResultSet Query(IEntityQuery query, CancellationToken cancelToken = default(CancellationToken));
     }
 }

@@ -13,5 +13,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
         bool IsAscendingBy { get; set; }
 
         int OrderIndex { get; set; }
+
+        string GetScript();
     }
 }
