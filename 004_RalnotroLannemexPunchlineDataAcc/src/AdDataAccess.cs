@@ -32,7 +32,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             {
                 // entities is enumerated again further down, so a lazy sequence is evaluated
                 // twice.
-                var localList = entities.Where(p => p.SyncStatus == SyncStatusType.Local).Select(p => p.Key).ToList();
+                var localList = entities.Where(p => p.SyncStatus == SyncStatusType.UpToDate).Select(p => p.Key).ToList();
 
                 token.ThrowIfCancellationRequested();
                 if (localList.Count > 0)
@@ -54,7 +54,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 // caller rolling back the transaction.
                 token.ThrowIfCancellationRequested();
 
-                var notLocalList = entities.Where(p => p.SyncStatus == SyncStatusType.Synchronized).Select(p => p.Key).ToList();
+                var notLocalList = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).Select(p => p.Key).ToList();
                 if (notLocalList.Count > 0)
                 {
                     command.CommandText = string.Format(

@@ -25,7 +25,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         {
             using (SQLiteCommand command = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction })
             {
-                var localList = entities.Where(p => p.SyncStatus == SyncStatusType.Local).Select(p => p.Key).ToList();
+                var localList = entities.Where(p => p.SyncStatus == SyncStatusType.UpToDate).Select(p => p.Key).ToList();
 
                 token.ThrowIfCancellationRequested();
                 if (localList.Count > 0)
@@ -40,7 +40,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 token.ThrowIfCancellationRequested();
 
                 // Only one column is written per branch, so the group's own link stays as it was.
-                var notLocalList = entities.Where(p => p.SyncStatus == SyncStatusType.Synchronized).Select(p => p.Key).ToList();
+                var notLocalList = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).Select(p => p.Key).ToList();
                 if (notLocalList.Count > 0)
                     {
                         command.CommandText = string.Format(
@@ -162,13 +162,13 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 // Enum values are written as their integer codes, so the stored columns hold those
                 // integers.
                 command.CommandText = string.Format("UPDATE Keyword SET ConflictStatus = {0} WHERE BelongedAdGroupKey in ({1}) AND SyncStatus != {2}", 
-                    (int)ConflictStatusType.ParentConflict, String.Join(",", entityKeys), (int)SyncStatusType.Local);
+                    (int)ConflictStatusType.HigherAdGroupConfilict, String.Join(",", entityKeys), (int)SyncStatusType.LocalNew);
                 command.ExecuteNonQuery();
             }
             using (SQLiteCommand command = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction })
             {
                 command.CommandText = string.Format("UPDATE Ad SET ConflictStatus = {0} WHERE BelongedAdGroupKey in ({1}) AND SyncStatus != {2}", 
-                    (int)ConflictStatusType.ParentConflict, String.Join(",", entityKeys), (int)SyncStatusType.Local);
+                    (int)ConflictStatusType.HigherAdGroupConfilict, String.Join(",", entityKeys), (int)SyncStatusType.LocalNew);
                 command.ExecuteNonQuery();
             }
         }

@@ -32,7 +32,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         {
             using (SQLiteCommand command = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction })
             {
-                var newEntityKeys = entities.Where(p => p.SyncStatus == SyncStatusType.New).Select(p => p.Key).ToList();
+                var newEntityKeys = entities.Where(p => p.SyncStatus == SyncStatusType.UpToDate).Select(p => p.Key).ToList();
                 token.ThrowIfCancellationRequested();
 
                 // Skipped when there are no keys, since "IN ()" is not valid SQL.
@@ -51,7 +51,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 token.ThrowIfCancellationRequested();
 
                 // Only Deleted keywords are resolved by key; other statuses are left untouched.
-                var nonNewEntityKeys = entities.Where(p => p.SyncStatus == SyncStatusType.Deleted).Select(p => p.Key).ToList();
+                var nonNewEntityKeys = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).Select(p => p.Key).ToList();
                                 
                 if (nonNewEntityKeys.Count > 0)
                 {
