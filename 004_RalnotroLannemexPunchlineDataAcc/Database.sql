@@ -14,7 +14,7 @@ CREATE TABLE [SystemConfig] (
 );
 
 -- Must equal Enviroment.Version.DATABASE_VERSION, or SqliteHelper replaces the database.
-INSERT INTO [SystemConfig] ([Code], [Value], [Description]) VALUES ('dbVersion', '1.0.0.0', '数据库版本');
+INSERT INTO [SystemConfig] ([Code], [Value], [Description]) VALUES ('dbVersion', '1.0', '数据库版本');
 
 CREATE TABLE [Account] (
   [Key]                INTEGER PRIMARY KEY AUTOINCREMENT,

@@ -47,7 +47,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                         {
                             try
                             {
-                                CheckDatabaseVersion(fileFullName);
+                                CheckDatabaseVersion(fileFullName, null);
                             }
                             catch (InvalidDatabaseVersionException)
                             {
