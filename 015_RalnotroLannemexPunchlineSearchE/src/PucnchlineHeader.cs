@@ -20,7 +20,7 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
             header.Add("apiKey", apiKey);
             header.Add("accessToken", accessToken);
             header.Add("serveToken", serveToken);
-            header.Add("appId", Version.APP_ID);
+            header.Add("appId", Enviroment.Version.APP_ID);
         }
 
         public string ApiKey { get; set; }

@@ -23,8 +23,8 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
         protected ServiceBase()
         { }
 
-        protected const string baseUrl = "https://api.e.360.cn/1.0";
-        protected HTTPRequestMethodType requestMethodType;
+        protected static readonly string baseUrl = System.Configuration.ConfigurationManager.AppSettings["ApiBaseUrl"] ?? "https://api.e.360.cn/1.0";
+        protected HttpMethod requestMethodType;
 
         public abstract string ServiceName { get; }
 

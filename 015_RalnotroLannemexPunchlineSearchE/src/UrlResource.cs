@@ -1,3 +1,5 @@
+using System.Configuration;
+
 namespace Ralnotro.Lannemex.Punchline.SearchEngine
 {
     /// <summary>
@@ -8,16 +10,16 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
         /// <summary>
         /// 用户个人登陆入口地址
         /// </summary>
-        public const string AuthBaseUrl = "https://openapi.360.cn/oauth2/authorize";
+        public static readonly string AuthBaseUrl = ConfigurationManager.AppSettings["AuthBaseUrl"] ?? "https://openapi.360.cn/oauth2/authorize";
 
         /// <summary>
         /// AccessToken 请求地址
         /// </summary>
-        public const string AccessTokenBaseUrl = "https://openapi.360.cn/oauth2/access_token";
+        public static readonly string AccessTokenBaseUrl = ConfigurationManager.AppSettings["AccessTokenBaseUrl"] ?? "https://openapi.360.cn/oauth2/access_token";
 
         /// <summary>
         /// {0} takes the random number from GetCaptchaUrl.
         /// </summary>
-        public const string CaptchaUrlTemplate = "https://captcha.360.cn/image.php?app=i360&r={0}";
+        public static readonly string CaptchaUrlTemplate = ConfigurationManager.AppSettings["CaptchaUrlTemplate"] ?? "https://captcha.360.cn/image.php?app=i360&r={0}";
     }
 }
