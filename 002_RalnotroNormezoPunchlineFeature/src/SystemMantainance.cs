@@ -9,7 +9,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
         /// The database file sits at a fixed location under the "db" folder of the application's
         /// data path, and both export and import work against it.
         /// </summary>
-        private static readonly string SYSTEM_DB_NAME =Path.Combine(AppVariables.BASE_DATA_PATH,"db") +"\\welnodor.punchline.s3db";
+        private static readonly string SYSTEM_DB_NAME = Ralnotro.Lannemex.Punchline.DataAccess.SqliteHelper.GetDataSource();
 
         public void Export(string targetFileFullName)
         {
@@ -28,7 +28,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
         {
             try
             {
-                DatabaseUpdater.CheckDatabaseVersion(sourceFillFullName);
+                DatabaseUpdater.CheckDatabaseVersion(sourceFillFullName, null);
             }
             catch (InvalidDatabaseVersionException)
             {

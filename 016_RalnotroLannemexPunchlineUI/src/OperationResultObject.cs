@@ -16,7 +16,6 @@ using Ralnotro.Lannemex.Punchline.EntityProvider.Factory;
 using Ralnotro.Lannemex.Punchline.SearchEngine.Transformation;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using System.Windows;
-using Ralnotro.Lannemex.Punchline.Feature.EntityConflict;
 using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.UIControls.DataGrid;
 using Microsoft.Win32;
