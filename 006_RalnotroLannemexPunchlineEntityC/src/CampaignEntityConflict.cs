@@ -3,6 +3,7 @@ using System.Linq;
 using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Entities;
 using System.Threading;
+using Ralnotro.Lannemex.Punchline.Common;
 
 namespace Ralnotro.Lannemex.Punchline.EntityConflict
 {

@@ -36,7 +36,9 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
     public enum ConflictResolveScopeOption
     {
         Self,
-        Cascading
+        Cascading,
+        // 界面使用的名称：单个实体 = Self；当前范围和根级联 = Cascading
+        None = Self, CurrentFilter = Cascading, CascadeRoot = Cascading
     }
 
 }

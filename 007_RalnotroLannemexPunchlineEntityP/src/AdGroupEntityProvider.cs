@@ -367,13 +367,13 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 // list, which SQLite accepts and which matches nothing.
                 string expression =
                                     string.Join(",", inputs.Select(
-                                        p => p.EntityName.EscapeQuota().Quota()))
+                                        p => SqliteHelper.EscapeQuota(p.EntityName).Quota()))
                                         .Parentheses();
                 // Paging starts at 0 with int.MaxValue as the limit, so every match is returned.
                 // The total count is not used.
                 List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, filter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key",0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key",0, int.MaxValue, out totalCount, false, cancelToken);
                 if(exists != null && exists.Count>0)
                 {
                     results.AddRange(exists);
@@ -399,14 +399,14 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 {
                     // Without a parameter, one query is run per campaign name, filtered on the
                     // stored parent campaign name.
-                    string categoryFilter = string.Format("ParentCampaignName = {0}",category.Key.EscapeQuota().Quota());
+                    string categoryFilter = string.Format("ParentCampaignName = {0}",SqliteHelper.EscapeQuota(category.Key).Quota());
                     string expression =
                                     string.Join(",", category.Value.Select(
-                                        p => p.Value.EntityName.EscapeQuota().Quota()))
+                                        p => SqliteHelper.EscapeQuota(p.Value.EntityName).Quota()))
                                         .Parentheses();
                     List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, categoryFilter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key", 0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key", 0, int.MaxValue, out totalCount, false, cancelToken);
                     if (exists != null && exists.Count > 0)
                     {
                         results.AddRange(exists);

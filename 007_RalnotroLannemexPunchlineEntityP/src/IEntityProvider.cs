@@ -82,6 +82,12 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         List<IEntity> Edit(IEnumerable<IEntity> entities, CancellationToken cancelToken);
 
         /// <summary>
+        /// Saves the given fields of entities as they are (after a sync), without backup or sync status change.
+        /// EditProcessing is raised when logOperatingEntities is true.
+        /// </summary>
+        List<IEntity> Edit(IEnumerable<IEntity> entities, CancellationToken cancelToken, IEnumerable<string> fieldsToUpdate, bool logOperatingEntities = false);
+
+        /// <summary>
         /// Edit entities to account,campaign or group level list
         /// This method will resolve the Errors and Conflict in an entity,and stage conflicting entities for future solutions
         /// and persist entities. When edit entity:
