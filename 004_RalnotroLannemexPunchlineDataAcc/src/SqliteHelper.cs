@@ -136,7 +136,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         /// <returns></returns>
         public static SQLiteConnection CreateConnection()
         {
-            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}", GetDataSource(), PasswordPart(PASSWORD)));
+            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}foreign keys=false;", GetDataSource(), PasswordPart(PASSWORD)));
             return conn;
         }
 

@@ -226,7 +226,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
             // and the result dictionary gets no duplicate key.
             var campaignNames = simpleCampaigns.Select(p => p.Name).Distinct().ToList();
             // Names are escaped and quoted before being joined into the IN list.
-            var existCampaignTemp = entityAccess.Get(new[] { EntityFieldNameDefine.CampaignKey, EntityFieldNameDefine.CampaignName }, string.Format(" AND BelongedAccountKey = {0} AND {1} in ({2})", accountKey, FieldMetadata.CAMPAIGNNAME.FieldName, string.Join(",", campaignNames.Select(p => SqliteHelper.EscapeQuota(p).Quota()))), EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective, "Key", 0, int.MaxValue, out count, false, token);
+            var existCampaignTemp = entityAccess.Get(new[] { EntityFieldNameDefine.CampaignKey, EntityFieldNameDefine.CampaignName }, string.Format(" AND BelongedAccountKey = {0} AND {1} in ({2})", accountKey, FieldMetadata.CAMPAIGNNAME.FieldName, string.Join(",", campaignNames.Select(p => SqliteHelper.EscapeQuota(p).Quota()))), EntityDataAccessCache.PrimaryFields[EntityType].ParentName, "Key", 0, int.MaxValue, out count, false, token);
             if (autoGenerate)
             {
                 var toBeAddedNames = campaignNames.Except(existCampaignTemp.Select(p => p.EntityName)).ToList();

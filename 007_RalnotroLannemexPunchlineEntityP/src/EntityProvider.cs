@@ -286,7 +286,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         {
             cancelToken.ThrowIfCancellationRequested();
             List<int> keys = entities.ToList();
-            using (SQLiteConnection conn = SqliteHelper.CreateConnectionWithForeign())
+            // 不开外键：恢复用 REPLACE，外键级联会删掉子实体
+            using (SQLiteConnection conn = SqliteHelper.CreateConnection())
             {
                 conn.Open();
                 using (SQLiteTransaction tran = conn.BeginTransaction())
