@@ -179,17 +179,17 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     using (SQLiteConnection conn = SqliteHelper.CreateConnection())
                     {
                         conn.Open();
-                        // The transaction is neither committed nor rolled back explicitly;
-                        // disposing it rolls back, so ResolveParent should only read.
+                        // Committed, so parents generated on the way stay for the children.
                         using (SQLiteTransaction tran = conn.BeginTransaction())
                         {
                             provider.ResolveParent(accountKey, entities1, cancelToken, tran);
+                            tran.Commit();
                         }
                     }
                     //Exists
                     List<IEntity> existFoundResult = provider.GetExists(accountKey, entities1, cancelToken);
                     List<IEntity> existEntities, notExistEntities;
-                    provider.CheckExists(entities1, existFoundResult, out existEntities, out notExistEntities);
+                    provider.CheckExists(entities1, existFoundResult, out notExistEntities, out existEntities);
 
                     //Prepare systemfield values
                     List<string> systemFields = FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[entityType]]
