@@ -193,7 +193,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 					string predictSql = string.Empty;
 					// For Account and Project the filter is left empty, so every ID in the account
 					// is returned and sourceIDs is ignored.
-					if (entityType != EntityType.Account && entityType != EntityType.Root)
+					if (entityType != EntityType.Account && entityType != EntityType.Project)
 					{
 						// Unlike the key-based overload, the parent column here ends in "ID"
 						// rather than the parent's key field name, so it matches on external IDs.

@@ -31,7 +31,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery.Mockup
             switch (query.SourceType)
             {
                 // A user scope applies no key filter, so every sample ad is counted and paged.
-                case EntityType.Root:
+                case EntityType.User:
                     var accountEntities = list;
                     // TotalCount is taken before paging, so it reports all matches, not just the
                     // page; e.g. 12 matches with start 10 and count 5 gives TotalCount 12 and 2

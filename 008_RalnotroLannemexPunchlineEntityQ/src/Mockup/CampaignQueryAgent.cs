@@ -30,7 +30,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery.Mockup
             {
                 // A user scope skips the key filter, so every sample campaign is counted and
                 // paged.
-                case EntityType.Root:
+                case EntityType.User:
                     var accountEntities = list;
                     // The count covers the full filtered list before Skip and Take are applied.
                     result.TotalCount = accountEntities.Count();

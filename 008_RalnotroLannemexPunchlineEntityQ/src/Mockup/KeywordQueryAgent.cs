@@ -30,7 +30,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery.Mockup
             {
 
                 // A user scope takes the whole sample list unfiltered.
-                case EntityType.Root:
+                case EntityType.User:
                     var accountEntities = list;
                     // TotalCount counts all matches before paging; a start past the end gives
                     // TotalCount unchanged and no entries.
