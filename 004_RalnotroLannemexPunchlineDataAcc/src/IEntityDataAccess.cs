@@ -36,15 +36,5 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 		void ResolveChildren(IEnumerable<int> entityKeys, CancellationToken token, System.Data.SQLite.SQLiteTransaction transaction);
 		void SetSubConflict(IEnumerable<int> entityKeys, CancellationToken token, System.Data.SQLite.SQLiteTransaction transaction);
 	}
-
-	public static class EntityDataAccessExtension
-	{
-		/// <summary>
-		/// Get with the total count passed by ref, as the providers call it.
-		/// </summary>
-		public static List<IEntity> Get(this IEntityDataAccess dataAccess, IEnumerable<string> returnFieldNames, string whereClause, string perspective, string orderByClause, int start, int count, ref int totalCount, bool returnTotalCount, CancellationToken token)
-		{
-			return dataAccess.Get(returnFieldNames, whereClause, perspective, orderByClause, start, count, out totalCount, returnTotalCount, token);
-		}
 	}
 }

@@ -373,7 +373,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 // The total count is not used.
                 List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, filter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key",0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key",0, int.MaxValue, out totalCount, false, cancelToken);
                 if(exists != null && exists.Count>0)
                 {
                     results.AddRange(exists);
@@ -406,7 +406,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                                         .Parentheses();
                     List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, categoryFilter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key", 0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key", 0, int.MaxValue, out totalCount, false, cancelToken);
                     if (exists != null && exists.Count > 0)
                     {
                         results.AddRange(exists);
