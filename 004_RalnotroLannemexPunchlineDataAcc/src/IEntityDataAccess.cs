@@ -36,5 +36,4 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 		void ResolveChildren(IEnumerable<int> entityKeys, CancellationToken token, System.Data.SQLite.SQLiteTransaction transaction);
 		void SetSubConflict(IEnumerable<int> entityKeys, CancellationToken token, System.Data.SQLite.SQLiteTransaction transaction);
 	}
-	}
 }
