@@ -90,10 +90,10 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
                         allEntities = GetEntityByParentKey(sourceType, targetType, currentKeys, FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[targetType]].Select(p => p.FieldName).ToList());
                     }
 
-                    List<IEntity> allConflictEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Conflict || p.ConflictStatus == ConflictStatusType.SubsetConflict).ToList();
-                    List<IEntity> currentEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.CurrentConflict).ToList();
+                    List<IEntity> allConflictEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Deleted || p.ConflictStatus == ConflictStatusType.Duplicate).ToList();
+                    List<IEntity> currentEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.SameChange).ToList();
                     List<int> currentKeysHasConflict = currentEntities.Select(p => p.Key).ToList();
-                    List<IEntity> subsetEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Subset).ToList();
+                    List<IEntity> subsetEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Diff).ToList();
                     List<int> subsetKeys = subsetEntities.Select(p => p.Key).ToList();
 
                     //先移除冲突
@@ -147,7 +147,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
                     // only these three fields are passed to Edit.
                     subsetEntities.Everyone(p =>
                     {
-                        p.ConflictStatus = ConflictStatusType.Self;
+                        p.ConflictStatus = ConflictStatusType.None;
                         p.SyncDate = DateTime.Now.Ticks;
                         p.ModifiedDate = DateTime.Now;
                     });

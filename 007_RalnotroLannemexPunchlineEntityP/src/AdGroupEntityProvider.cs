@@ -306,7 +306,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                         // lists. They are marked in process so they are picked up for sync.
                         entity.Price = 0.3m;
                         entity.Status = AdGroupStatus.Enabled;
-                        entity.SyncStatus = SyncStatusType.InProcess;
+                        entity.SyncStatus = SyncStatusType.LocalNew;
                         entity.NegativeKeywords = string.Empty;
                         addEntity.Add(entity);
                     }

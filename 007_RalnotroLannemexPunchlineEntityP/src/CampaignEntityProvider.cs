@@ -260,7 +260,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                         campaign.StartDate = DateTime.Now;
                         campaign.Status = CampaignStatus.Enabled;
                         // LocalAdd marks these rows as created locally.
-                        campaign.SyncStatus = SyncStatusType.LocalAdd;
+                        campaign.SyncStatus = SyncStatusType.LocalNew;
                         toBeAdded.Add(campaign);
                     }
                     // The new rows are added through the caller's transaction and merged with the

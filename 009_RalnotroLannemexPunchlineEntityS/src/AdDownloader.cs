@@ -86,9 +86,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             foreach (Ad e in result)
             {
                 // Ads fetched from the server are stamped with the owning account and reset to
-                // SyncStatusType.None.
+                // SyncStatusType.UpToDate.
                 e.BelongedAccountKey = accountKey; 
-                e.SyncStatus = SyncStatusType.None;
+                e.SyncStatus = SyncStatusType.UpToDate;
             }
             return result;
         }

@@ -77,7 +77,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     resultList.Everyone(h =>
                     {
                         ((Campaign)h).BelongedAccountKey = accountKey;
-                        ((Campaign)h).SyncStatus = SyncStatusType.NoChange;
+                        ((Campaign)h).SyncStatus = SyncStatusType.UpToDate;
                     });
                     // Workers add to the shared result list at the same time, and List<T> is not
                     // synchronised, so every AddRange goes through this lock.

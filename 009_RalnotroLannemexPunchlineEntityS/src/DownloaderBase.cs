@@ -139,7 +139,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                                 };
             EqualFilter statusFilter1 = new EqualFilter();
             statusFilter1.FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName);
-            statusFilter1.Value = (int)SyncStatusType.LocalChanged;
+            statusFilter1.Value = (int)SyncStatusType.LocalUpdated;
 
             EqualFilter statusFilter2 = new EqualFilter();
             statusFilter2.FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName);

@@ -379,7 +379,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         private void OnViewAccount(SelectableEntityObject selectedAccount)
         {
             var accountObject = selectedAccount.EntityObject as AccountObject;
-            if (accountObject.AccountEntity.SyncStatus == SyncStatusType.SystemSyncFail)
+            if (accountObject.AccountEntity.SyncStatus == SyncStatusType.LocalNew)
             {
                 AccountFullInfoDownloadWindowProvider.ShowWindow(accountObject);
                 LoadDetailData();

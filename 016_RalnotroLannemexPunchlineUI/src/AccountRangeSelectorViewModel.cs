@@ -548,7 +548,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 IFilter f = null;
                 NotEqualFilter nef = UIFilterFactory.Get(CompareType.NotEqual, @"Campaign.SyncStatus", out f) as NotEqualFilter;
                 nef.FieldName = @"Campaign.SyncStatus";
-                nef.Value=((int)SyncStatus.LocalNew);
+                nef.Value=((int)SyncStatusType.LocalNew);
                 // The filter added is the one the factory returns through out; nef is assumed to
                 // be that same object.
                 fg1.Filters.Add(f);

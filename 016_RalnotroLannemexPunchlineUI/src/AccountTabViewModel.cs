@@ -451,9 +451,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // Revoke is enabled only when the entity is neither Complete nor Incomplete, so it
                 // applies to unsynced local changes. When no account is set, the command state is
                 // left as it was.
-                RevokeEntitiesCommand.RaiseCanExecute(this._account.AccountEntity.SyncStatus != SyncStatusType.Complete
+                RevokeEntitiesCommand.RaiseCanExecute(this._account.AccountEntity.SyncStatus != SyncStatusType.UpToDate
                                                       && this._account.AccountEntity.SyncStatus !=
-                                                      SyncStatusType.Incomplete);
+                                                      SyncStatusType.LocalNew);
             }
         }
 

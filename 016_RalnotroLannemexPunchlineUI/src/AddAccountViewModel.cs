@@ -21,7 +21,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // A new account starts with both timestamps set to now and is marked Created for sync.
             this.Account.AccountEntity.CreatedDate = DateTime.Now;
             this.Account.AccountEntity.ModifiedDate = DateTime.Now;
-            this.Account.AccountEntity.SyncStatus =  Entities.SyncStatusType.Created;
+            this.Account.AccountEntity.SyncStatus =  Entities.SyncStatusType.LocalNew;
         }
 
         public override ManagementAction ManagementAction

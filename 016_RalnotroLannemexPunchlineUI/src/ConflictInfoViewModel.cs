@@ -239,7 +239,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                         EntityDataAccessCache.EntityTypeNames[this.EntityObject.EntityType] + "_Backup"].Select(
                             p => p.FieldName));
             distributeQuery.StatisticNames = new System.Collections.Generic.List<string>();
-            distributeQuery.PerspectiveType = PerspectiveType.SinceLastSync;
+            distributeQuery.PerspectiveType = PerspectiveType.Backup;
             distributeQuery.WithRelativeEntityName = false;
             distributeQuery.GetTotalCount = false;
             distributeQuery.Filter = new FilterGroup();
@@ -307,7 +307,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         protected virtual void RefreshKeepLocalCommandStatus()
         {
-            KeepLocalCommmand.RaiseCanExecute((EntityObject != null) && EntityObject.Entity.ConflictStatus == ConflictStatusType.Modified);
+            KeepLocalCommmand.RaiseCanExecute((EntityObject != null) && EntityObject.Entity.ConflictStatus == ConflictStatusType.Diff);
         }
 
         protected virtual void RefreshTakeServerCommandStatus()
@@ -322,8 +322,8 @@ namespace Ralnotro.Lannemex.Punchline.UI
         protected virtual void RefreshCompareCommandStatus()
         {
             CompareCommand.RaiseCanExecute((EntityObject != null) &&
-               (EntityObject.Entity.ConflictStatus == ConflictStatusType.Modified
-                || EntityObject.Entity.ConflictStatus == ConflictStatusType.Added)
+               (EntityObject.Entity.ConflictStatus == ConflictStatusType.Diff
+                || EntityObject.Entity.ConflictStatus == ConflictStatusType.Duplicate)
                );
         }
 
@@ -335,14 +335,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             switch (EntityObject.Entity.ConflictStatus)
             {
-                case ConflictStatusType.Modified:
-                case ConflictStatusType.Restored:
+                case ConflictStatusType.Diff:
+                case ConflictStatusType.SameChange:
                     TakeServerCommmand.DisplayName = "保留最新版本";
                     break;
                 case ConflictStatusType.Deleted:
                     TakeServerCommmand.DisplayName = "接受删除";
                     break;
-                case ConflictStatusType.Added:
+                case ConflictStatusType.Duplicate:
                     TakeServerCommmand.DisplayName = "接受新建";
                     break;
             }

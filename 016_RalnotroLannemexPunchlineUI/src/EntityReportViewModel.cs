@@ -771,7 +771,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 accountQueryManager.QueryCompleted +=
                     (sender, e) =>
                         {
-                            hasAccountConflict = (CurrentAccount.AccountEntity.ConflictStatus != ConflictStatusType.Nothing);
+                            hasAccountConflict = (CurrentAccount.AccountEntity.ConflictStatus != ConflictStatusType.None);
                             IsAccountHasConflict = hasAccountConflict || hasSubsetConflict;
                         };
                 accountQueryManager.Query(entityDistributeQuery, true);

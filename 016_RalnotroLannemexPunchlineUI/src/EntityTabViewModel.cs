@@ -932,7 +932,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 List<SelectableEntityObject> selectedEntityObjects = this.DataGridItemsSourceViewModel.SelectedEntityObjects;
                 // Revoke needs at least one selected row whose changes are not yet synced.
-                RevokeEntitiesCommand.RaiseCanExecute(selectedEntityObjects != null && selectedEntityObjects.Count > 0 && selectedEntityObjects.Any(p => p.EntityObject.Entity.SyncStatus != SyncStatusType.Synced));
+                RevokeEntitiesCommand.RaiseCanExecute(selectedEntityObjects != null && selectedEntityObjects.Count > 0 && selectedEntityObjects.Any(p => p.EntityObject.Entity.SyncStatus != SyncStatusType.UpToDate));
             }
         }
 
@@ -941,7 +941,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             if (this.DataGridItemsSourceViewModel != null)
             {
                 List<SelectableEntityObject> selectedEntityObjects = this.DataGridItemsSourceViewModel.SelectedEntityObjects;
-                DeleteEntitiesCommand.RaiseCanExecute(selectedEntityObjects != null && selectedEntityObjects.Count > 0 && selectedEntityObjects.Any(p => p.EntityObject.Entity.SyncStatus != SyncStatusType.Added));
+                DeleteEntitiesCommand.RaiseCanExecute(selectedEntityObjects != null && selectedEntityObjects.Count > 0 && selectedEntityObjects.Any(p => p.EntityObject.Entity.SyncStatus != SyncStatusType.LocalNew));
             }
         }
 

@@ -18,19 +18,19 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // name so a new state still shows something.
             switch (conflictStatusType)
             {
-                case ConflictStatusType.NoConflict:
+                case ConflictStatusType.None:
                     return "无冲突";
-                case ConflictStatusType.VersionConflict:
+                case ConflictStatusType.Diff:
                     return "冲突";
-                case ConflictStatusType.LocalCreatedAndRemoteCreated:
+                case ConflictStatusType.Duplicate:
                     return "已新建";
-                case ConflictStatusType.LocalChangedAndRemoteDeleted:
+                case ConflictStatusType.Deleted:
                     return "已删除";
-                case ConflictStatusType.AdGroupDeleted:
+                case ConflictStatusType.HigherAdGroupConfilict:
                     return "所属分组已删除";
-                case ConflictStatusType.CampainDeleted:
+                case ConflictStatusType.HigherCampaignConflict:
                     return "所属计划已删除";
-                case ConflictStatusType.AlreadySync:
+                case ConflictStatusType.SameChange:
                     return "相同操作";
                 default:
                     Debug.WriteLine("未处理的类型!");

@@ -37,10 +37,10 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 // rather than producing a filter.
                 switch ((CampaignRegionsType)compareItem.CompareValue)
                 {
-                    case CampaignRegionsType.No:
+                    case CampaignRegionsType.IsAllCampaignRegions:
                         //不需要处理，检查用户输入为包含还是不包含
                         break;
-                    case CampaignRegionsType.Yes:
+                    case CampaignRegionsType.IsNotAllCampaignRegions:
                         //选中则改变比较方向
                         switch (cType)
                         {
