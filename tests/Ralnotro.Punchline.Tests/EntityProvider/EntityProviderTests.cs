@@ -45,17 +45,19 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
                 Assert.Equal(SyncStatusType.LocalNew, Store.Load(entity.EntityType, entity.Key).SyncStatus);
                 Store.MarkSynced(entity, ++id);
                 string before = Store.Load(entity.EntityType, entity.Key).EntityName;
-                SetName(entity, "changed");
+                Assert.Equal(0, Status(Store.Load(entity.EntityType, entity.Key)));
+                SetPaused(entity);
                 provider.Edit(new List<IEntity> { entity }, Store.None);
                 var edited = Store.Load(entity.EntityType, entity.Key);
                 Assert.Equal(SyncStatusType.LocalUpdated, edited.SyncStatus);
-                Assert.Equal("changed", edited.EntityName);
+                Assert.Equal(1, Status(edited));
                 string backupTable = EntityTypeName(entity) + "_Backup";
-                Assert.Equal(before, Store.Load(entity.EntityType, entity.Key, backupTable).EntityName);
+                Assert.Equal(0, Status(Store.Load(entity.EntityType, entity.Key, backupTable)));
 
                 provider.Revoke(new List<int> { entity.Key }, Store.None, false);
                 var revoked = Store.Load(entity.EntityType, entity.Key);
                 Assert.Equal(SyncStatusType.UpToDate, revoked.SyncStatus);
+                Assert.Equal(0, Status(revoked));
                 Assert.Equal(before, revoked.EntityName);
                 Assert.Null(Store.Load(entity.EntityType, entity.Key, backupTable));
 
@@ -86,13 +88,16 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
             return Ralnotro.Lannemex.Punchline.DataAccess.EntityDataAccessCache.EntityTypeNames[entity.EntityType];
         }
 
-        private static void SetName(IEntity entity, string name)
+        /// <summary>Status is an edit field of all four types; 0 is Enabled and 1 Paused in each.</summary>
+        private static int Status(IEntity entity)
         {
-            var ad = entity as Ad;
-            if (ad != null)
-                ad.Title = name;
-            else
-                entity.EntityName = name;
+            return Convert.ToInt32(entity.GetType().GetProperty("Status").GetValue(entity, null));
+        }
+
+        private static void SetPaused(IEntity entity)
+        {
+            var property = entity.GetType().GetProperty("Status");
+            property.SetValue(entity, Enum.ToObject(property.PropertyType, 1), null);
         }
 
         [Fact]
@@ -148,7 +153,7 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
             Assert.Equal(SyncStatusType.LocalNew, Store.Load(EntityType.Keyword, added.Key).SyncStatus);
 
             // The same rows again with a new price edit the stored keywords instead of adding.
-            Store.MarkSynced(added, 77);
+            Store.MarkSynced(Store.Load(EntityType.Keyword, added.Key), 77);
             var again = EntityProviderFactory.GetEntityProvider(EntityType.Keyword).Upload(account.Key, header + "\r\n华北\t北京\t手机\t3\t" + enabled + "\r\n", Store.None, null, true);
             Assert.Equal(ErrorCode.Success, again.ErrorCode);
             Assert.Equal(2, provider.GetTotalCount(account.Key));
