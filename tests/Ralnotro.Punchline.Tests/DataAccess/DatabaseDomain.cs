@@ -9,7 +9,7 @@ namespace Ralnotro.Punchline.Tests.DataAccess
     /// SqliteHelper makes its database there on first use, as the program does. Jobs run in it as
     /// static methods; a failure comes back as the exception's text.
     /// </summary>
-    public sealed class DatabaseDomain : IDisposable
+    public class DatabaseDomain : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "punchline-db-" + Guid.NewGuid().ToString("N"));
         private AppDomain domain;

@@ -1,73 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.Metadata;
+using Ralnotro.Punchline.Tests.DataAccess;
 
 namespace Ralnotro.Punchline.Tests.EntityProvider
 {
     /// <summary>
-    /// A fresh data folder per test class: the program's static database location is read once
-    /// from BaseDataPath, so each class runs its bodies in its own AppDomain configured for it.
+    /// A fresh data folder per test class, with the providers initialized as at program start.
     /// </summary>
-    public sealed class DataFolder : IDisposable
+    public sealed class DataFolder : DatabaseDomain
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "punchline-provider-" + Guid.NewGuid().ToString("N"));
-        private readonly AppDomain domain;
-        private readonly Runner runner;
-
         public DataFolder()
         {
-            Directory.CreateDirectory(folder);
-            string configFile = Path.Combine(folder, "program.exe.config");
-            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"BaseDataPath\" value=\"" + folder + "\" /></appSettings></configuration>");
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile };
-            domain = AppDomain.CreateDomain("data-" + Path.GetFileName(folder), null, setup);
-            domain.DoCallBack(Initialize);
-            runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-        }
-
-        /// <summary>Runs a body in the data folder's domain; assertion failures come back as text.</summary>
-        public class Runner : MarshalByRefObject
-        {
-            public string Run(Action body)
-            {
-                try
-                {
-                    body();
-                    return null;
-                }
-                catch (Exception e)
-                {
-                    return e.ToString();
-                }
-            }
-        }
-
-        private static void Initialize()
-        {
-            // The template is copied from the working folder, as the program does at start.
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            EntityProviderFactory.Initialize();
-        }
-
-        public void Run(Action body)
-        {
-            string error = runner.Run(body);
-            if (error != null)
-            {
-                throw new Xunit.Sdk.XunitException(error);
-            }
-        }
-
-        public void Dispose()
-        {
-            AppDomain.Unload(domain);
-            Directory.Delete(folder, true);
+            Run(EntityProviderFactory.Initialize);
         }
     }
 
