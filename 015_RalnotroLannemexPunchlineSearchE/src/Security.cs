@@ -128,6 +128,7 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
                 HttpWebResponse response = Https.Http.Req(url, "POST", postDateBytes, 60, null, token.WaitHandle, @"application/x-www-form-urlencoded", referer, true);
 
                 string code = System.Web.HttpUtility.ParseQueryString(response.ResponseUri.Query).Get("code");
+                response.Close();
 
                 return code;
             }

@@ -334,7 +334,7 @@ namespace ApiServer
                     result = new Dictionary<string, object>
                     {
                         { "uid", account.Uid }, { "userName", account.UserName }, { "balance", account.Balance },
-                        { "budget", account.Budget }, { "allowDomain", account.AllowDomain }
+                        { "budget", account.Budget }, { "allowDomain", account.AllowDomain ?? string.Empty }
                     };
                     break;
                 case "account/getCampaignIdList":
@@ -357,7 +357,7 @@ namespace ApiServer
                     result = FileState(p["fileId"]);
                     break;
                 case "tool/checkUpdate":
-                    result = new Dictionary<string, object> { { "appid", Str(update, "appid") }, { "url", BaseAddress + "/update/" } };
+                    result = new Dictionary<string, object> { { "appid", Str(update, "appid") ?? string.Empty }, { "url", BaseAddress + "/update/" } };
                     break;
                 default:
                     result = kind == null ? null : Entities(account, kind, action, p);

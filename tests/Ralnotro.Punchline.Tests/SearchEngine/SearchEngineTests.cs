@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using Ralnotro.Lannemex.Punchline.Json;
+using Xunit;
+
+namespace Ralnotro.Punchline.Tests.SearchEngine
+{
+    /// <summary>
+    /// 015's services against the API stand-in, signed in as the accounts of ApiStandIn.Data.
+    /// </summary>
+    public class SearchEngineTests : IClassFixture<ApiStandIn>
+    {
+        private readonly ApiStandIn standIn;
+
+        public SearchEngineTests(ApiStandIn standIn)
+        {
+            this.standIn = standIn;
+        }
+
+        private Client SignedIn(string userName, string password)
+        {
+            var client = standIn.Connect();
+            client.SignIn(userName, password);
+            return client;
+        }
+
+        [Fact]
+        public void SignIn_RightPasswordCachesToken_WrongPasswordIsRefused()
+        {
+            var client = standIn.Connect();
+            client.SignIn("alice", "pw-alice");
+            Assert.True(client.HasCachedAccessToken("alice"));
+
+            var ex = Assert.Throws<InvalidOperationException>(() => client.SignIn("bob", "wrong"));
+            Assert.StartsWith("AuthorizationException", ex.Message);
+            Assert.False(client.HasCachedAccessToken("bob"));
+        }
+
+        [Fact]
+        public void CampaignAndGroupIds_AreThoseOfTheAccountAndParent_GroupsFilteredByFromTime()
+        {
+            var client = SignedIn("alice", "pw-alice");
+
+            Assert.Equal(new long[] { 2001, 2002 }, client.CampaignIds());
+            Assert.Equal(new long[] { 3001, 3002 }, client.GroupIds(2001, null));
+            Assert.Equal(new long[] { 3001 }, client.GroupIds(2001, new DateTime(2024, 1, 1)));
+            Assert.Empty(client.GroupIds(2101, null));
+        }
+
+        [Fact]
+        public void Keyword_AddedEditedAndDeleted_InTheServerStore()
+        {
+            var client = SignedIn("alice", "pw-alice");
+
+            long[] ids = client.AddKeywords(3001, "{\"groupId\":3001,\"keywords\":{\"phrase\":[{\"word\":\"red rose\",\"price\":2,\"url\":\"http://www.example.com/r\"}]}}");
+            long id = Assert.Single(ids);
+            Assert.Equal("red rose", standIn.Server.Find("keyword", id)["word"]);
+
+            Assert.Equal(id, client.EditKeyword("{\"id\":" + id + ",\"status\":\"pause\",\"price\":3}"));
+            var keyword = JsonObject.Parse(client.GetKeywords(new[] { id })).GetArray("keywordList").GetObject(0);
+            Assert.Equal("pause", keyword.GetString("status"));
+            Assert.Equal("3", keyword.GetString("price"));
+
+            Assert.Equal(1, client.RemoveKeywords(new[] { id }));
+            Assert.Null(standIn.Server.Find("keyword", id));
+            Assert.Empty(client.TakeErrors());
+        }
+
+        [Fact]
+        public void RejectedItems_ReportTheirFailuresThroughFailed()
+        {
+            var client = SignedIn("alice", "pw-alice");
+
+            Assert.Equal(0, client.AddCampaign("{\"id\":0,\"name\":\"Flowers\",\"status\":\"enable\"}"));
+            string error = Assert.Single(client.TakeErrors());
+            Assert.StartsWith("30301|", error);
+
+            long[] ids = client.AddKeywords(3001, "{\"groupId\":3001,\"keywords\":{\"exact\":[{\"word\":\"rose\",\"price\":1},{\"word\":\"white rose\",\"price\":1}]}}");
+            Assert.Equal(0, ids[0]);
+            Assert.NotEqual(0, ids[1]);
+            Assert.StartsWith("60304|_param.keywords.exact.0", Assert.Single(client.TakeErrors()));
+        }
+
+        [Fact]
+        public void Quota_IsReadFromTheResponseHeaders_UntilItRunsOut()
+        {
+            var client = SignedIn("bob", "pw-bob");
+
+            Assert.Equal(new long[] { 2101 }, client.CampaignIds());
+            Assert.Equal(1, client.RemainedQuota);
+            client.CampaignIds();
+            Assert.Equal(0, client.RemainedQuota);
+
+            var ex = Assert.Throws<InvalidOperationException>(() => client.CampaignIds());
+            Assert.StartsWith("QuotaNotEnoughException", ex.Message);
+        }
+
+        [Fact]
+        public void AccountBudgetAndExcludedIps_AreUpdatedOnTheServer_IllegalBudgetRaisesFailed()
+        {
+            var client = SignedIn("alice", "pw-alice");
+
+            client.UpdateBudget(800);
+            client.UpdateExcludeIP("1.2.3.4,5.6.7.8,");
+            Assert.Equal("800", JsonObject.Parse(client.AccountInfo()).GetString("budget"));
+            var ips = JsonObject.Parse(client.ExcludeIP()).GetArray("excludeIpList");
+            Assert.Equal(new[] { "1.2.3.4", "5.6.7.8" }, Enumerable.Range(0, ips.Length).Select(ips.GetString));
+            Assert.Empty(client.TakeErrors());
+
+            client.UpdateBudget(-1);
+            Assert.StartsWith("20302|", Assert.Single(client.TakeErrors()));
+            Assert.Equal("800", JsonObject.Parse(client.AccountInfo()).GetString("budget"));
+        }
+    }
+}
