@@ -3,7 +3,8 @@ using System.Configuration;
 namespace Ralnotro.Lannemex.Punchline.SearchEngine
 {
     /// <summary>
-    /// Fixed endpoint addresses of the open API sign-in.
+    /// Endpoint addresses of the open API sign-in; the appSettings of the same names replace the
+    /// defaults.
     /// </summary>
     public static class UrlResource
     {
