@@ -1,13 +1,10 @@
 using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
-using Ralnotro.Lannemex.Punchline.Entities.Extend;
-using Ralnotro.Lannemex.Punchline.EntityQuery.SqlQuery;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
-using Ralnotro.Lannemex.Punchline.SearchEngine.Ads;
 using System;
 using System.Collections.Generic;
 using System.Linq;

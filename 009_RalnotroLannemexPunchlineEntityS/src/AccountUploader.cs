@@ -137,7 +137,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
             // The account is offered for upload only when it was modified locally. The type and
             // keys arguments are ignored.
-            return account.SyncStatus == SyncStatusType.ModifiedByLocal ? new List<IEntity> { account } : new List<IEntity>();
+            return account.SyncStatus == SyncStatusType.LocalUpdated ? new List<IEntity> { account } : new List<IEntity>();
         }
 
         /// <summary>The get entities.</summary>

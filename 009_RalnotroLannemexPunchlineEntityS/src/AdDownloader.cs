@@ -28,7 +28,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         {
             var apiSetting = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
             // The current tick count is passed to the service as a string with each request.
-            return service.GetIDList(parentID, apiSetting.ApiKey, apiSetting.AccessToken, DateTime.Now.Ticks.ToString(),
+            return ((AdService)service).GetIDList(parentID, apiSetting.ApiKey, apiSetting.AccessToken, DateTime.Now.Ticks.ToString(),
                                      cancelToken);
         }
         
@@ -86,9 +86,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             foreach (Ad e in result)
             {
                 // Ads fetched from the server are stamped with the owning account and reset to
-                // SyncStatusType.None.
+                // SyncStatusType.UpToDate.
                 e.BelongedAccountKey = accountKey; 
-                e.SyncStatus = SyncStatusType.None;
+                e.SyncStatus = SyncStatusType.UpToDate;
             }
             return result;
         }

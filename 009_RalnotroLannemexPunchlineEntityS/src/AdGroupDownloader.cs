@@ -94,7 +94,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 {
                     AdGroup adGroup = p as AdGroup;
                     adGroup.BelongedAccountKey = accountKey;
-                    adGroup.SyncStatus = SyncStatusType.Normal;
+                    adGroup.SyncStatus = SyncStatusType.UpToDate;
                 });
                 lock (objLock)
                 {

@@ -23,7 +23,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         }
 
 
-        public override List<long> GetEntityIDs(int accountKey, long parentID, CancellationToken cancelToken, DateTime? fromTime = null)
+        public virtual List<long> GetEntityIDs(int accountKey, long parentID, CancellationToken cancelToken, DateTime? fromTime = null)
         {
             var config = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
             service = new AccountService();
@@ -32,13 +32,13 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             return datas;
         }
 
-        public override EntityDownloadContext GetChangesByParent(int accountKey, IEnumerable<long> parentIDs, CancellationToken cancelToken)
+        public virtual EntityDownloadContext GetChangesByParent(int accountKey, IEnumerable<long> parentIDs, CancellationToken cancelToken)
         {
             EntityDownloadContext result = new EntityDownloadContext();
             // The account key is passed as the parent ID. This override ignores the parent ID and
             // always lists every campaign in the account.
             List<long> serverIDs = GetEntityIDs(accountKey, accountKey, cancelToken);
-            var clientIDs = EntityKeyDataAccess.GetEntityIDs(EntityType.Account, EntityType.Campaign, accountKey, parentIDs);
+            var clientIDs = EntityKeyDataAccess.GetEntityIDs(EntityType.Account, EntityType.Campaign, accountKey, new List<int> { accountKey });
 
             // Set difference between server and local IDs. For example, server {1,2,3} and local
             // {2,3,4} give added {1}, deleted {4} and updated {2,3}.
@@ -48,7 +48,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             return result;
         }
 
-        public override List<IEntity> GetServerEntities(int accountKey, IEnumerable<long> entityIDs, CancellationToken cancelToken)
+        public virtual List<IEntity> GetServerEntities(int accountKey, IEnumerable<long> entityIDs, CancellationToken cancelToken)
         {
             List<IEntity> result = new List<IEntity>();
             object objLock = new object();
@@ -77,7 +77,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     resultList.Everyone(h =>
                     {
                         ((Campaign)h).BelongedAccountKey = accountKey;
-                        ((Campaign)h).SyncStatus = SyncStatusType.NoChange;
+                        ((Campaign)h).SyncStatus = SyncStatusType.UpToDate;
                     });
                     // Workers add to the shared result list at the same time, and List<T> is not
                     // synchronised, so every AddRange goes through this lock.

@@ -59,7 +59,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public override EntityDownloadContext GetChangesByParent(int accountKey, IEnumerable<Int64> parentIDs, CancellationToken cancelToken)
         {
             EntityDownloadContext ctx = new EntityDownloadContext();
-            List<Int64> dbids = EntityKeyDataAccess.GetEntityIDs(EntityType.AdGroup, EntityType.Campaign, accountKey, parentIDs);
+            List<Int64> dbids = EntityKeyDataAccess.GetEntityIDs(EntityType.Account, EntityType.Campaign, accountKey, new List<int> { accountKey });
             // The file holds all campaigns of the account, so no parent filter applies here.
             List<Int64> fileids = GetEntityIDs(accountKey, -1, cancelToken);
 

@@ -124,7 +124,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
            
             query.Filter = new FilterGroup() 
                            {
-                               FilterType = FilterType.AndOperation
+                               FilterType = FilterType.And
                            };
 
             query.Filter.Filters = new List<IFilter>();
@@ -134,12 +134,12 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             // straight to the outer group would require both statuses at once and match nothing.
             FilterGroup filterGroup = new FilterGroup()
                                 {
-                                    FilterType = FilterType.OrOperation,
+                                    FilterType = FilterType.Or,
                                     Filters = new List<IFilter>()
                                 };
             EqualFilter statusFilter1 = new EqualFilter();
             statusFilter1.FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName);
-            statusFilter1.Value = (int)SyncStatusType.LocalChanged;
+            statusFilter1.Value = (int)SyncStatusType.LocalUpdated;
 
             EqualFilter statusFilter2 = new EqualFilter();
             statusFilter2.FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName);
@@ -194,7 +194,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             query.StatisticNames = new List<string>();
             query.Filter = new FilterGroup() 
                             {
-                                FilterType = FilterType.AndOperation
+                                FilterType = FilterType.And
                             };
             query.Filter.Filters = new List<IFilter>();
             EqualFilter statusFilter = new EqualFilter();
@@ -248,7 +248,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             query.StatisticNames = new List<string>();
             query.Filter = new FilterGroup()
             {
-                FilterType = FilterType.AndOperation
+                FilterType = FilterType.And
             };
             query.Filter.Filters = new List<IFilter>();
 

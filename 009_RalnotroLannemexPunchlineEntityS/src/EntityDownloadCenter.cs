@@ -7,7 +7,6 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Lannemex.Punchline.Common;
-using Ralnotro.Lannemex.Punchline.SearchEngine.IndexDomain;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
@@ -295,7 +294,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                                                if (removeOrEditEntitiesDic.ContainsKey(p.ID))//本地修改或删除
                                                {
                                                    var removeOrEditEntity = removeOrEditEntitiesDic[p.ID];
-                                                   if (removeOrEditEntity.SyncStatus == SyncStatusType.Remove)//服务端条目取消
+                                                   if (removeOrEditEntity.SyncStatus == SyncStatusType.LocalDeleted)//服务端条目取消
                                                    {
                                                        // For local removals the server copy is compared
                                                        // with the local row itself. If they are equal,
@@ -307,7 +306,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                                                        else
                                                        {
                                                            EntityTransition.ReferenceChange(p, removeOrEditEntity);
-                                                           p.ConflictStatus = ConflictStatusType.ServerEditLocalEdit;
+                                                           p.ConflictStatus = ConflictStatusType.Diff;
                                                            removedConflictEntities.Add(p);
                                                        }
                                                    }
@@ -331,11 +330,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                                                            // otherwise it is a real edit conflict.
                                                            if (p.Equals(removeOrEditEntity))//与本地修改保持一致
                                                            {
-                                                               p.ConflictStatus = ConflictStatusType.ServerEditLocalEditUnify;
+                                                               p.ConflictStatus = ConflictStatusType.SameChange;
                                                            }
                                                            else
                                                            {
-                                                               p.ConflictStatus = ConflictStatusType.ServerEditLocalEdit;
+                                                               p.ConflictStatus = ConflictStatusType.Diff;
                                                            }
                                                            editConflictEntities.Add(p);
                                                        }
@@ -430,17 +429,17 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                             // An entity the server deleted conflicts if it has any local sync
                             // status or any locally changed sub-entity. Only untouched entities
                             // are actually deleted.
-                            if (p.SyncStatus != SyncStatusType.None || (subEntityChanges.ContainsKey(p.Key) && subEntityChanges[p.Key]))
+                            if (p.SyncStatus != SyncStatusType.UpToDate || (subEntityChanges.ContainsKey(p.Key) && subEntityChanges[p.Key]))
                             {
-                                if (p.SyncStatus == SyncStatusType.Remove)
+                                if (p.SyncStatus == SyncStatusType.LocalDeleted)
                                 {
                                     // The server and the local side both removed this entity, so
                                     // it is marked Unify rather than as a conflict.
-                                    p.ConflictStatus = ConflictStatusType.ServerEditLocalEditUnify; // 服务端删除，本地同样删除
+                                    p.ConflictStatus = ConflictStatusType.SameChange; // 服务端删除，本地同样删除
                                 }
                                 else
                                 {
-                                    p.ConflictStatus = ConflictStatusType.ServerRemoveLocalEdit;
+                                    p.ConflictStatus = ConflictStatusType.Deleted;
                                 }
                                 // Delete conflicts use the context start date, unlike add and
                                 // update batches, which use their own batch time.

@@ -36,9 +36,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
             // Each entity is sorted by its sync status. Entities whose status is not Deleted,
             // Added or Updated are not uploaded.
-            var deletedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Deleted).ToList();
-            var addedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Added).ToList();
-            var updatedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Updated).ToList();
+            var deletedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalDeleted).ToList();
+            var addedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).ToList();
+            var updatedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalUpdated).ToList();
 
             uploadContext.EntityContexts[sourceType].EntityToBeAdded = addedEntities.Select(p => p.Key).ToList();
             uploadContext.EntityContexts[sourceType].EntityToBeUpdated = updatedEntities.Select(p => p.Key).ToList();
@@ -116,9 +116,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
             var entities = uploader.GetUploadEntitiesByParent(accountKey, sourceType, entityKeys, cancelToken);
 
-            var deletedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Deleted).ToList();
-            var addedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Added).ToList();
-            var updatedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.Updated).ToList();
+            var deletedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalDeleted).ToList();
+            var addedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).ToList();
+            var updatedEntities = entities.Where(p => p.SyncStatus == SyncStatusType.LocalUpdated).ToList();
 
             uploadContext.EntityContexts[entityType].EntityToBeAdded = addedEntities.Select(p => p.Key).ToList();
             uploadContext.EntityContexts[entityType].EntityToBeUpdated = updatedEntities.Select(p => p.Key).ToList();
@@ -259,7 +259,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                                 // sent. Entities that picked up an error during Add keep their old
                                 // ID and sync status.
                                 p.ID = ids[index];
-                                p.SyncStatus = SyncStatusType.NoChange;
+                                p.SyncStatus = SyncStatusType.UpToDate;
                             }
                         });
                     }
@@ -322,7 +322,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     {
                         if (!p.HasError)
                         {
-                            p.SyncStatus = SyncStatusType.NoChange;
+                            p.SyncStatus = SyncStatusType.UpToDate;
                         }
                     });
 

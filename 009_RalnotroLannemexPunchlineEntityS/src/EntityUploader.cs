@@ -86,7 +86,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 new NotEqualFilter
                     {
                         FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName), 
-                        Value = (int)SyncStatusType.Uploaded
+                        Value = (int)SyncStatusType.UpToDate
                     });
             // Only rows with a Normal conflict status qualify, so conflicting entities stay out of
             // the upload until the conflict is settled.
@@ -97,7 +97,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                             string.Format(
                                 "{0}.ConflictStatus", 
                                 EntityDataAccessCache.PrimaryFields[targetEntityType].ParentName),
-                        Value = (int)ConflictStatusType.Normal
+                        Value = (int)ConflictStatusType.None
                     });
 
             IEntityQueryProvider provider = new EntityQueryProvider();
@@ -135,7 +135,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 new NotEqualFilter
                     {
                         FieldName = string.Format("{0}.SyncStatus", EntityDataAccessCache.PrimaryFields[entityType].ParentName), 
-                        Value = (int)SyncStatusType.Uploaded
+                        Value = (int)SyncStatusType.UpToDate
                     });
 
             IEntityQueryProvider provider = new EntityQueryProvider();

@@ -8,7 +8,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
     /// <summary>
     /// 实体从服务器下载数据底层接口
     /// </summary>
-    interface IEntityDownloader
+    public interface IEntityDownloader
     {
         /// <summary>
         /// 根据父ID获取子ID

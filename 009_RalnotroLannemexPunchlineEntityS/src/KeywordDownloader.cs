@@ -100,7 +100,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             {
                 item.BelongedAccountKey = accountKey;
                 // Freshly downloaded records count as unchanged locally.
-                item.SyncStatus = SyncStatusType.None;
+                item.SyncStatus = SyncStatusType.UpToDate;
             }
 
             return entities;

@@ -229,7 +229,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
                 var currentEntities = entities.Skip((int)Math.Ceiling(1.0 * totalCount / threadCount) * index).Take((int)Math.Ceiling(1.0 * totalCount / threadCount)).ToList<IEntity>();
                 //Get Backup 
-                var backupEntities = GetBackupEntities(accountKey, EntityType.Keyword, currentEntities.Select(p => p.Key));
+                var backupEntities = GetBackupEntities(accountKey, EntityType.Keyword, currentEntities.Select(p => p.Key), cancelToken);
                 // ToDictionary throws if backup holds two keywords with the same ID, and the
                 // lookup below throws for a keyword with no backup.
                 var dicBackup = backupEntities.ToDictionary<IEntity, long>(p => p.ID);

@@ -15,11 +15,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         /// </summary>
         private Dictionary<EntityType, EntityUploadContext> entityContexts = new Dictionary<EntityType, EntityUploadContext>
                                                                                  {
-                                                                                     {EntityType.Person,new EntityUploadContext()},
                                                                                      {EntityType.Account,new EntityUploadContext()},
-                                                                                     {EntityType.Online360,new EntityUploadContext()},
-                                                                                     {EntityType.PC360,new EntityUploadContext()},
-                                                                                     {EntityType.Others,new EntityUploadContext()}
+                                                                                     {EntityType.Campaign,new EntityUploadContext()},
+                                                                                     {EntityType.AdGroup,new EntityUploadContext()},
+                                                                                     {EntityType.Keyword,new EntityUploadContext()},
+                                                                                     {EntityType.Ad,new EntityUploadContext()}
                                                                                  };
         public Dictionary<EntityType, EntityUploadContext> EntityContexts
         {
