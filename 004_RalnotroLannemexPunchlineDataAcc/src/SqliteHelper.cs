@@ -152,7 +152,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         /// <returns></returns>
         public static SQLiteConnection CreateConnection(string password)
         {
-            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}", GetDataSource(), PasswordPart(password)));
+            SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0};Version=3;{1}foreign keys=false;", GetDataSource(), PasswordPart(password)));
             return conn;
         }
 

@@ -59,7 +59,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             
 
             //获取比较变更
-            GetChanges(entityType, accountKey, clientChangedEntityIDs, option, mode, downloadContext, cancelToken, downloadProcessingEventArgs);
+            GetChanges(entityType, accountKey, clientChangedEntityIDs, option, mode, downloadContext, cancelToken, downloadProcessingEventArgs, clientChangedEntityIDs);
 
              // 因为指定了下载范围，可能在其他操作中先处理了，这里处理这种情况
             downloadContext.EntityContexts[entityType].EntityToBeAdded = clientChangedEntityIDs.Intersect(downloadContext.EntityContexts[entityType].EntityToBeAdded).ToList();
@@ -134,7 +134,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         /// <param name="downloadContext"></param>
         /// <param name="cancelToken"></param>
         /// <param name="e"></param>
-        private void GetChanges(EntityType entityType, int accountKey, IEnumerable<long> entityIDs, DownloadOption option, DownloadMode mode, DownloadContext downloadContext, CancellationToken cancelToken, DownloadProcessingEventArgs e)
+        private void GetChanges(EntityType entityType, int accountKey, IEnumerable<long> entityIDs, DownloadOption option, DownloadMode mode, DownloadContext downloadContext, CancellationToken cancelToken, DownloadProcessingEventArgs e, IEnumerable<long> scope = null)
         {
             // The downloader is created before the mode check, so an unsupported mode fails here
             // after any file download has already run.
@@ -176,6 +176,13 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 takeLocalChanges.EntityToBeAdded = changes.EntityToBeAdded;
                 takeLocalChanges.EntityToBeUpdated = changes.EntityToBeUpdated;
                 downloadContext.EntityContexts[entityType].Merge(takeLocalChanges);
+            }
+            // 指定了下载范围时，先按范围裁剪本级变更，下级只在范围内的实体下计算
+            if (scope != null)
+            {
+                downloadContext.EntityContexts[entityType].EntityToBeAdded = scope.Intersect(downloadContext.EntityContexts[entityType].EntityToBeAdded).ToList();
+                downloadContext.EntityContexts[entityType].EntityToBeDeleted = scope.Intersect(downloadContext.EntityContexts[entityType].EntityToBeDeleted).ToList();
+                downloadContext.EntityContexts[entityType].EntityToBeUpdated = scope.Intersect(downloadContext.EntityContexts[entityType].EntityToBeUpdated).ToList();
             }
             OnDownloadProgressed(e, downloadContext);
 
@@ -614,7 +621,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             // whole account.
             this.DownloadFile(accountKey, campaignIDs.ToList(), mode, cancelToken, downloadProcessingEventArgs, downloadContext);
             //获取比较变更
-            GetChanges(EntityType.Campaign, accountKey, campaignIDs, option, mode, downloadContext, cancelToken, downloadProcessingEventArgs);
+            GetChanges(EntityType.Campaign, accountKey, campaignIDs, option, mode, downloadContext, cancelToken, downloadProcessingEventArgs, campaignIDs);
 
             // 因为指定了下载范围，可能在其他操作中先处理了，这里处理这种情况
             downloadContext.EntityContexts[EntityType.Campaign].EntityToBeAdded = campaignIDs.Intersect(downloadContext.EntityContexts[EntityType.Campaign].EntityToBeAdded).ToList();
