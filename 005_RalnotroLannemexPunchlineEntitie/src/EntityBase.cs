@@ -461,5 +461,17 @@ namespace Ralnotro.Lannemex.Punchline.Entities
         {
             throw new NotImplementedException(this.EntityType.ToString());
         }
+
+        /// <summary>
+        /// The given fields (e.g. "Keyword.Status") whose values differ from other's, leaving out the
+        /// key and the local bookkeeping fields (dates, sync and conflict state).
+        /// </summary>
+        protected List<string> CompareDifference(IEntity other, IEnumerable<Metadata.FieldInfo> fields)
+        {
+            string[] bookkeeping = { "Key", "CreatedDate", "ModifiedDate", "SyncStatus", "SyncDate", "SyncErrorCode", "ConflictStatus", "ServerCreatedDate", "ServerModifiedDate" };
+            return fields.Where(p => !bookkeeping.Contains(p.Name) && GetType().GetProperty(p.PropertyName) != null
+                                     && !object.Equals(GetType().GetProperty(p.PropertyName).GetValue(this, null), GetType().GetProperty(p.PropertyName).GetValue(other, null)))
+                         .Select(p => p.FieldName).ToList();
+        }
     }
 }

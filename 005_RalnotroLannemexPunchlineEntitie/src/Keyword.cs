@@ -250,6 +250,14 @@ namespace Ralnotro.Lannemex.Punchline.Entities
         }
 
         /// <summary>
+        /// 与另一份（如备份）相比取值不同的字段
+        /// </summary>
+        public override List<string> CompareDifference(IEntity other)
+        {
+            return CompareDifference(other, Metadata.FieldMetadata.Keyword_FieldInfos);
+        }
+
+        /// <summary>
         /// 实体名称
         /// </summary>
         public override string EntityName
