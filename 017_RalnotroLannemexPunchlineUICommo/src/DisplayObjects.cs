@@ -2,6 +2,7 @@ using System;
 
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Enviroment;
+using Ralnotro.Lannemex.Punchline.EntityQuery;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {
@@ -222,6 +223,150 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return pErrorDetail.Reason;
             }
             return value.ToString() ;
+        }
+    }
+
+    public class DisplayCompareType : DynamicDisplayObject<CompareType>
+    {
+        public DisplayCompareType(CompareType objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayCompareType(CompareType objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(CompareType value)
+        {
+            return DisplayNameProvider.GetValueTypeDisplayName(value);
+        }
+    }
+
+    public class DisplayBool : DynamicDisplayObject<bool>
+    {
+        public DisplayBool(bool objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayBool(bool objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(bool value)
+        {
+            return DisplayNameProvider.GetBoolDisplayName(value);
+        }
+    }
+
+    public class DisplayExportAmountType : DynamicDisplayObject<ExportAmountType>
+    {
+        public DisplayExportAmountType(ExportAmountType objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayExportAmountType(ExportAmountType objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(ExportAmountType value)
+        {
+            return DisplayNameProvider.GetExportAmountTypeDisplayName(value);
+        }
+    }
+
+    public class DisplaySyncStatus : DynamicDisplayObject<SyncStatusType>
+    {
+        public DisplaySyncStatus(SyncStatusType objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplaySyncStatus(SyncStatusType objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(SyncStatusType value)
+        {
+            return EntityDisplayNameProvider.GetSyncStatusDisplayName(value);
+        }
+    }
+
+    public class DisplayCampaignStatus : DynamicDisplayObject<CampaignStatus>
+    {
+        public DisplayCampaignStatus(CampaignStatus objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayCampaignStatus(CampaignStatus objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(CampaignStatus value)
+        {
+            return EntityDisplayNameProvider.GetCampaignStatusDisplayName(value);
+        }
+    }
+
+    public class DisplayAdGroupStatus : DynamicDisplayObject<AdGroupStatus>
+    {
+        public DisplayAdGroupStatus(AdGroupStatus objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayAdGroupStatus(AdGroupStatus objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(AdGroupStatus value)
+        {
+            return EntityDisplayNameProvider.GetAdGroupStatusDisplayName(value);
+        }
+    }
+
+    public class DisplayKeywordStatus : DynamicDisplayObject<KeywordStatus>
+    {
+        public DisplayKeywordStatus(KeywordStatus objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayKeywordStatus(KeywordStatus objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(KeywordStatus value)
+        {
+            return EntityDisplayNameProvider.GetKeywordStatusDisplayName(value);
+        }
+    }
+
+    public class DisplayKeywordMatchType : DynamicDisplayObject<KeywordMatchType>
+    {
+        public DisplayKeywordMatchType(KeywordMatchType objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayKeywordMatchType(KeywordMatchType objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(KeywordMatchType value)
+        {
+            return EntityDisplayNameProvider.GetKeywordMatchTypeDisplayName(value);
+        }
+    }
+
+    public class DisplayAdStatus : DynamicDisplayObject<AdStatus>
+    {
+        public DisplayAdStatus(AdStatus objectValue) : base(objectValue)
+        {
+        }
+
+        public DisplayAdStatus(AdStatus objectValue, string displayName) : base(objectValue, displayName)
+        {
+        }
+
+        protected override string GetDisplayName(AdStatus value)
+        {
+            return EntityDisplayNameProvider.GetAdStatusDisplayName(value);
         }
     }
 }

@@ -1,0 +1,31 @@
+using System;
+using System.Windows.Data;
+using System.Globalization;
+
+namespace Ralnotro.Lannemex.Punchline.UICommon
+{
+    /// <summary>
+    /// Shows the shared bool value, or null when the items differ; an edited value is shared by all.
+    /// </summary>
+    public class CollectionBoolPropertyDisplayConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var property = value as CollectionProperty<bool>;
+            if (property != null && property.IsSame)
+            {
+                return property.Value;
+            }
+            return null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value == null)
+            {
+                return new CollectionProperty<bool> { IsSame = false };
+            }
+            return new CollectionProperty<bool> { IsSame = true, Value = (bool)System.Convert.ChangeType(value, typeof(bool), culture) };
+        }
+    }
+}
