@@ -250,7 +250,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // first, then the grid is queried again so the new account shows up.
             ManageAccountWindowProvider.ShowAddAccountWindow(param =>
             {
-                this.Notify(new NotifyMessage(NotifyMessageType.AccountManage));
+                this.Notify(new NotifyMessage(NotifyMessageType.AccountCollectionChanged));
                 this.LoadDetailData();
             });
         }
@@ -296,7 +296,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 queryManager.ProcessNotifier.QueryFinished += (sender, e) => EndAnimation();
                 queryManager.OperationCompleted += (sender, e) =>
                 {
-                    this.Notify(new NotifyMessage(NotifyMessageType.AccountManage));
+                    this.Notify(new NotifyMessage(NotifyMessageType.AccountCollectionChanged));
                     // The grid row and the root object's account list are separate collections, so
                     // both must be pruned or the account would return on the next LoadDetailData.
                     DataGridItemsSourceViewModel.ItemsSource.Remove(selectedAccount);
@@ -389,7 +389,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // Closed is raised before the change-account notification, so listeners close this
                 // screen first and then switch to the new account.
                 OnClose();
-                CurrentContext.NotifyManager.Nofity(new CurrentAccountChangedNotifyMessage(NotifyMessageType.ChangeAccount)
+                CurrentContext.NotifyManager.Nofity(new CurrentAccountChangedNotifyMessage(NotifyMessageType.CurrentAccountChanged)
                 {
                     NewAccountKey = accountObject.Key
                 });

@@ -279,7 +279,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 newWindow.DialogResult = true;
                 EntityType entityType = EntityType.Account;
-                ManagementAction action = ManagementAction.Update;
+                ManagementAction action = ManagementAction.Edit;
                 List<BaseEntityObject> entityObjects = new List<BaseEntityObject>();
                 entityObjects.Add(viewModel.Account);
                 OperationProgressWindowProvider.ShowWindow(entityType, action, entityObjects, this.LoadDetailData);
@@ -309,7 +309,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     newWindow.DialogResult = true;
                     EntityType entityType = EntityType.Account;
-                    ManagementAction action = ManagementAction.Update;
+                    ManagementAction action = ManagementAction.Edit;
                     OperationProgressWindowProvider.ShowWindow(entityType, action, viewModel.AccountObjectCollection,
                                                                this.LoadDetailData);
                 };

@@ -55,10 +55,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAd.Title = AdvancedEditProvider.ReplaceText(advancedAd.Title, advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedAd.Title = AdvancedEditProvider.AppendText(advancedAd.Title, advancedEditViewModel as AppendEditViewModel);
                             break;
                         default:
@@ -87,10 +87,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAd.Description1 = AdvancedEditProvider.ReplaceText(advancedAd.Description1, advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedAd.Description1 = AdvancedEditProvider.AppendText(advancedAd.Description1, advancedEditViewModel as AppendEditViewModel);
                             break;
                         default:
@@ -118,13 +118,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAd.DestinationUrl = AdvancedEditProvider.ReplaceText(advancedAd.DestinationUrl, advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedAd.DestinationUrl = AdvancedEditProvider.AppendText(advancedAd.DestinationUrl, advancedEditViewModel as AppendEditViewModel);
                             break;
-                        case AdvancedEditType.UrlAdvanced:
+                        case AdvancedEditType.UrlAdvancedEdit:
                             advancedAd.DestinationUrl = AdvancedEditProvider.AdvancedEditUrl(advancedAd.DestinationUrl, advancedEditViewModel as UrlAdvancedEditViewModel);
                             break;
                         default:
@@ -152,13 +152,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAd.DisplayUrl = AdvancedEditProvider.ReplaceText(advancedAd.DisplayUrl, advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedAd.DisplayUrl = AdvancedEditProvider.AppendText(advancedAd.DisplayUrl, advancedEditViewModel as AppendEditViewModel);
                             break;
-                        case AdvancedEditType.UrlAdvanced:
+                        case AdvancedEditType.UrlAdvancedEdit:
                             advancedAd.DisplayUrl = AdvancedEditProvider.AdvancedEditUrl(advancedAd.DisplayUrl, advancedEditViewModel as UrlAdvancedEditViewModel);
                             break;
                         default:

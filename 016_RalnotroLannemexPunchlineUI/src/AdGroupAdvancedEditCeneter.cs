@@ -62,10 +62,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // mismatched cast would pass null to the provider.
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAdGroup.Name = AdvancedEditProvider.ReplaceText(advancedAdGroup.Name, advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedAdGroup.Name = AdvancedEditProvider.AppendText(advancedAdGroup.Name, advancedEditViewModel as AppendEditViewModel);
                             break;
                         default:
@@ -95,7 +95,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Numeric:
+                        case AdvancedEditType.NumericAdvancedEdit:
                             advancedAdGroup.Price = AdvancedEditProvider.AdvancedEditNumeric(advancedAdGroup.Price,
                                                                                           advancedEditViewModel as NumericAdvancedEditViewModel);
                             break;
@@ -127,13 +127,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAdGroup.NegativeKeywords = AdvancedEditProvider.ReplaceText(advancedAdGroup.NegativeKeywords,
                                                                                       advancedEditViewModel as ReplaceEditViewModel);
                             break;
                         // The advanced case works on NegativeKeywordsInfo rather than the text, so
                         // both views of the same keywords must stay in step inside the entity.
-                        case AdvancedEditType.NegativeKeywordsAdvanced:
+                        case AdvancedEditType.AdGroupNegativeKeywordsAdvancedEdit:
                             advancedAdGroup.NegativeKeywordsInfo = AdvancedEditProvider.AdvancedEditNegativeKeyword(advancedAdGroup.NegativeKeywordsInfo,
                                                                                               advancedEditViewModel as NegativeKeywordsAdvancedEditViewModel); 
                             break;
@@ -165,11 +165,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedAdGroup.ExactNegativeKeywords = AdvancedEditProvider.ReplaceText(advancedAdGroup.ExactNegativeKeywords,
                                                                                       advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.ExactNegativeKeywordsAdvanced:
+                        case AdvancedEditType.AdGroupExactNegativeKeywordsAdvancedEdit:
                             advancedAdGroup.ExactNegativeKeywordsInfo = AdvancedEditProvider.AdvancedEditNegativeKeyword(advancedAdGroup.ExactNegativeKeywordsInfo,
                                                                                               advancedEditViewModel as NegativeKeywordsAdvancedEditViewModel);
                             break;

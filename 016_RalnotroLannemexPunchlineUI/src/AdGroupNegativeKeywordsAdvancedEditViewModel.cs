@@ -9,7 +9,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
     {
         public override AdvancedEditType AdvancedEditType
         {
-            get { return AdvancedEditType.NegativeKeywordsAdvanced; }
+            get { return AdvancedEditType.AdGroupNegativeKeywordsAdvancedEdit; }
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             viewModel.Confirmed += (o, e) =>
                 {
                     newWindow.DialogResult = true;
-                    OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.Add, new List<BaseEntityObject> { (viewModel as AdAddViewModel).Ad }, LoadDetailData);
+                    OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.New, new List<BaseEntityObject> { (viewModel as AdAddViewModel).Ad }, LoadDetailData);
                 };
             viewModel.Canceled += (o, e) => newWindow.DialogResult = false;
 
@@ -109,7 +109,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             viewModel.Confirmed += (o, e) =>
                 {
                     newWindow.DialogResult = true;
-                    OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.Modify, new List<BaseEntityObject> { (viewModel as AdEditViewModel).Ad }, LoadDetailData);
+                    OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.Edit, new List<BaseEntityObject> { (viewModel as AdEditViewModel).Ad }, LoadDetailData);
                 };
             viewModel.Canceled += (o, e) => newWindow.DialogResult = false;
 
@@ -134,7 +134,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             viewModel.Confirmed += (o, e) =>
             {
                 newWindow.DialogResult = true;
-                OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.Modify, (viewModel as AdCollectionEditViewModel).AdObjectCollection, LoadDetailData);
+                OperationProgressWindowProvider.ShowWindow(EntityType.Ad, ManagementAction.Edit, (viewModel as AdCollectionEditViewModel).AdObjectCollection, LoadDetailData);
             };
             viewModel.Canceled += (o, e) => newWindow.DialogResult = false;
 
@@ -229,7 +229,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     so.EntityObject.Entity.ChangeInfo.ChangedProperties.Add(viewModel.TargetProperty.FieldInfo.FieldName);
                 }
 
-                OperationProgressWindowProvider.ShowWindow(this.EntityType, ManagementAction.Modify, this.DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p => p.EntityObject).ToList(), this.LoadDetailData);
+                OperationProgressWindowProvider.ShowWindow(this.EntityType, ManagementAction.Edit, this.DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p => p.EntityObject).ToList(), this.LoadDetailData);
             };
             viewModel.Canceled += (o, e) => newWindow.DialogResult = false;
 

@@ -26,7 +26,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         public override ManagementAction ManagementAction
         {
-            get { return ManagementAction.Add; }
+            get { return ManagementAction.New; }
         }
 
         protected override void OnConfirm()

@@ -105,16 +105,16 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             campaign.Name = campaign.Name.ReplaceText(advancedEditViewModel as ReplaceEditViewModel);
                             break;
 
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             campaign.Name = campaign.Name.AppendText(advancedEditViewModel as AppendEditViewModel);
                             break;
 
-                        case AdvancedEditType.AdvancedUrl:
-                        case AdvancedEditType.Numeric:
+                        case AdvancedEditType.UrlAdvancedEdit:
+                        case AdvancedEditType.NumericAdvancedEdit:
                         default:
                             System.Diagnostics.Debug.WriteLine("未处理的类型!");
                             break;
@@ -142,15 +142,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Numeric:
+                        case AdvancedEditType.NumericAdvancedEdit:
                             // Budget is read and written once per campaign; a null budget stays
                             // null.
                             campaign.Budget = campaign.Budget.AdvancedEditNumeric(advancedEditViewModel as NumericAdvancedEditViewModel);
                             break;
 
-                        case AdvancedEditType.Replace:
-                        case AdvancedEditType.AdvancedUrl:
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.ReplaceText:
+                        case AdvancedEditType.UrlAdvancedEdit:
+                        case AdvancedEditType.AppendText:
                         default:
                             System.Diagnostics.Debug.WriteLine("未处理的类型!");
                             break;

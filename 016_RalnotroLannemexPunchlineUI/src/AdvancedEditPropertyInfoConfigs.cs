@@ -153,14 +153,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // The edit types listed here decide which panels are offered; the field must also be
             // handled by name in CampaignAdvancedEditCeneter, or the chosen edit is only logged
             // and skipped.
-            campaignNamePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append };
+            campaignNamePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText };
             _campaignPropertyInfoList.Add(campaignNamePropertyInfo);
 
             //CampaignBudget
             AdvancedEditPropertyInfo campaignBudgetPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.CAMPAIGNBUDGET);
             // Only Numeric is offered for the budget, since AdvancedEditBudget ignores every other
             // edit type.
-            campaignBudgetPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Numeric };
+            campaignBudgetPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.NumericAdvancedEdit };
             _campaignPropertyInfoList.Add(campaignBudgetPropertyInfo);
         }
 
@@ -176,26 +176,26 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
             //组名
             AdvancedEditPropertyInfo adGroupNamePropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADGROUPNAME);
-            adGroupNamePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append };
+            adGroupNamePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText };
             _adGroupPropertyInfoList.Add(adGroupNamePropertyInfo);
 
             //出价
             AdvancedEditPropertyInfo adGroupPricePropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADGROUPPRICE);
-            adGroupPricePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Numeric };
+            adGroupPricePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.NumericAdvancedEdit };
             _adGroupPropertyInfoList.Add(adGroupPricePropertyInfo);
 
             //广泛否定关键词
             AdvancedEditPropertyInfo adGroupNegativeKeywordsPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADGROUPNEGATIVEKEYWORDS);
             // Broad negative keywords allow either plain text replace or list set, append and
             // remove, which uses the AdGroupNegativeKeywords panel.
-            adGroupNegativeKeywordsPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.AdGroupNegativeKeywords };
+            adGroupNegativeKeywordsPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AdGroupNegativeKeywordsAdvancedEdit };
             _adGroupPropertyInfoList.Add(adGroupNegativeKeywordsPropertyInfo);
 
             //精确否定关键词
             AdvancedEditPropertyInfo adGroupExactNegativeKeywordsPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADGROUPEXACTNEGATIVEKEYWORDS);
             // Exact negative keywords pair with their own edit type, which maps to a separate view
             // model but the same panel.
-            adGroupExactNegativeKeywordsPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.AdGroupExactNegativeKeywords };
+            adGroupExactNegativeKeywordsPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AdGroupExactNegativeKeywordsAdvancedEdit };
             _adGroupPropertyInfoList.Add(adGroupExactNegativeKeywordsPropertyInfo);
 
             #endregion
@@ -214,14 +214,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
             //出价
             AdvancedEditPropertyInfo keywordPricePropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.KEYWORDPRICE);
-            keywordPricePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Numeric };
+            keywordPricePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.NumericAdvancedEdit };
             _keywordPropertyInfoList.Add(keywordPricePropertyInfo);
 
             //目标用的URL
             AdvancedEditPropertyInfo keywordDestinationUrlPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.KEYWORDDESTINATIONURL);
             // URL fields offer text replace and append together with URL-specific actions: set,
             // prefix, suffix, delete query parameter and delete URL.
-            keywordDestinationUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append, AdvancedEditType.AdvancedUrl };
+            keywordDestinationUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText, AdvancedEditType.UrlAdvancedEdit };
             _keywordPropertyInfoList.Add(keywordDestinationUrlPropertyInfo);
 
             #endregion
@@ -240,22 +240,22 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
             //title
             AdvancedEditPropertyInfo adTitlePropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADTITLE);
-            adTitlePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append };
+            adTitlePropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText };
             _adPropertyInfoList.Add(adTitlePropertyInfo);
 
             //Description1
             AdvancedEditPropertyInfo adDescription1PropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADDESCRIPTION1);
-            adDescription1PropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append };
+            adDescription1PropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText };
             _adPropertyInfoList.Add(adDescription1PropertyInfo);
 
             //创意的目标URL
             AdvancedEditPropertyInfo adDestinationUrlPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADDESTINATIONURL);
-            adDestinationUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append, AdvancedEditType.AdvancedUrl };
+            adDestinationUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText, AdvancedEditType.UrlAdvancedEdit };
             _adPropertyInfoList.Add(adDestinationUrlPropertyInfo);
 
             //创意展现URL
             AdvancedEditPropertyInfo adDisplayUrlPropertyInfo = new AdvancedEditPropertyInfo(FieldMetadata.ADDISPLAYURL);
-            adDisplayUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.Replace, AdvancedEditType.Append, AdvancedEditType.AdvancedUrl };
+            adDisplayUrlPropertyInfo.AvailableAdvancedEditTypes = new List<AdvancedEditType>() { AdvancedEditType.ReplaceText, AdvancedEditType.AppendText, AdvancedEditType.UrlAdvancedEdit };
             _adPropertyInfoList.Add(adDisplayUrlPropertyInfo);
 
             #endregion

@@ -19,22 +19,22 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 case AdvancedEditType.None:
                     return null;
 
-                case AdvancedEditType.Replace:
+                case AdvancedEditType.ReplaceText:
                     return new ReplaceEditView();
 
-                case AdvancedEditType.Append:
+                case AdvancedEditType.AppendText:
                     return new AppendEditView();
 
-                case AdvancedEditType.AdvancedUrl:
+                case AdvancedEditType.UrlAdvancedEdit:
                     return new UrlAdvancedEditView();
 
-                case AdvancedEditType.Numeric:
+                case AdvancedEditType.NumericAdvancedEdit:
                     return new NumericAdvancedEditView();
 
                 // The two negative-keyword types differ only in their view models, so this case
                 // must stay paired with the view-model factory.
-                case AdvancedEditType.AdGroupNegativeKeywords:
-                case AdvancedEditType.AdGroupExactNegativeKeywords:
+                case AdvancedEditType.AdGroupNegativeKeywordsAdvancedEdit:
+                case AdvancedEditType.AdGroupExactNegativeKeywordsAdvancedEdit:
                     return new NegativeKeywordAdvancedEditView();
 
                 default:

@@ -18,24 +18,24 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 case AdvancedEditType.None:
                     return null;
 
-                case AdvancedEditType.Replace:
+                case AdvancedEditType.ReplaceText:
                     return new ReplaceEditViewModel();
 
-                case AdvancedEditType.Append:
+                case AdvancedEditType.AppendText:
                     return new AppendEditViewModel();
 
-                case AdvancedEditType.Numeric:
+                case AdvancedEditType.NumericAdvancedEdit:
                     return new NumericAdvancedEditViewModel();
 
-                case AdvancedEditType.AdvancedUrl:
+                case AdvancedEditType.UrlAdvancedEdit:
                     return new UrlAdvancedEditViewModel();
 
                 // Exact and broad negative keywords get separate view models even though they
                 // share a single panel.
-                case AdvancedEditType.AdGroupExactNegativeKeywords:
+                case AdvancedEditType.AdGroupExactNegativeKeywordsAdvancedEdit:
                     return new AdGroupExactNegativeKeywordsAdvancedEditViewModel();
 
-                case AdvancedEditType.AdGroupNegativeKeywords:
+                case AdvancedEditType.AdGroupNegativeKeywordsAdvancedEdit:
                     return new AdGroupNegativeKeywordsAdvancedEditViewModel();
 
                 default:

@@ -62,7 +62,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         public override AdvancedEditType AdvancedEditType
         {
-            get { return AdvancedEditType.Append; }
+            get { return AdvancedEditType.AppendText; }
         }
     }
 }

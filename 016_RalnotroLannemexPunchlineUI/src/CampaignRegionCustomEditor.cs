@@ -4,6 +4,7 @@ using System.Linq;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
+using Ralnotro.Lannemex.Punchline.UICommon.Model;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

@@ -107,7 +107,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 Properties.Settings.Default.IsNotifyExit = false;
                 // Only IsCloseToSystemTray decides what is saved; anything that is not tray is
                 // stored as shutdown.
-                Properties.Settings.Default.CloseActionType = this.IsCloseToSystemTray ? CloseActionType.ToSystemTray : CloseActionType.Shutdown;
+                Properties.Settings.Default.CloseActionType = this.IsCloseToSystemTray ? CloseActionType.CloseToSystemTray : CloseActionType.Exit;
                 // Saving before raising Confirmed means the stored setting is already written if a
                 // handler closes or exits the application.
                 Properties.Settings.Default.Save();

@@ -15,7 +15,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
     /// </summary>
     public class ConflictResolveProgressViewModel : OperationProgressViewModel
     {
-        public override ManagementAction ManagementAction { get { return ManagementAction.Resolve; } }
+        public override ManagementAction ManagementAction { get { return ManagementAction.ResolveConflict; } }
 
         public override void Progress(EntityType entityType, IEnumerable<BaseEntityObject> baseEntityObjects)
         {

@@ -259,7 +259,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // Unlike the campaign paths, no ChangeInfo is set before submitting. The
                     // account goes in as a one-item list with null as the last argument.
                     OperationProgressWindowProvider.ShowWindow(EntityType.Account,
-                                                                ManagementAction.Update, 
+                                                                ManagementAction.Edit, 
                                                                 new List<BaseEntityObject>(){accountObject}, 
                                                                 null);
                 }
@@ -290,7 +290,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     campaignObject.CampaignEntity.ChangeInfo.ChangedProperties = new List<string>();
                     campaignObject.CampaignEntity.ChangeInfo.ChangedProperties.Add("Campaign.Schedule");
                     OperationProgressWindowProvider.ShowWindow(EntityType.Campaign,
-                                                                ManagementAction.Update,
+                                                                ManagementAction.Edit,
                                                                 new List<BaseEntityObject>() { campaignObject },
                                                                 null);
                 }
@@ -319,7 +319,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     campaignObject.CampaignEntity.ChangeInfo.ChangedProperties = new List<string>();
                     campaignObject.CampaignEntity.ChangeInfo.ChangedProperties.Add("Campaign.Region");
                     OperationProgressWindowProvider.ShowWindow(EntityType.Campaign,
-                                                                ManagementAction.Update,
+                                                                ManagementAction.Edit,
                                                                 new List<BaseEntityObject>() { campaignObject },
                                                                 null);
                 }
@@ -344,7 +344,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     // As with the account editor, no ChangeInfo is set before submitting.
                     OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup,
-                                                                ManagementAction.Update,
+                                                                ManagementAction.Edit,
                                                                 new List<BaseEntityObject>() { adGroupObject },
                                                                 null);
                 }
@@ -366,7 +366,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 if (!isReadonly)
                 {
                     OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup,
-                                                                ManagementAction.Update,
+                                                                ManagementAction.Edit,
                                                                 new List<BaseEntityObject>() { adGroupObject },
                                                                 null);
                 }

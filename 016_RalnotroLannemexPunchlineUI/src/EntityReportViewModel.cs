@@ -453,7 +453,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         private void AfterConflictResolved()
         {
-            Notify(new NotifyMessage(NotifyMessageType.RefreshCurrentOpenedAccounts));
+            Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
         }
 
         #endregion Command
@@ -688,23 +688,23 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             switch (value.NotifyMessageType)
             {
-                case NotifyMessageType.AllAccountsChanged:
+                case NotifyMessageType.AccountCollectionChanged:
                     OnAccountCollectionChanged();
                     break;
                 case NotifyMessageType.ConflictStatusChanged:
                     OnConflictStatusChanged();
                     break;
-                case NotifyMessageType.RefreshCurrentOpenedAccounts:
+                case NotifyMessageType.AccountStructureChanged:
                     LoadEntitiesForTreeView(CurrentAccount);
                     break;
-                case NotifyMessageType.CurrentOpenedAccount:
+                case NotifyMessageType.CurrentAccountChanged:
                     var accountNotifyMessage = value as CurrentAccountChangedNotifyMessage;
                     if (accountNotifyMessage != null)
                     {
                         ViewAccount(accountNotifyMessage.NewAccountKey);
                     }
                     break;
-                case NotifyMessageType.RefreshFilterTemplateEnabledStatus:
+                case NotifyMessageType.FilterTemplatesReloaded:
                     EntityTabInfo currentTabInfo = _entityTabGroupViewModel.GetCurrentEntityTabInfo();
                     if (currentTabInfo != null)
                     {

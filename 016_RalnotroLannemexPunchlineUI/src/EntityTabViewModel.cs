@@ -1060,7 +1060,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             // A hand-edited filter no longer matches the applied template, so its name is cleared.
             // Other filter operations keep the name.
-            if (e.FilterOperationType == FilterOperationType.Editing)
+            if (e.FilterOperationType == FilterOperationType.Normal)
             {
                 CurrentFilterTemplateName = string.Empty;
             }

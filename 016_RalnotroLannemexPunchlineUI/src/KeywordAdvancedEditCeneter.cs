@@ -46,7 +46,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Numeric:
+                        case AdvancedEditType.NumericAdvancedEdit:
                             // A keyword with no bid or a zero bid takes the ad group's price as
                             // the starting value. For example, with a null keyword price and an ad
                             // group price of 2.00, a rise of 0.50 gives 2.50.
@@ -91,15 +91,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     switch (advancedEditViewModel.AdvancedEditType)
                     {
-                        case AdvancedEditType.Replace:
+                        case AdvancedEditType.ReplaceText:
                             advancedKeyword.DestinationUrl = AdvancedEditProvider.ReplaceText(advancedKeyword.DestinationUrl,
                                                                                       advancedEditViewModel as ReplaceEditViewModel);
                             break;
-                        case AdvancedEditType.Append:
+                        case AdvancedEditType.AppendText:
                             advancedKeyword.DestinationUrl = AdvancedEditProvider.AppendText(advancedKeyword.DestinationUrl,
                                                                                       advancedEditViewModel as AppendEditViewModel);
                             break;
-                        case AdvancedEditType.UrlAdvanced:
+                        case AdvancedEditType.UrlAdvancedEdit:
                             advancedKeyword.DestinationUrl = AdvancedEditProvider.AdvancedEditUrl(advancedKeyword.DestinationUrl,
                                                                                           advancedEditViewModel as UrlAdvancedEditViewModel);
                             break;

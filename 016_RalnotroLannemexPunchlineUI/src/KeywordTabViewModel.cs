@@ -38,7 +38,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 newWindow.DialogResult = true;
                 // DialogResult is set before the progress window opens, so the add dialog is
                 // already closing when the save runs.
-                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.Add, new List<BaseEntityObject> { viewModel.Keyword }, LoadDetailData);
+                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.New, new List<BaseEntityObject> { viewModel.Keyword }, LoadDetailData);
             };
 
             viewModel.Canceled += (param0, param1) =>
@@ -125,7 +125,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             viewModel.Confirmed += (param0, param1) =>
             {
                 newWindow.DialogResult = true;
-                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.Update, new List<BaseEntityObject> { viewModel.Keyword }, LoadDetailData);
+                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.Edit, new List<BaseEntityObject> { viewModel.Keyword }, LoadDetailData);
             };
 
             viewModel.Canceled += (param0, param1) =>
@@ -157,7 +157,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             viewModel.Confirmed += (param0, param1) =>
             {
                 newWindow.DialogResult = true;
-                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.Update, viewModel.KeywordObjectCollection, LoadDetailData);
+                OperationProgressWindowProvider.ShowWindow(EntityType.Keyword, ManagementAction.Edit, viewModel.KeywordObjectCollection, LoadDetailData);
             };
 
             viewModel.Canceled += (param0, param1) =>
@@ -289,7 +289,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // this call.
                 OperationProgressWindowProvider.ShowWindow(
                     this.EntityType,
-                    ManagementAction.Update,
+                    ManagementAction.Edit,
                     this.DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p => p.EntityObject).ToList(),
                     this.LoadDetailData);
             };

@@ -51,7 +51,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // Any action other than Create or Edit is treated as Query.
                     switch (ManagementAction)
                     {
-                        case ManagementAction.Create:
+                        case ManagementAction.New:
                             entityObject.Entity.ChangeInfo.OperationAction = Entities.OperationActionType.Create;
                             break;
                         case ManagementAction.Edit:
@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 switch (ManagementAction)
                 {
-                    case ManagementAction.Create:
+                    case ManagementAction.New:
                         ValidationMonitorViewModel.EntityObjectCollection.ChangeInfo.OperationAction = Entities.OperationActionType.Create;
                         break;
                     case ManagementAction.Edit:

@@ -313,7 +313,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         public override AdvancedEditType AdvancedEditType
         {
-            get { return AdvancedEditType.Numeric; }
+            get { return AdvancedEditType.NumericAdvancedEdit; }
         }
     }
 }

@@ -23,13 +23,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // handler matching the requested operation.
             switch (managementAction)
             {
-                case ManagementAction.Add:
+                case ManagementAction.New:
                     return new AddProgressViewModel();
-                case ManagementAction.Modify:
+                case ManagementAction.Edit:
                     return new EditProgressViewModel();
                 case ManagementAction.Delete:
                     return new DeleteProgressViewModel();
-                case ManagementAction.ConflictResolve:
+                case ManagementAction.ResolveConflict:
                     return new ConflictResolveProgressViewModel();
                 // Any other action yields null; callers that subscribe to events on the result
                 // will then throw a NullReferenceException.

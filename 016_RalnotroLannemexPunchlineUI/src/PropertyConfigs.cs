@@ -170,7 +170,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.ACCOUNTBUDGET)
             {
                 Field = "EntityObject.Entity.Budget",
-                ValueType = ValueType.Decimal,
+                ValueType = ValueType.Float,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -266,7 +266,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.CAMPAIGNBUDGET)
             {
                 Field = "EntityObject.Entity.Budget",
-                ValueType = ValueType.Decimal,
+                ValueType = ValueType.Float,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -365,7 +365,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.CAMPAIGNSCHEDULE)
             {
                 Field = "EntityObject.Entity.Schedule",
-                ValueType = ValueType.Switch,
+                ValueType = ValueType.HasConvertEnum,
                 IsFilterable = true,
                 FilterAvailableItemsSourceType = typeof(CampaignTimeIntervalsType),
                 FilterAvailableItemsSource = AllCampaignTimeIntervalsTypes.Instance,
@@ -388,7 +388,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.CAMPAIGNREGION)
             {
                 Field = "EntityObject.Entity.Region",
-                ValueType = ValueType.Switch,
+                ValueType = ValueType.HasConvertEnum,
                 IsFilterable = true,
                 FilterAvailableItemsSourceType = typeof(CampaignRegionsType),
                 FilterAvailableItemsSource = AllCampaignRegionsTypes.Instance,
@@ -622,7 +622,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.ADGROUPPRICE)
             {
                 Field = "EntityObject.Entity.Price",
-                ValueType = ValueType.Decimal,
+                ValueType = ValueType.Float,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -670,7 +670,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.ADGROUPNEGATIVEKEYWORDS)
             {
                 Field = "EntityObject.Entity.NegativeKeywords",
-                ValueType = ValueType.AdGroupNegativeKeyWords,
+                ValueType = ValueType.Complex,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -688,7 +688,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.ADGROUPEXACTNEGATIVEKEYWORDS)
             {
                 Field = "EntityObject.Entity.ExactNegativeKeywords",
-                ValueType = ValueType.AdGroupNegativeKeyWords,
+                ValueType = ValueType.Complex,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -957,7 +957,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             info = new PropertyInfo(FieldMetadata.KEYWORDPRICE)
             {
                 Field = "EntityObject.Entity.Price",
-                ValueType = ValueType.Decimal,
+                ValueType = ValueType.Float,
                 IsFilterable = true,
                 IsFrozen = false,
                 IsOrderable = true,
@@ -1148,7 +1148,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             var info = new PropertyInfo(FieldMetadata.ADID)
             {
                 Field = "EntityObject.Entity.ID",
-                ValueType = ValueType.Decimal,
+                ValueType = ValueType.Float,
                 Format = "{0:N0}",
                 IsFilterable = false,
                 IsFrozen = true,

@@ -215,7 +215,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     {
                         // Number and predicate inputs are converted to Int32, so a value that is
                         // not integral or exceeds the Int32 range throws here.
-                        if (compareInputItem.ValueType == ValueType.Number ||compareInputItem.ValueType == ValueType.Predicate)
+                        if (compareInputItem.ValueType == ValueType.Float ||compareInputItem.ValueType == ValueType.Predicate)
                         {
                             valueFilter.Value = Convert.ToInt32(compareInputItem.Value);
                         }

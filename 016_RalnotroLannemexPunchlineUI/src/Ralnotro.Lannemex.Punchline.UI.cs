@@ -141,7 +141,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Name",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = true,
                     IsOrderable = true,
@@ -163,7 +163,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.Budget",
 
-                    ValueType = ValueType.Decimal,
+                    ValueType = ValueType.Float,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -218,7 +218,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Name",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = true,
                     IsOrderable = true,
@@ -266,7 +266,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.Budget",
 
-                    ValueType = ValueType.Decimal,
+                    ValueType = ValueType.Float,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -414,7 +414,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Name",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = true,
                     IsOrderable = true,
@@ -460,7 +460,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.Price",
 
-                    ValueType = ValueType.Decimal,
+                    ValueType = ValueType.Float,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -563,7 +563,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Name",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = true,
                     IsOrderable = true,
@@ -609,7 +609,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.Price",
 
-                    ValueType = ValueType.Decimal,
+                    ValueType = ValueType.Float,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -662,7 +662,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.DestinationUrl",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -716,7 +716,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Name",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = true,
                     IsOrderable = true,
@@ -761,7 +761,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.Description1",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -779,7 +779,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.DestinationUrl",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,
@@ -796,7 +796,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 {
                     Field = "EntityObject.Entity.DisplayUrl",
 
-                    ValueType = ValueType.Text,
+                    ValueType = ValueType.String,
                     IsFilterable = false,
                     IsFrozen = false,
                     IsOrderable = true,

@@ -76,7 +76,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         public override AdvancedEditType AdvancedEditType
         {
-            get { return AdvancedEditType.Replace; }
+            get { return AdvancedEditType.ReplaceText; }
         }
     }
 }

@@ -193,7 +193,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// <summary>
         /// The defaults set here are what the export dialog shows when it opens.
         /// </summary>
-        private ExportAmountType _exportAmountType = ExportAmountType.Top100;
+        private ExportAmountType _exportAmountType = ExportAmountType.E100;
         private VisualCommand _exportCommand;
         private bool _isDistribute = true;
         private bool _isSeries = true;

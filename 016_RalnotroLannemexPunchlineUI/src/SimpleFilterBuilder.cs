@@ -59,7 +59,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                                 var vf = fi as ValueFilter;
                                 // For enum columns the raw stored value is converted back to the
                                 // enum type so the editor can show the matching item.
-                                if ((simpleFilter.ValueType == ValueType.Enum || simpleFilter.ValueType == ValueType.EnumFlags) && simpleFilter.ItemsSourceType != null)
+                                if ((simpleFilter.ValueType == ValueType.Enum || simpleFilter.ValueType == ValueType.GroupEnums) && simpleFilter.ItemsSourceType != null)
                                 {
                                     ci.CompareValue = Enum.ToObject(simpleFilter.ItemsSourceType, vf.Value);
                                 }

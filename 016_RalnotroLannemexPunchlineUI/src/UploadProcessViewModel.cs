@@ -905,7 +905,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 CurrentContext.ClearCurrentAccount();
             }
-            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountChange));
+            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountCollectionChanged));
             BeforeProcessClose();
             RaiseClosedEvent();
         }

@@ -199,7 +199,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             get
             {
-                return AdvancedEditType.Url;
+                return AdvancedEditType.UrlAdvancedEdit;
             }
         }
     }

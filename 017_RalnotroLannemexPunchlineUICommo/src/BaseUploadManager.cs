@@ -6,11 +6,7 @@ using System.ComponentModel;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
-using Ralnotro.Lannemex.Punchline.EntityProvider.Source.QueryInfo;
-using Ralnotro.Lannemex.Punchline.EntityProvider.FilterRule;
-using Ralnotro.Lannemex.Punchline.Feature.Common.SeFix;
 using Ralnotro.Lannemex.Punchline.EntitySynchronization;
-using Ralnotro.Lannemex.Punchline.Common.Log;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Data;
 using System.Globalization;
-using Ralnotro.Lannemex.Punchline.Metadata.SearchEntities;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

@@ -1,5 +1,4 @@
 using System;
-using Ralnotro.Lannemex.Punchline.Common.Log;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

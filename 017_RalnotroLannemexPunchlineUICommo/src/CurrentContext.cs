@@ -5,6 +5,7 @@ using System.Linq;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
+using Ralnotro.Lannemex.Punchline.UICommon.Model;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Globalization;
-using Ralnotro.Lannemex.Punchline.Metadata.SearchEntities;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

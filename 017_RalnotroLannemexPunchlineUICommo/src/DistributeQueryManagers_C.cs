@@ -6,7 +6,6 @@ using Ralnotro.Lannemex.Punchline.EntityQuery.Mockup;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Ralnotro.Lannemex.Punchline.UICommon.ViewModels;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Lannemex.Punchline.Entities;
 

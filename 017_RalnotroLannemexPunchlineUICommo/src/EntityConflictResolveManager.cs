@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Diagnostics;
 using System.Threading;
-using Ralnotro.Lannemex.Punchline.UICommon.Common;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.EntityConflict;

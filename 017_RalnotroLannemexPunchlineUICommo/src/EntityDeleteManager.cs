@@ -4,7 +4,6 @@ using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using System.ComponentModel;
 using Ralnotro.Lannemex.Punchline.Entities;
-using Ralnotro.Lannemex.Punchline.UICommon.Common;
 
 using Ralnotro.Lannemex.Punchline.Common;
 
@@ -61,7 +60,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // Cleared even when the delete failed, so the next query reloads rather than reusing
             // stale results.
             DistributeQueryCache.Clear();
-            this.CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
+            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
         }
 
         private void entityProvider_RemoveProcessing(object sender, EntityProcessingEventArgs e)

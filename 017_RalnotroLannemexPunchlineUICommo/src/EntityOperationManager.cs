@@ -8,10 +8,7 @@ using System.Windows.Interop;
 using Ralnotro.Lannemex.Punchline.Common;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.Interface;
 using Ralnotro.Lannemex.Punchline.EntitySynchronization;
-using Ralnotro.Lannemex.Punchline.Common.Logging;
-using Ralnotro.Lannemex.Punchline.Feature.QueryCore;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {

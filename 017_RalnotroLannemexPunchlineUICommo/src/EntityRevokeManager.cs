@@ -59,7 +59,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 }
             }
             // Unlike delete, this leaves the distributed query cache as it is.
-            this.CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
+            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
         }
     }
 }

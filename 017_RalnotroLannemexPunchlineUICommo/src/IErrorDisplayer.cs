@@ -1,5 +1,4 @@
 using System.Windows.Threading;
-using Ralnotro.Lannemex.Punchline.Common.Json;
 using System.Windows.Markup;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon

@@ -1,5 +1,4 @@
 using System;
-using Ralnotro.Lannemex.Punchline.Metadata.SearchEntities;
 using System.Windows.Data;
 using System.Globalization;
 

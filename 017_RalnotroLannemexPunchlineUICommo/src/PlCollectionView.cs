@@ -10,9 +10,7 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Threading;
 using Ralnotro.Lannemex.Punchline.Entities;
-using Ralnotro.Normezo.Punchline.Feature.EntityQuery;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.DataProvider;
 
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {
@@ -29,16 +27,6 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
     using System.Reflection;
     using System.Windows.Threading;
     using System.Collections.Concurrent;
-    using Ralnotro.Lannemex.Punchline.Common.Communication;
-
-    public class ReloadEventArgs : EventArgs
-    {
-        public SortDescriptionCollection SortDescriptions { get; set; }
-
-        public int PageIndex { get; set; }
-
-        public int PageSize { get; set; }
-    }
 
     /// <summary>
     /// A view over the one page held in the source list. Paging, sorting and counts come from the

@@ -17,6 +17,15 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         GroupEnums,
         Complex,
         AdvancedGroupEnums,
-        HasConvertEnum
+        HasConvertEnum,
+        Bool,
+        Custom,
+        Predicate,
+        Int,
+        Long,
+        Single,
+        Double,
+        All,
+        List
 	}
 }

@@ -58,7 +58,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             switch (valueType)
             {
-                case ValueType.Date:
+                case ValueType.DateTime:
                     return new DateTimeCompareInputItem();
                 case ValueType.Int:
                 case ValueType.Long:
@@ -69,7 +69,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                     return new ComboBoxCompareInputItem();
                 case ValueType.Single:
                 case ValueType.Double:
-                case ValueType.Decimal:
+                case ValueType.Float:
                 case ValueType.All:
                     // Floating-point, decimal and All values use free text; CommonValidation with
                     // the item's ValueType decides what is accepted.
@@ -85,7 +85,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             switch (valueType)
             {
-                case ValueType.Date:
+                case ValueType.DateTime:
                     return new DateTimeCompareDoubleInputItem();
                 case ValueType.Int:
                 case ValueType.Long:
@@ -96,7 +96,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case ValueType.Enum:
                 case ValueType.Single:
                 case ValueType.Double:
-                case ValueType.Decimal:
+                case ValueType.Float:
                 case ValueType.All:
                     return new TextCompareDoubleInputItem();
                 case ValueType.List:

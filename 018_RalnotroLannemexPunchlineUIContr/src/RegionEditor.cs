@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using System.Windows;
+using Ralnotro.Lannemex.Punchline.UICommon.Model;
 
 namespace Ralnotro.Lannemex.Punchline.UIControls
 {
