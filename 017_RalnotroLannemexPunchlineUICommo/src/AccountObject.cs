@@ -41,7 +41,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         public override void RefreshHasChildrenChanges()
         {
-            base.HasChildrenChanges = ChildEntityObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.Synced || p.HasChildrenChanges);
+            base.HasChildrenChanges = ChildEntityObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.UpToDate || p.HasChildrenChanges);
         }
         #endregion
         #region 事件监听 

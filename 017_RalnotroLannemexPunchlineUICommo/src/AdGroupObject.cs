@@ -92,8 +92,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         public override void RefreshHasChildrenChanges()
         {
             // Either collection having an unsynced or changed child is enough to set the flag.
-            base.HasChildrenChanges = ChildKeywordObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.Synced || p.HasChildrenChanges)
-                || ChildAdObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.Synced || p.HasChildrenChanges);
+            base.HasChildrenChanges = ChildKeywordObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.UpToDate || p.HasChildrenChanges)
+                || ChildAdObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.UpToDate || p.HasChildrenChanges);
         }
         /// <summary>
         /// A change in this group's sync status makes its campaign recompute.

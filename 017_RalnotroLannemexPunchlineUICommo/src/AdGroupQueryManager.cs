@@ -33,7 +33,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // through the shared cache; any other shape gets a standalone object, so partial data
             // never overwrites cached objects.
             bool isMainPerspective = (result.QueryInfo != null
-                && result.QueryInfo.PerspectiveType == PerspectiveType.Distribute
+                && result.QueryInfo.PerspectiveType == PerspectiveType.Entity
                 && result.QueryInfo.ReturnFieldNames != null
                 && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType)));
             dqResult.TotalCount = result.TotalCount;

@@ -28,7 +28,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // Same rule as the other managers: only the full-field distribute query uses the
             // shared cache.
             bool isMainPerspective = (result.QueryInfo != null
-                && result.QueryInfo.PerspectiveType == PerspectiveType.Distribute
+                && result.QueryInfo.PerspectiveType == PerspectiveType.Entity
                 && result.QueryInfo.ReturnFieldNames != null
                 && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType)));
             dqResult.TotalCount = result.TotalCount;

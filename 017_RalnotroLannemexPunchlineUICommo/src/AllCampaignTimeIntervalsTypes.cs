@@ -36,8 +36,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         private static IList<DisplayCampaignTimeIntervalsTypes> list = new List<DisplayCampaignTimeIntervalsTypes>
         {
-            new DisplayCampaignTimeIntervalsTypes(CampaignTimeIntervalsType.Demo),
-            new DisplayCampaignTimeIntervalsTypes(CampaignTimeIntervalsType.Period),
+            new DisplayCampaignTimeIntervalsTypes(CampaignTimeIntervalsType.IsAllCampaignTimeIntervals),
+            new DisplayCampaignTimeIntervalsTypes(CampaignTimeIntervalsType.IsNotAllCampaignTimeIntervals),
         };
     }
 }

@@ -34,12 +34,12 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         static IList<DisplayConflictStatusType> list = new List<DisplayConflictStatusType>
             {
-                new DisplayConflictStatusType(ConflictStatusType.Resolved), 
-                new DisplayConflictStatusType(ConflictStatusType.ProposedResolved), 
-                new DisplayConflictStatusType(ConflictStatusType.Ignored), 
-                new DisplayConflictStatusType(ConflictStatusType.PendingConflict), 
-                new DisplayConflictStatusType(ConflictStatusType.Synchronizable),
-                new DisplayConflictStatusType(ConflictStatusType.Archived)
+                new DisplayConflictStatusType(ConflictStatusType.Diff), 
+                new DisplayConflictStatusType(ConflictStatusType.Duplicate), 
+                new DisplayConflictStatusType(ConflictStatusType.Deleted), 
+                new DisplayConflictStatusType(ConflictStatusType.HigherCampaignConflict), 
+                new DisplayConflictStatusType(ConflictStatusType.HigherAdGroupConfilict),
+                new DisplayConflictStatusType(ConflictStatusType.SameChange)
             };
     }
 }

@@ -37,10 +37,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         private static IList<DisplaySyncStatus> list = new List<DisplaySyncStatus>()
                                                          {
-                                                             new DisplaySyncStatus(SyncStatusType.Identical),
-                                                             new DisplaySyncStatus(SyncStatusType.Conflict),
-                                                             new DisplaySyncStatus(SyncStatusType.New),
-                                                             new DisplaySyncStatus(SyncStatusType.MemroyDeleted)
+                                                             new DisplaySyncStatus(SyncStatusType.UpToDate),
+                                                             new DisplaySyncStatus(SyncStatusType.DownloadConflict),
+                                                             new DisplaySyncStatus(SyncStatusType.LocalNew),
+                                                             new DisplaySyncStatus(SyncStatusType.LocalDeleted)
                                                          };
     }
 }

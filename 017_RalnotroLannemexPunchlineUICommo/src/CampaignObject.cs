@@ -54,7 +54,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         #region property change notification
         public override void RefreshHasChildrenChanges()
         {
-            base.HasChildrenChanges = ChildEntityObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.Synced || p.HasChildrenChanges);
+            base.HasChildrenChanges = ChildEntityObjects.Any(p => p.Entity.SyncStatus != SyncStatusType.UpToDate || p.HasChildrenChanges);
         }
 
         /// <summary>

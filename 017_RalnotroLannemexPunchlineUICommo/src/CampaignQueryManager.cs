@@ -28,7 +28,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // Only the full-field distribute query uses the shared cache; other shapes produce
             // standalone objects that are never linked.
             bool isMainPerspective = (result.QueryInfo != null
-                && result.QueryInfo.PerspectiveType == PerspectiveType.Distribute
+                && result.QueryInfo.PerspectiveType == PerspectiveType.Entity
                 && result.QueryInfo.ReturnFieldNames != null
                 && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType)));
             dqResult.TotalCount = result.TotalCount;

@@ -19,8 +19,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType>()
                                                                               {
-                                                                                  CompareType.InRange,
-                                                                                  CompareType.NotInRange
+                                                                                  CompareType.Contains,
+                                                                                  CompareType.NotContains
                                                                               };
 
         private static ComplexCompareTypes _instance;

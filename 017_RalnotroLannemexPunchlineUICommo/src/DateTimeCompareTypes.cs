@@ -32,8 +32,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon {
         /// </summary>
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType> {
                                                                                             CompareType.Equal,
-                                                                                            CompareType.LessThanEqual,
-                                            CompareType.GreaterThanEqual,
+                                                                                            CompareType.LessThanOrEqual,
+                                            CompareType.GreaterThanOrEqual,
                                             CompareType.GreaterThan,
                                             CompareType.LessThan,
                                                                                        };

@@ -30,12 +30,12 @@ namespace Ralnotro.Lannemex.Punchline.UICommon {
         /// </summary>
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType> {
                                                                                             CompareType.Equal,
-                                                                                            CompareType.LessThanEqual,
-                                            CompareType.GreaterThanEqual,
+                                                                                            CompareType.LessThanOrEqual,
+                                            CompareType.GreaterThanOrEqual,
                                             CompareType.GreaterThan,
                                             CompareType.LessThan,
-                                            CompareType.ValueIsNull,
-                                            CompareType.ValueIsNotNull,
+                                            CompareType.IsNull,
+                                            CompareType.IsNotNull,
                                                                                        };
     }
 }

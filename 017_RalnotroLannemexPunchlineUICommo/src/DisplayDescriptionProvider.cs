@@ -17,13 +17,13 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // and show their enum name in debug builds' trace.
             switch (conflictStatusType)
             {
-                case ConflictStatusType.NoConflict:
+                case ConflictStatusType.None:
                     return "无冲突";
-                case ConflictStatusType.VersionConflict:
+                case ConflictStatusType.Diff:
                     return "本地修改基于的版本与最新版本不一致";
-                case ConflictStatusType.LocalCreatedAndRemoteCreated:
+                case ConflictStatusType.Duplicate:
                     return "本地有新建但是后台也新建了重名的实体";
-                case ConflictStatusType.LocalChangedAndRemoteDeleted:
+                case ConflictStatusType.Deleted:
                     return "本地有修改但是后台对应实体已删除";
                 default:
                     // Unknown states are logged and shown by enum name instead of throwing, so a

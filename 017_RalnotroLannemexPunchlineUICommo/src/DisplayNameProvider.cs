@@ -18,19 +18,19 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // name so a new state still shows something.
             switch (conflictStatusType)
             {
-                case ConflictStatusType.NoConflict:
+                case ConflictStatusType.None:
                     return "无冲突";
-                case ConflictStatusType.VersionConflict:
+                case ConflictStatusType.Diff:
                     return "冲突";
-                case ConflictStatusType.LocalCreatedAndRemoteCreated:
+                case ConflictStatusType.Duplicate:
                     return "已新建";
-                case ConflictStatusType.LocalChangedAndRemoteDeleted:
+                case ConflictStatusType.Deleted:
                     return "已删除";
-                case ConflictStatusType.AdGroupDeleted:
+                case ConflictStatusType.HigherAdGroupConfilict:
                     return "所属分组已删除";
-                case ConflictStatusType.CampainDeleted:
+                case ConflictStatusType.HigherCampaignConflict:
                     return "所属计划已删除";
-                case ConflictStatusType.AlreadySync:
+                case ConflictStatusType.SameChange:
                     return "相同操作";
                 default:
                     Debug.WriteLine("未处理的类型!");
@@ -82,31 +82,27 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // alone cannot tell these pairs apart.
             switch (compareType)
             {
-                case CompareType.EqualTo:
+                case CompareType.Equal:
                     return "等于";
-                case CompareType.NotEqualTo:
+                case CompareType.NotEqual:
                     return "不等于";
-                case CompareType.GreatThan:
+                case CompareType.GreaterThan:
                     return "大于";
-                case CompareType.GreatThanOrEqualTo:
+                case CompareType.GreaterThanOrEqual:
                     return "大于或等于";
-                case CompareType.LessThanOrEqualTo:
+                case CompareType.LessThanOrEqual:
                     return "小于或等于";
                 case CompareType.LessThan:
                     return "小于";
                 case CompareType.Between:
                     return "在……之间";
-                case CompareType.DateTimeRange:
-                    return "在……范围内";
-                case CompareType.NotBetween:
-                    return "不在……范围内";
-                case CompareType.StartWith:
+                case CompareType.StartsWith:
                     return "以……开头";
-                case CompareType.DoesNotStartWith:
+                case CompareType.NotStartsWith:
                     return "不以……开头";
-                case CompareType.EndWith:
+                case CompareType.EndsWith:
                     return "以……结尾";
-                case CompareType.DoesNotEndWith:
+                case CompareType.NotEndsWith:
                     return "不以……结尾";
                 case CompareType.Contains:
                     return "包含";

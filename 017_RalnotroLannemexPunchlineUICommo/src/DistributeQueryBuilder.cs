@@ -42,7 +42,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 WithRelativeEntityName = true,
                 TargetType = targetType
             };
-            entityDistributeQuery.PerspectiveType = PerspectiveType.Summary;
+            entityDistributeQuery.PerspectiveType = PerspectiveType.Entity;
             // Unsupported target types throw here, so only Account, Campaign, AdGroup, Keyword and
             // Ad can be queried.
             entityDistributeQuery.ReturnFieldNames = QueryInfoProvider.GetEntityQueryProperties(targetType);

@@ -411,7 +411,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 // Cached account objects are reused only for summary queries whose fields equal
                 // the full account field list; otherwise fresh objects are generated and not
                 // attached to the root.
-                isUseCache = result.QueryInfo != null && result.QueryInfo.PerspectiveType == PerspectiveType.Summary && result.QueryInfo.ReturnFieldNames != null && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType));
+                isUseCache = result.QueryInfo != null && result.QueryInfo.PerspectiveType == PerspectiveType.Entity && result.QueryInfo.ReturnFieldNames != null && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType));
 
                 distributeQueryResult.TotalCount = result.TotalCount;
 

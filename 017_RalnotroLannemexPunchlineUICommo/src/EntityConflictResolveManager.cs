@@ -234,7 +234,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                     {
                         foreach (var e in p.Value)
                         {
-                            if (e != null && e.ConflictStatus == ConflictStatusType.IsDeleted)
+                            if (e != null && e.ConflictStatus == ConflictStatusType.Deleted)
                             {
                                 EntityObjectCache.Remove(e.EntityType, e.Key);
                             }

@@ -50,7 +50,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 {
                     // Entities still in Declare status were never published, so nothing else will
                     // clear them from the cache.
-                    if (entityBase.SyncStatus == SyncStatusType.Declare)   //删除未发布实体
+                    if (entityBase.SyncStatus == SyncStatusType.LocalNew)   //删除未发布实体
                     {
                         EntityObjectCache.Remove(entityBase.EntityType, entityBase.Key);
                     }

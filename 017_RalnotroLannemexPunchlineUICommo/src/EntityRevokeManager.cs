@@ -52,7 +52,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 {
                     // The status is read after the revoke, so only entities left in Declare status
                     // at that point are evicted.
-                    if (entityBase.SyncStatus == SyncStatusType.Declare)   //删除未发布实体
+                    if (entityBase.SyncStatus == SyncStatusType.LocalNew)   //删除未发布实体
                     {
                         EntityObjectCache.Remove(entityBase.EntityType, entityBase.Key);
                     }

@@ -27,7 +27,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon {
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType>
         {
             CompareType.In,
-            CompareType.Notin
+            CompareType.NotIn
         };
     }
 }

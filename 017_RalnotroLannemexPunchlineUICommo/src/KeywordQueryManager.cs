@@ -26,7 +26,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             }
 
             bool isMainPerspective = (result.QueryInfo != null
-                && result.QueryInfo.PerspectiveType == PerspectiveType.Distribute
+                && result.QueryInfo.PerspectiveType == PerspectiveType.Entity
                 && result.QueryInfo.ReturnFieldNames != null
                 && result.QueryInfo.ReturnFieldNames.DetailsEqual(QueryInfoProvider.GetEntityQueryProperties(result.QueryInfo.TargetType)));
             dqResult.TotalCount = result.TotalCount;

@@ -38,11 +38,11 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                                                                              {
                                                                                  CompareType.Equal,
                                                                                  CompareType.In,
-                                                                                 CompareType.GreaterThanEqual,
-                                                                                 CompareType.Notin,
+                                                                                 CompareType.GreaterThanOrEqual,
+                                                                                 CompareType.NotIn,
                                                                                  CompareType.GreaterThan,
                                                                                  CompareType.LessThan,
-                                                                                 CompareType.LessThanEqual,
+                                                                                 CompareType.LessThanOrEqual,
                                                                              };
     }
 }

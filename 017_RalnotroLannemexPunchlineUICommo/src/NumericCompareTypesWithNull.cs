@@ -39,13 +39,13 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                                                                              {
                                                                                  CompareType.Equal,
                                                                                  CompareType.In,
-                                                                                 CompareType.GreaterThanEqual,
-                                                                                 CompareType.Notin,
+                                                                                 CompareType.GreaterThanOrEqual,
+                                                                                 CompareType.NotIn,
                                                                                  CompareType.GreaterThan,
                                                                                  CompareType.LessThan,
-                                                                                 CompareType.LessThanEqual,
-                                            CompareType.ValueIsNull,
-                                            CompareType.ValueIsNotNull,
+                                                                                 CompareType.LessThanOrEqual,
+                                            CompareType.IsNull,
+                                            CompareType.IsNotNull,
                                                                              };
     }
 }

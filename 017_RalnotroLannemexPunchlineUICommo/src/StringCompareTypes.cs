@@ -38,14 +38,13 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType>
                                                                              {
 
-                                                                                 CompareType.FullMatch,
-                                                                                 CompareType.PartialMatch,
+                                                                                 CompareType.Equal,
                                                                                  CompareType.In,
-                                                                                 CompareType.Notin,
-                                                                                 CompareType.StartWith,
-                                                                                 CompareType.EndWith,
-                                                                                 CompareType.NotStartWith,
-                                                                                 CompareType.NotEndWith,
+                                                                                 CompareType.NotIn,
+                                                                                 CompareType.StartsWith,
+                                                                                 CompareType.EndsWith,
+                                                                                 CompareType.NotStartsWith,
+                                                                                 CompareType.NotEndsWith,
 
                                                                                  CompareType.Contains,
                                                                                  CompareType.NotContains,

@@ -39,19 +39,18 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         private static readonly IEnumerable<CompareType> _compareTypes = new List<CompareType>
                                                                              {
 
-                                                                                 CompareType.FullMatch,
-                                                                                 CompareType.PartialMatch,
+                                                                                 CompareType.Equal,
                                                                                  CompareType.In,
-                                                                                 CompareType.Notin,
-                                                                                 CompareType.StartWith,
-                                                                                 CompareType.EndWith,
-                                                                                 CompareType.NotStartWith,
-                                                                                 CompareType.NotEndWith,
+                                                                                 CompareType.NotIn,
+                                                                                 CompareType.StartsWith,
+                                                                                 CompareType.EndsWith,
+                                                                                 CompareType.NotStartsWith,
+                                                                                 CompareType.NotEndsWith,
 
                                                                                  CompareType.Contains,
                                                                                  CompareType.NotContains,
-                                            CompareType.ValueIsNullOrEmpty,
-                                            CompareType.ValueIsNotNullOrEmpty,
+                                            CompareType.IsNullString,
+                                            CompareType.IsNotNullString,
                                                                              };
     }
 }

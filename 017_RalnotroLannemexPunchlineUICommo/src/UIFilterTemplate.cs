@@ -244,23 +244,23 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         public static FilterGroup GetCampaignAddFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Add, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalNew, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
         }
 
 
         public static FilterGroup GetAdGroupAddFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Add, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalNew, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetKeywordAddFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Add, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalNew, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetAdAddFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Add, FieldMetadata.ADSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalNew, FieldMetadata.ADSYNCSTATUS.FieldName);
         }
 
         #endregion
@@ -287,23 +287,23 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         public static FilterGroup GetCampaignEditFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Edit, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalUpdated, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
         }
 
 
         public static FilterGroup GetAdGroupEditFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Edit, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalUpdated, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetKeywordEditFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Edit, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalUpdated, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetAdEditFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Edit, FieldMetadata.ADSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalUpdated, FieldMetadata.ADSYNCSTATUS.FieldName);
         }
 
 
@@ -330,23 +330,23 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         public static FilterGroup GetCampaignDeleteFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Delete, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalDeleted, FieldMetadata.CAMPAIGNSYNCSTATUS.FieldName);
         }
 
 
         public static FilterGroup GetAdGroupDeleteFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Delete, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalDeleted, FieldMetadata.ADGROUPSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetKeywordDeleteFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Delete, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalDeleted, FieldMetadata.KEYWORDSYNCSTATUS.FieldName);
         }
 
         public static FilterGroup GetAdDeleteFilters()
         {
-            return BuildSingleFilter(CompareType.Equal, SyncStatusType.Delete, FieldMetadata.ADSYNCSTATUS.FieldName);
+            return BuildSingleFilter(CompareType.Equal, SyncStatusType.LocalDeleted, FieldMetadata.ADSYNCSTATUS.FieldName);
         }
 
         #endregion

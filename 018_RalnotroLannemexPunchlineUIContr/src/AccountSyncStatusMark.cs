@@ -21,27 +21,17 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             switch (this.SyncStatus)
             {
-                case SyncStatusType.None:
+                case SyncStatusType.UpToDate:
                     break;
-                case SyncStatusType.Syncronized:
+                case SyncStatusType.LocalNew:
                     break;
-                case SyncStatusType.Created:
-                    break;
-                case SyncStatusType.Updated:
+                case SyncStatusType.LocalUpdated:
                     this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/UpdatedStatus.png", UriKind.RelativeOrAbsolute));
                     break;
-                case SyncStatusType.Deleted:
+                case SyncStatusType.LocalDeleted:
                     break;
-                case SyncStatusType.Warning:
+                case SyncStatusType.DownloadConflict:
                     this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/Warning.png", UriKind.RelativeOrAbsolute));
-                    break;
-                case SyncStatusType.Unknown:
-                    break;
-                case SyncStatusType.Yesterday:
-                    break;
-                case SyncStatusType.SevenDaysAgo:
-                    break;
-                case SyncStatusType.ThirtyDaysAgo:
                     break;
                 default:
                     break;

@@ -19,34 +19,25 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             switch (compareType)
             {
                 case CompareType.Equal:
-                case CompareType.Greater:
-                case CompareType.GreaterOrEqual:
+                case CompareType.GreaterThan:
+                case CompareType.GreaterThanOrEqual:
                 // IsNull, IsEmpty and their negations still get a single input here, even though
                 // they do not compare against a value.
                 case CompareType.IsEmpty:
                 case CompareType.IsNotEmpty:
                 case CompareType.IsNotNull:
-                case CompareType.Like:
+                case CompareType.Contains:
                 case CompareType.NotEqual:
                 case CompareType.IsNull:
-                case CompareType.Less:
-                case CompareType.LessOrEqual:
-                case CompareType.NotLike:
-                case CompareType.HasFlag:
-                case CompareType.NoFlag:
+                case CompareType.LessThan:
+                case CompareType.LessThanOrEqual:
+                case CompareType.NotContains:
+                case CompareType.In:
+                case CompareType.NotIn:
                     return GetOneInputItem(valueType);
-                case CompareType.Include:
+                case CompareType.Between:
                     // Include is the only comparison that yields a two-value range input.
                     return GetTwoInputItem(valueType);
-                case CompareType.LastDay:
-                case CompareType.LastHour:
-                case CompareType.LastMinute:
-                case CompareType.LastMonth:
-                case CompareType.LastWeek:
-                case CompareType.LastYear:
-                    // Relative time ranges such as LastDay need no user input, so callers must
-                    // handle a null result.
-                    return null;
                 default:
                     // Any CompareType not listed above throws, so a new comparison kind must be
                     // added here before it can be used.

@@ -37,20 +37,20 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 // rather than producing a filter.
                 switch ((CampaignRegionsType)compareItem.CompareValue)
                 {
-                    case CampaignRegionsType.No:
+                    case CampaignRegionsType.IsAllCampaignRegions:
                         //不需要处理，检查用户输入为包含还是不包含
                         break;
-                    case CampaignRegionsType.Yes:
+                    case CampaignRegionsType.IsNotAllCampaignRegions:
                         //选中则改变比较方向
                         switch (cType)
                         {
                             // A "yes" choice reverses the user's direction, so Include becomes
                             // Exclude and the reverse.
-                            case CompareType.Include:
-                                cType = CompareType.Exclude;
+                            case CompareType.Contains:
+                                cType = CompareType.NotContains;
                                 break;
-                            case CompareType.Exclude:
-                                cType = CompareType.Include;
+                            case CompareType.NotContains:
+                                cType = CompareType.Contains;
                                 break;
                             default:
                                 throw new InvalidOperationException("不支持的比较类型!");

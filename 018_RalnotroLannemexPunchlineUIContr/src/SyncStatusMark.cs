@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
            DependencyProperty.Register("ConflictStatus",
            typeof(ConflictStatusType),
            typeof(SyncStatusMark),
-           new PropertyMetadata(ConflictStatusType.NA, OnStatusTypeChanged));
+           new PropertyMetadata(ConflictStatusType.None, OnStatusTypeChanged));
 
         public ConflictStatusType ConflictStatus
         {
@@ -97,7 +97,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
           DependencyProperty.Register("SyncStatus",
            typeof(SyncStatusType),
           typeof(SyncStatusMark),
-          new PropertyMetadata(SyncStatusType.None, OnStatusTypeChanged));
+          new PropertyMetadata(SyncStatusType.UpToDate, OnStatusTypeChanged));
 
         public SyncStatusType SyncStatus
         {
@@ -116,34 +116,31 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             // unchanged, so it keeps the text from the previous status.
             switch (this.SyncStatus)
             {
-                case SyncStatusType.None:
-                    this.ImageSource = null;
-                    break;
                 // default shares the Syncronized branch, so an unlisted status such as Unknown or
                 // Yesterday shows no icon.
                 default:
-                case SyncStatusType.Syncronized:
+                case SyncStatusType.UpToDate:
                     this.ImageSource = null;
                     break;
-                case SyncStatusType.Created:
+                case SyncStatusType.LocalNew:
                     // For local creations, only the two parent-deletion conflicts have their own
                     // icon ("created locally, parent ad group deleted" and "created locally,
                     // parent campaign deleted"). Every other conflict value shows the plain new
                     // icon.
                     switch (this.ConflictStatus)
                     {
-                        case ConflictStatusType.AdGroupDeleteConflict:
+                        case ConflictStatusType.HigherAdGroupConfilict:
                             // Relative URI that names the assembly, so each image must stay a
                             // Resource of that assembly under exactly this path. Every call
                             // creates a new BitmapImage.
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/NewStatus_AdGroupDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地新建(父级分组已删除)";
                             break;
-                        case ConflictStatusType.CampaignDeleteConflict:
+                        case ConflictStatusType.HigherCampaignConflict:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/NewStatus_CampaignDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地新建(父级计划已删除)";
                             break;
-                        case ConflictStatusType.NA:
+                        case ConflictStatusType.None:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/NewStatus.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地新建";
                             break;
@@ -153,32 +150,32 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                             break;
                     }
                     break;
-                case SyncStatusType.Updated:
+                case SyncStatusType.LocalUpdated:
                     // Locally updated items have a separate icon and tooltip for each of the five
                     // conflict kinds. NA and unlisted values fall back to the plain updated icon.
                     switch (this.ConflictStatus)
                     {
-                        case ConflictStatusType.AdGroupDeleteConflict:
+                        case ConflictStatusType.HigherAdGroupConfilict:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/UpdatedStatus_AdGroupDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改(父级分组已删除)";
                             break;
-                        case ConflictStatusType.CampaignDeleteConflict:
+                        case ConflictStatusType.HigherCampaignConflict:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/UpdatedStatus_CampaignDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改(父级计划已删除)";
                             break;
-                        case ConflictStatusType.UpdateConflict:
+                        case ConflictStatusType.Diff:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/UpdatedStatus_UpdateConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改(冲突)";
                             break;
-                        case ConflictStatusType.DeleteConflict:
+                        case ConflictStatusType.Deleted:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/UpdatedStatus_DeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改(已删除)";
                             break;
-                        case ConflictStatusType.SameOperationsConflict:
+                        case ConflictStatusType.SameChange:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/UpdatedStatus_SameOperationConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改(相同操作)";
                             break;
-                        case ConflictStatusType.NA:
+                        case ConflictStatusType.None:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/UpdatedStatus.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地修改";
                             break;
@@ -188,28 +185,28 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                             break;
                     }
                     break;
-                case SyncStatusType.Deleted:
+                case SyncStatusType.LocalDeleted:
                     // There is no DeleteConflict case here, so a locally deleted item with that
                     // conflict gets the plain deleted icon through default.
                     switch (this.ConflictStatus)
                     {
-                        case ConflictStatusType.AdGroupDeleteConflict:
+                        case ConflictStatusType.HigherAdGroupConfilict:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/DeletedStatus_AdGroupDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地删除(父级分组已删除)";
                             break;
-                        case ConflictStatusType.CampaignDeleteConflict:
+                        case ConflictStatusType.HigherCampaignConflict:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/DeletedStatus_CampaignDeleteConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地删除(父级计划已删除)";
                             break;
-                        case ConflictStatusType.UpdateConflict:
+                        case ConflictStatusType.Diff:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/DeleteStatus_UpdateConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地删除(冲突)";
                             break;
-                        case ConflictStatusType.SameOperationsConflict:
+                        case ConflictStatusType.SameChange:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/ConflictState/DeletedStatus_SameOperationConflict.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地删除(相同操作)";
                             break;
-                        case ConflictStatusType.NA:
+                        case ConflictStatusType.None:
                             this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/DeletedStatus.png", UriKind.RelativeOrAbsolute));
                             this.ToolTipText = "本地删除";
                             break;
@@ -221,7 +218,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
 
                     break;
                 // Sets only the icon. ToolTipText keeps the text from the previous status.
-                case SyncStatusType.Warning:
+                case SyncStatusType.DownloadConflict:
                     this.ImageSource = new BitmapImage(new Uri("/Ralnotro.Lannemex.Punchline.UIControls;component/Resources/Images/Warning.png", UriKind.RelativeOrAbsolute));
                     break;
             }

@@ -71,7 +71,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon.Model
                     // A selected non-root node is returned on its own, without its descendants.
                     // Partly selected (null) nodes, unselected nodes and root-parent nodes are
                     // searched further down.
-                    if (regionObject.Region.RegionType != RegionType.RootParentRegion && regionObject.IsSelected.HasValue && regionObject.IsSelected.Value)
+                    if (regionObject.Region.RegionType != RegionType.All && regionObject.IsSelected.HasValue && regionObject.IsSelected.Value)
                     {
                         returnList.Add(regionObject);
                     }
@@ -98,7 +98,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon.Model
             {
                 foreach(var regionObject in regionObjects)
                 {
-                    if (regionObject.Region.RegionType != RegionType.RootParentRegion && selectedRegionObjectIDList.Contains(regionObject.Region.ID))
+                    if (regionObject.Region.RegionType != RegionType.All && selectedRegionObjectIDList.Contains(regionObject.Region.ID))
                     {
                         regionObject.IsSelected = true;
                     }
