@@ -306,7 +306,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                         // lists. They are marked in process so they are picked up for sync.
                         entity.Price = 0.3m;
                         entity.Status = AdGroupStatus.Enabled;
-                        entity.SyncStatus = SyncStatusType.InProcess;
+                        entity.SyncStatus = SyncStatusType.LocalNew;
                         entity.NegativeKeywords = string.Empty;
                         addEntity.Add(entity);
                     }
@@ -373,7 +373,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 // The total count is not used.
                 List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, filter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key",0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key",0, int.MaxValue, out totalCount, false, cancelToken);
                 if(exists != null && exists.Count>0)
                 {
                     results.AddRange(exists);
@@ -406,7 +406,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                                         .Parentheses();
                     List<IEntity> exists = dataAccess.Get(selectFields, string.Format("AND BelongedAccountKey = {0} AND {1} AND {2} IN {3}", accountKey, categoryFilter, uidName, expression),
                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                  "Key", 0, int.MaxValue, ref totalCount, false, cancelToken);
+                                                  "Key", 0, int.MaxValue, out totalCount, false, cancelToken);
                     if (exists != null && exists.Count > 0)
                     {
                         results.AddRange(exists);

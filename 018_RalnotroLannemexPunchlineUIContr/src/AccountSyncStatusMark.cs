@@ -23,6 +23,8 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             {
                 case SyncStatusType.UpToDate:
                     break;
+                case SyncStatusType.ChildrenDirty:
+                    break;
                 case SyncStatusType.LocalNew:
                     break;
                 case SyncStatusType.LocalUpdated:

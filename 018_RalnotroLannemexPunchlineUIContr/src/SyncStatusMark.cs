@@ -116,10 +116,13 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             // unchanged, so it keeps the text from the previous status.
             switch (this.SyncStatus)
             {
+                case SyncStatusType.UpToDate:
+                    this.ImageSource = null;
+                    break;
                 // default shares the Syncronized branch, so an unlisted status such as Unknown or
                 // Yesterday shows no icon.
                 default:
-                case SyncStatusType.UpToDate:
+                case SyncStatusType.ChildrenDirty:
                     this.ImageSource = null;
                     break;
                 case SyncStatusType.LocalNew:
