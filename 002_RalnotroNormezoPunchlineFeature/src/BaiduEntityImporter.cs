@@ -97,7 +97,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
             // asynchronously and may see later values than the ones at the time of raising.
             ImportProgressedEventArgs phase = new ImportProgressedEventArgs()
             {
-                Phase = UploadPhase.Reading,
+                Phase = UploadPhase.PreProcess,
                 EntityType = EntityType.None,
                 CurrentResult = new ImportResult()
                 {
@@ -138,7 +138,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     position++;
                 }
             }
-            phase.Phase = UploadPhase.Importing;
+            phase.Phase = UploadPhase.InsertOrUpdateEntities;
             phase.EntityType = EntityType.Campaign;
             // Totals are filled before importing so listeners can show progress against a known
             // count.
@@ -179,17 +179,17 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     using (SQLiteConnection conn = SqliteHelper.CreateConnection())
                     {
                         conn.Open();
-                        // The transaction is neither committed nor rolled back explicitly;
-                        // disposing it rolls back, so ResolveParent should only read.
+                        // Committed, so parents generated on the way stay for the children.
                         using (SQLiteTransaction tran = conn.BeginTransaction())
                         {
                             provider.ResolveParent(accountKey, entities1, cancelToken, tran);
+                            tran.Commit();
                         }
                     }
                     //Exists
                     List<IEntity> existFoundResult = provider.GetExists(accountKey, entities1, cancelToken);
                     List<IEntity> existEntities, notExistEntities;
-                    provider.CheckExists(entities1, existFoundResult, out existEntities, out notExistEntities);
+                    provider.CheckExists(entities1, existFoundResult, out notExistEntities, out existEntities);
 
                     //Prepare systemfield values
                     List<string> systemFields = FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[entityType]]
@@ -235,7 +235,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     rlt.Results[entityType].FailedCount = entities.Count - validNotExistEntities.Count - validExistEntities.Count;
                 }
             }
-            phase.Phase = UploadPhase.Reporting;
+            phase.Phase = UploadPhase.PostProcess;
             OnImportProgressed(phase);
 
             //Export result.
