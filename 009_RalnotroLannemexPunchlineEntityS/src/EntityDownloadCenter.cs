@@ -7,7 +7,6 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Lannemex.Punchline.Common;
-using Ralnotro.Lannemex.Punchline.SearchEngine.IndexDomain;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
