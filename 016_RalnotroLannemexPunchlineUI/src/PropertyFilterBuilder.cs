@@ -98,10 +98,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // and a less-than filter.
                     var filterGroup = new FilterGroup() {  FilterType = FilterType.And, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
                     IFilter filter1 = null; //start gt
-                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatThan, propertyName, ref filter1);
+                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatThan, propertyName, out filter1);
 
                     IFilter filter2 = null; //end lt
-                    var endFilterItem = UIFilterFactory.Get(CompareType.LessThan, propertyName, ref filter2);
+                    var endFilterItem = UIFilterFactory.Get(CompareType.LessThan, propertyName, out filter2);
                     filterGroup.Filters.Add(filter1);
                     filterGroup.Filters.Add(filter2);
                     
@@ -113,10 +113,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // which uses AND.
                     var filterGroup = new FilterGroup() {  FilterType = FilterType.Or, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
                     IFilter filter1 = null; //start ge
-                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatEqual, propertyName, ref filter1);
+                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatEqual, propertyName, out filter1);
 
                     IFilter filter2 = null;//end le
-                    var endFilterItem = UIFilterFactory.Get(CompareType.LessEqual, propertyName, ref filter2);
+                    var endFilterItem = UIFilterFactory.Get(CompareType.LessEqual, propertyName, out filter2);
                     filterGroup.Filters.Add(filter1);
                     filterGroup.Filters.Add(filter2);
                     return filterGroup;
@@ -124,7 +124,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     
                 default:
                     IFilter baseFilter = null;
-                    var filterItem = UIFilterFactory.Get(compareItem.CompareType, propertyName, ref baseFilter);
+                    var filterItem = UIFilterFactory.Get(compareItem.CompareType, propertyName, out baseFilter);
                     // Only the default path copies input values into the filter; the two interval
                     // shapes above return their filters without compare values.
                     filterItem.SetCompareValue(compareItem.CurrentCompareInputItem);

@@ -105,7 +105,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// </summary>
         public void SetFilters(FilterGroup filterGroup)
         {
-            Debug.Assert(filterGroup.FilterType == FilterType.AND);
+            Debug.Assert(filterGroup.FilterType == FilterType.And);
 
             // Clearing without notifying keeps listeners to one event, the FilterTemplate one
             // raised at the end.

@@ -25,8 +25,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 // DownloadOption.All is passed here, so the query's Option property is ignored.
                 EntityDownloadCenter.Download(_downloadQuery.AccountKey,
                                               _downloadQuery.CampaignIDs,
-                                              DownloadOption.All,
-                                              DownloadMode.Normal,
+                                              DownloadOption.TakeServer,
+                                              DownloadMode.Http,
                                               CancellationToken.None);
             }
             else
@@ -36,8 +36,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 EntityDownloadCenter.Download(_downloadQuery.AccountKey,
                                               AccountPassword.Passwords[_downloadQuery.AccountKey],
                                               _downloadQuery.CampaignIDs,
-                                              DownloadOption.All,
-                                              DownloadMode.Normal,
+                                              DownloadOption.TakeServer,
+                                              DownloadMode.Http,
                                               CancellationToken.None);
             }
         }

@@ -62,7 +62,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 // The factory fills this through ref; the returned item is only used to reach a
                 // value filter.
                 IFilter filter = null;
-                FilterItem filterItem = UIFilterFactory.Get(cType, schedule, ref filter);
+                FilterItem filterItem = UIFilterFactory.Get(cType, schedule, out filter);
                 ValueFilter valueFilter = filterItem as ValueFilter;
 
                 if (valueFilter != null)
