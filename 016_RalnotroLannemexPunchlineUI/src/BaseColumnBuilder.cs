@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
 using Ralnotro.Lannemex.Punchline.EntityQuery.Facets;

@@ -5,7 +5,6 @@ using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
 using System.ComponentModel;
 
 namespace Ralnotro.Lannemex.Punchline.UI

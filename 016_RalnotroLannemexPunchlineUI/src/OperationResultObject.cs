@@ -17,7 +17,6 @@ using Ralnotro.Lannemex.Punchline.SearchEngine.Transformation;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using System.Windows;
 using System.Windows.Controls;
-using Ralnotro.Lannemex.Punchline.UIControls.DataGrid;
 using Microsoft.Win32;
 using Action = System.Action;
 
