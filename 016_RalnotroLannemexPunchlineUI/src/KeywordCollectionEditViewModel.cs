@@ -253,7 +253,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             };
 
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.Campaign, currentAccount);
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Ad groups are filtered by their parent campaign, using the single key shared by all
             // keywords.
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.AdGroup, EntityType.Campaign, new[] { parentCampaignKey });
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         #endregion
