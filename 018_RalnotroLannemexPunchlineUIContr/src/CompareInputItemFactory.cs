@@ -34,6 +34,12 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case CompareType.NotContains:
                 case CompareType.In:
                 case CompareType.NotIn:
+                case CompareType.StartsWith:
+                case CompareType.NotStartsWith:
+                case CompareType.EndsWith:
+                case CompareType.NotEndsWith:
+                case CompareType.IsNullString:
+                case CompareType.IsNotNullString:
                     return GetOneInputItem(valueType);
                 case CompareType.Between:
                     // Include is the only comparison that yields a two-value range input.
