@@ -60,6 +60,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case ValueType.Int:
                 case ValueType.Long:
                 case ValueType.String:
+                case ValueType.Complex:
                     return new TextCompareInputItem();
                 case ValueType.Enum:
                     // Enum and List values are picked from a list rather than typed.
@@ -67,11 +68,15 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case ValueType.Single:
                 case ValueType.Double:
                 case ValueType.Float:
+                case ValueType.Percentage:
                 case ValueType.All:
                     // Floating-point, decimal and All values use free text; CommonValidation with
                     // the item's ValueType decides what is accepted.
                     return new TextCompareInputItem();
                 case ValueType.List:
+                case ValueType.GroupEnums:
+                case ValueType.AdvancedGroupEnums:
+                case ValueType.HasConvertEnum:
                     return new ComboBoxCompareInputItem();
                 default:
                     throw new InvalidOperationException("不支持的类型!");
