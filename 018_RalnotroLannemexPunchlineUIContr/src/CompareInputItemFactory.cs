@@ -19,34 +19,31 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             switch (compareType)
             {
                 case CompareType.Equal:
-                case CompareType.Greater:
-                case CompareType.GreaterOrEqual:
+                case CompareType.GreaterThan:
+                case CompareType.GreaterThanOrEqual:
                 // IsNull, IsEmpty and their negations still get a single input here, even though
                 // they do not compare against a value.
                 case CompareType.IsEmpty:
                 case CompareType.IsNotEmpty:
                 case CompareType.IsNotNull:
-                case CompareType.Like:
+                case CompareType.Contains:
                 case CompareType.NotEqual:
                 case CompareType.IsNull:
-                case CompareType.Less:
-                case CompareType.LessOrEqual:
-                case CompareType.NotLike:
-                case CompareType.HasFlag:
-                case CompareType.NoFlag:
+                case CompareType.LessThan:
+                case CompareType.LessThanOrEqual:
+                case CompareType.NotContains:
+                case CompareType.In:
+                case CompareType.NotIn:
+                case CompareType.StartsWith:
+                case CompareType.NotStartsWith:
+                case CompareType.EndsWith:
+                case CompareType.NotEndsWith:
+                case CompareType.IsNullString:
+                case CompareType.IsNotNullString:
                     return GetOneInputItem(valueType);
-                case CompareType.Include:
+                case CompareType.Between:
                     // Include is the only comparison that yields a two-value range input.
                     return GetTwoInputItem(valueType);
-                case CompareType.LastDay:
-                case CompareType.LastHour:
-                case CompareType.LastMinute:
-                case CompareType.LastMonth:
-                case CompareType.LastWeek:
-                case CompareType.LastYear:
-                    // Relative time ranges such as LastDay need no user input, so callers must
-                    // handle a null result.
-                    return null;
                 default:
                     // Any CompareType not listed above throws, so a new comparison kind must be
                     // added here before it can be used.
@@ -58,23 +55,28 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             switch (valueType)
             {
-                case ValueType.Date:
+                case ValueType.DateTime:
                     return new DateTimeCompareInputItem();
                 case ValueType.Int:
                 case ValueType.Long:
                 case ValueType.String:
+                case ValueType.Complex:
                     return new TextCompareInputItem();
                 case ValueType.Enum:
                     // Enum and List values are picked from a list rather than typed.
                     return new ComboBoxCompareInputItem();
                 case ValueType.Single:
                 case ValueType.Double:
-                case ValueType.Decimal:
+                case ValueType.Float:
+                case ValueType.Percentage:
                 case ValueType.All:
                     // Floating-point, decimal and All values use free text; CommonValidation with
                     // the item's ValueType decides what is accepted.
                     return new TextCompareInputItem();
                 case ValueType.List:
+                case ValueType.GroupEnums:
+                case ValueType.AdvancedGroupEnums:
+                case ValueType.HasConvertEnum:
                     return new ComboBoxCompareInputItem();
                 default:
                     throw new InvalidOperationException("不支持的类型!");
@@ -85,7 +87,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             switch (valueType)
             {
-                case ValueType.Date:
+                case ValueType.DateTime:
                     return new DateTimeCompareDoubleInputItem();
                 case ValueType.Int:
                 case ValueType.Long:
@@ -96,7 +98,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case ValueType.Enum:
                 case ValueType.Single:
                 case ValueType.Double:
-                case ValueType.Decimal:
+                case ValueType.Float:
                 case ValueType.All:
                     return new TextCompareDoubleInputItem();
                 case ValueType.List:

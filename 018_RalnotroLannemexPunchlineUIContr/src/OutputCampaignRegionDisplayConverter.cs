@@ -46,11 +46,11 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                         {
                             // A "yes" choice reverses the user's direction, so Include becomes
                             // Exclude and the reverse.
-                            case CompareType.Include:
-                                cType = CompareType.Exclude;
+                            case CompareType.Contains:
+                                cType = CompareType.NotContains;
                                 break;
-                            case CompareType.Exclude:
-                                cType = CompareType.Include;
+                            case CompareType.NotContains:
+                                cType = CompareType.Contains;
                                 break;
                             default:
                                 throw new InvalidOperationException("不支持的比较类型!");
@@ -62,7 +62,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 // The factory fills this through ref; the returned item is only used to reach a
                 // value filter.
                 IFilter filter = null;
-                FilterItem filterItem = UIFilterFactory.Get(cType, schedule, ref filter);
+                FilterItem filterItem = UIFilterFactory.Get(cType, schedule, out filter);
                 ValueFilter valueFilter = filterItem as ValueFilter;
 
                 if (valueFilter != null)
