@@ -126,7 +126,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             CommonChildWindow newWindow = new CommonChildWindow("编辑");
             AdCollectionEditView editView = new AdCollectionEditView();
             editView.Width = 500;
-            EntityCollectionEditBaseViewModel viewModel;
+            MultipleEntityOperateBaseViewModel viewModel;
 
             viewModel = new AdCollectionEditViewModel();
             // Notes must be set before the dialog opens so the view shows them on load.
