@@ -46,11 +46,11 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                         {
                             // A "yes" choice reverses the user's direction, so Include becomes
                             // Exclude and the reverse.
-                            case CompareType.Include:
-                                cType = CompareType.Exclude;
+                            case CompareType.Contains:
+                                cType = CompareType.NotContains;
                                 break;
-                            case CompareType.Exclude:
-                                cType = CompareType.Include;
+                            case CompareType.NotContains:
+                                cType = CompareType.Contains;
                                 break;
                             default:
                                 throw new InvalidOperationException("不支持的比较类型!");
