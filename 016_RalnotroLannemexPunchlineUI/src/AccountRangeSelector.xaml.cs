@@ -1,9 +1,5 @@
 using Ralnotro.Lannemex.Punchline.Entities;
-using Ralnotro.Lannemex.Punchline.Entities.Enums;
-using Ralnotro.Lannemex.Punchline.Entities.Ext;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.UICommon.MVVM;
-using Ralnotro.Lannemex.Punchline.UIControls.BaseControl;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

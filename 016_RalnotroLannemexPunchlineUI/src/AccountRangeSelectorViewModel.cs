@@ -7,7 +7,6 @@ using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 using System.Windows;
-using Ralnotro.Lannemex.Punchline.UICommon.Interaction;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 
 namespace Ralnotro.Lannemex.Punchline.UI

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Ralnotro.Lannemex.Punchline.Entities.Basic;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.Entities.Extension;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

@@ -32,7 +32,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 // LoadDetailData only after the submission finishes.
                 addWindow.DialogResult = true;
                 // The add submits a single-item list holding the new ad group.
-                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.Add, new List<BaseEntityObject>() { addViewModel.AdGroup },
+                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.New, new List<BaseEntityObject>() { addViewModel.AdGroup },
                     this.LoadDetailData);
             };
             addViewModel.Canceled += (param0, param1) => addWindow.DialogResult = false;
@@ -107,7 +107,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             editViewModel.Confirmed += (param0, param1) =>
             {
                 editWindow.DialogResult = true;
-                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.Modify, new List<BaseEntityObject>() { editViewModel.AdGroup },
+                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.Edit, new List<BaseEntityObject>() { editViewModel.AdGroup },
                     this.LoadDetailData);
             };
             editViewModel.Canceled += (param0, param1) => editWindow.DialogResult = false;
@@ -130,7 +130,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 editWindow.DialogResult = true;
                 // The collection handed to the progress window is the one held by the view model
                 // at confirm time, not the original list passed in.
-                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.Modify, editViewModel.AdGroupObjectCollection,
+                OperationProgressWindowProvider.ShowWindow(EntityType.AdGroup, UICommon.ManagementAction.Edit, editViewModel.AdGroupObjectCollection,
                     this.LoadDetailData);
             };
             editViewModel.Canceled += (param0, param1) => editWindow.DialogResult = false;
@@ -244,7 +244,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
                 // Submits the whole current selection; if nothing is selected the list is empty
                 // and the progress window receives no entities.
-                OperationProgressWindowProvider.ShowWindow(this.EntityType, UICommon.ManagementAction.Modify, this.DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p=>p.EntityObject).ToList(),
+                OperationProgressWindowProvider.ShowWindow(this.EntityType, UICommon.ManagementAction.Edit, this.DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p=>p.EntityObject).ToList(),
                     this.LoadDetailData);
             };
             // Cancel closes the dialog and nothing is changed or submitted.

@@ -2,13 +2,8 @@ using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
-using Ralnotro.Lannemex.Punchline.EntityQuery.Facets;
 using Ralnotro.Lannemex.Punchline.Metadata;
-using Ralnotro.Lannemex.Punchline.Entities.StatisticDataReport;
-using Ralnotro.Lannemex.Punchline.UI.Resource;
 using System.Windows;
 
 namespace Ralnotro.Lannemex.Punchline.UI

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.Metadata;
-using Ralnotro.Lannemex.Punchline.UI.ViewModels;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 
 namespace Ralnotro.Lannemex.Punchline.UI

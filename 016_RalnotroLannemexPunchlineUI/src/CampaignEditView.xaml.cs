@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Ralnotro.Lannemex.Punchline.UICommon.Infrastructure;
-using Ralnotro.Lannemex.Punchline.Entities.Basic;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.Entities.Extension;
 using Ralnotro.Lannemex.Punchline.Entities;
-using Ralnotro.Lannemex.Punchline.Entities.Resource;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.EntityConflict;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.UICommon.MVVM;
-using Ralnotro.Lannemex.Punchline.UIControls.BaseControl;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

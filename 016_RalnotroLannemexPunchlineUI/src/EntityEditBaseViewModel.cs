@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Reflection;
+using PropertyInfo = System.Reflection.PropertyInfo;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Ralnotro.Lannemex.Punchline.UICommon.Infrastructure;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

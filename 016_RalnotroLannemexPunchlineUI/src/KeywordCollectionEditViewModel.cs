@@ -2,10 +2,8 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
 using System.ComponentModel;
 
 namespace Ralnotro.Lannemex.Punchline.UI
@@ -35,7 +33,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Subscribes before the campaign load starts, so the BelongedCampaignKey notification
             // raised when campaigns arrive reaches the handler and refreshes the confirm button.
             if (_keywordCollectionValidationMonitorViewModel.KeywordsShadow != null)
-                _keywordCollectionValidationMonitorViewModel.KeywordsShadow.PropertyChanged += notifyPropertyChanged_PropertyChanged;
+                ((INotifyPropertyChanged)_keywordCollectionValidationMonitorViewModel.KeywordsShadow).PropertyChanged += notifyPropertyChanged_PropertyChanged;
             LoadCampaigns();
             // Ad groups are loaded only when every keyword shares one campaign; with mixed
             // campaigns there is no single parent to query.
@@ -254,7 +252,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             };
 
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.Campaign, currentAccount);
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         /// <summary>
@@ -285,7 +283,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Ad groups are filtered by their parent campaign, using the single key shared by all
             // keywords.
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.AdGroup, EntityType.Campaign, new[] { parentCampaignKey });
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         #endregion

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.Entities.Basic;
-using Ralnotro.Lannemex.Punchline.Entities.Extension;
 
 namespace Ralnotro.Lannemex.Punchline.UI
 {

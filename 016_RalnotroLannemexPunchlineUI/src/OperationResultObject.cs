@@ -2,22 +2,15 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 
-using Ralnotro.Lannemex.Punchline.Common.Http;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.Parser;
-using Ralnotro.Lannemex.Punchline.EntityQuery.Serializer;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
-using Ralnotro.Lannemex.Punchline.EntityProvider.Proxy;
 using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
 using Ralnotro.Lannemex.Punchline.UICommon;
-using Ralnotro.Lannemex.Punchline.EntityProvider.Factory;
-using Ralnotro.Lannemex.Punchline.SearchEngine.Transformation;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using System.Windows;
 using System.Windows.Controls;
-using Ralnotro.Lannemex.Punchline.UIControls.DataGrid;
 using Microsoft.Win32;
 using Action = System.Action;
 

@@ -98,7 +98,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // and a less-than filter.
                     var filterGroup = new FilterGroup() {  FilterType = FilterType.And, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
                     IFilter filter1 = null; //start gt
-                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatThan, propertyName, out filter1);
+                    var startFilterItem = UIFilterFactory.Get(CompareType.GreaterThan, propertyName, out filter1);
 
                     IFilter filter2 = null; //end lt
                     var endFilterItem = UIFilterFactory.Get(CompareType.LessThan, propertyName, out filter2);
@@ -113,10 +113,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // which uses AND.
                     var filterGroup = new FilterGroup() {  FilterType = FilterType.Or, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
                     IFilter filter1 = null; //start ge
-                    var startFilterItem = UIFilterFactory.Get(CompareType.GreatEqual, propertyName, out filter1);
+                    var startFilterItem = UIFilterFactory.Get(CompareType.GreaterThanOrEqual, propertyName, out filter1);
 
                     IFilter filter2 = null;//end le
-                    var endFilterItem = UIFilterFactory.Get(CompareType.LessEqual, propertyName, out filter2);
+                    var endFilterItem = UIFilterFactory.Get(CompareType.LessThanOrEqual, propertyName, out filter2);
                     filterGroup.Filters.Add(filter1);
                     filterGroup.Filters.Add(filter2);
                     return filterGroup;
@@ -141,7 +141,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             switch (filterItem.CompareType)
             {
                     
-                case CompareType.Interval:
+                case CompareType.Between:
                 {
                     // A between filter accepts either two text values or two dates; any other
                     // input item type throws.
@@ -198,11 +198,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     break;
                 case CompareType.Equal:
                 case CompareType.NotEqual:
-                case CompareType.GreatEqual:
-                case CompareType.GreatThan:
-                case CompareType.Like:
-                case CompareType.NotLike:
-                case CompareType.LessEqual:
+                case CompareType.GreaterThanOrEqual:
+                case CompareType.GreaterThan:
+                case CompareType.Contains:
+                case CompareType.NotContains:
+                case CompareType.LessThanOrEqual:
 
                 case CompareType.LessThan:
                 case CompareType.StartsWith:

@@ -24,13 +24,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
             if (filterGroup == null)
                 return;
 
-            Debug.Assert(filterGroup.FilterType == FilterType.Union);
+            Debug.Assert(filterGroup.FilterType == FilterType.And);
             foreach (var filter in filterGroup.Filters)
             {
                 var fg = filter as FilterGroup;
                 if (fg != null)
                 {
-                    Debug.Assert(fg.FilterType == FilterType.Intersect);
+                    Debug.Assert(fg.FilterType == FilterType.Or);
                     var cgi = simpleFilter.AddGroup();
                     cgi.Clear();
                     foreach (var filter2 in fg.Filters)

@@ -61,6 +61,13 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         public object CompareValue
         {
             get { return CurrentCompareInputItem == null ? null : CurrentCompareInputItem.Value; }
+            set
+            {
+                if (CurrentCompareInputItem != null)
+                {
+                    CurrentCompareInputItem.Value = value;
+                }
+            }
         }
 
         private static void OnCompareChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
