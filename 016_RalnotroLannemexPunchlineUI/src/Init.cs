@@ -1,3 +1,6 @@
+using Ralnotro.Lannemex.Punchline.EntityProvider;
+using Ralnotro.Lannemex.Punchline.UICommon;
+
 namespace Ralnotro.Lannemex.Punchline.UI
 {
     /// <summary>
@@ -6,10 +9,16 @@ namespace Ralnotro.Lannemex.Punchline.UI
     public static class Init
     {
         /// <summary>
-        /// Nothing is done here; calling it has no effect.
+        /// Readies the data layer, the shared context (regions, filter templates) and the grid
+        /// column definitions, then checks for an update. PropertyConfigs reads the application
+        /// resources, so this runs after App.xaml has loaded them.
         /// </summary>
         public static void Initializate()
         {
+            EntityProviderFactory.Initialize();
+            CurrentContext.Init();
+            PropertyConfigs.Init();
+            UpdateChecker.CheckUpdate();
         }
     }
 }
