@@ -90,7 +90,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
                         allEntities = GetEntityByParentKey(sourceType, targetType, currentKeys, FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[targetType]].Select(p => p.FieldName).ToList());
                     }
 
-                    List<IEntity> allConflictEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Deleted || p.ConflictStatus == ConflictStatusType.Duplicate).ToList();
+                    List<IEntity> allConflictEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Deleted || p.ConflictStatus == ConflictStatusType.HigherCampaignConflict).ToList();
                     List<IEntity> currentEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.SameChange).ToList();
                     List<int> currentKeysHasConflict = currentEntities.Select(p => p.Key).ToList();
                     List<IEntity> subsetEntities = allEntities.Where(p => p.ConflictStatus == ConflictStatusType.Diff).ToList();

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using System.ComponentModel;
@@ -34,7 +33,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Subscribes before the campaign load starts, so the BelongedCampaignKey notification
             // raised when campaigns arrive reaches the handler and refreshes the confirm button.
             if (_keywordCollectionValidationMonitorViewModel.KeywordsShadow != null)
-                _keywordCollectionValidationMonitorViewModel.KeywordsShadow.PropertyChanged += notifyPropertyChanged_PropertyChanged;
+                ((INotifyPropertyChanged)_keywordCollectionValidationMonitorViewModel.KeywordsShadow).PropertyChanged += notifyPropertyChanged_PropertyChanged;
             LoadCampaigns();
             // Ad groups are loaded only when every keyword shares one campaign; with mixed
             // campaigns there is no single parent to query.
