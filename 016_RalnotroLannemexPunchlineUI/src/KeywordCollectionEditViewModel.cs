@@ -5,7 +5,6 @@ using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
-using Ralnotro.Lannemex.Punchline.UIControls.ViewModel;
 using System.ComponentModel;
 
 namespace Ralnotro.Lannemex.Punchline.UI
@@ -254,7 +253,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             };
 
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.Campaign, currentAccount);
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         /// <summary>
@@ -285,7 +284,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Ad groups are filtered by their parent campaign, using the single key shared by all
             // keywords.
             EntityDistributeQuery query = DistributeQueryBuilder.BuildQuery(EntityType.AdGroup, EntityType.Campaign, new[] { parentCampaignKey });
-            queryManager.Query(query, asyn: true);
+            queryManager.Query(query, true);
         }
 
         #endregion
