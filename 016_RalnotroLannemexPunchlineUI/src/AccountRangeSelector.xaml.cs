@@ -1,6 +1,4 @@
 using Ralnotro.Lannemex.Punchline.Entities;
-using Ralnotro.Lannemex.Punchline.Entities.Enums;
-using Ralnotro.Lannemex.Punchline.Entities.Ext;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 
 namespace Ralnotro.Lannemex.Punchline.UI

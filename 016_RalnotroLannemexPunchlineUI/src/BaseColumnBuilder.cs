@@ -3,11 +3,7 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
-using Ralnotro.Lannemex.Punchline.EntityQuery.EntityFilter;
-using Ralnotro.Lannemex.Punchline.EntityQuery.Facets;
 using Ralnotro.Lannemex.Punchline.Metadata;
-using Ralnotro.Lannemex.Punchline.Entities.StatisticDataReport;
-using Ralnotro.Lannemex.Punchline.UI.Resource;
 using System.Windows;
 
 namespace Ralnotro.Lannemex.Punchline.UI
