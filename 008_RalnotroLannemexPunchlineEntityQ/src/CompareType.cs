@@ -6,7 +6,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
     /// Members marked EnumMember travel by name in DataContract serialization, but any stored
     /// integer depends on these values. Between is 7 and In is 9, so 8 is never used. StartsWith
     /// through NotContains are numbered implicitly as 11 to 16, and 17 and 18 are skipped. IsEmpty
-    /// is fixed at 19, and the members after it run from 20 to 24. Inserting a member before an
+    /// is fixed at 19, and the members after it run from 20 to 29. Inserting a member before an
     /// implicit one shifts every later value.
     /// </summary>
     [DataContract]
@@ -135,5 +135,10 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
         /// </summary>
         [EnumMember]
         IsNotNullString,
+
+        /// <summary>
+        /// 区间（不含两端、左闭、右闭、左开、右开）；含两端的区间即 Between
+        /// </summary>
+        [EnumMember] IntervalNotContain, [EnumMember] IntervalLeftClosed, [EnumMember] IntervalRightClosed, [EnumMember] IntervalLeftOpen, [EnumMember] IntervalRightOpen,
     }
 }

@@ -472,7 +472,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// ErrorMessage is cleared first so an earlier failure text does not linger after a
         /// successful run.
         /// </summary>
-        public void UploadFinished(UploadResult result)
+        public void UploadFinished(EntityProvider.UploadResult result)
         {
             ErrorMessage = string.Empty;
             if (result.ErrorCode != ErrorCode.Success)
@@ -598,7 +598,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// Counts are taken from the final result list rather than from the progress events, so
         /// they reflect what the server actually returned.
         /// </summary>
-        private void OnUploadCompleted(UploadResult result)
+        private void OnUploadCompleted(EntityProvider.UploadResult result)
         {
             IsUploadFinished = true;
             // Deferring the refresh makes the paged view update once after the clear and all

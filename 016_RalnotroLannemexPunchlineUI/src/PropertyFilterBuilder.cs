@@ -232,7 +232,6 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 case CompareType.IntervalNotContain:
                 case CompareType.IntervalRightClosed:
                 case CompareType.IntervalLeftClosed:
-                case CompareType.IntervalContain:
                 case CompareType.IntervalLeftOpen:
                 case CompareType.IntervalRightOpen:
                     break;
