@@ -16,6 +16,27 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Applies the implicit Control style explicitly; FindResource throws if no resource
             // keyed by typeof(Control) is reachable, so construction fails without it.
             this.Style = (Style)this.FindResource(typeof(Control));
+            // 再次选择当前账户：回到账户节点
+            this.AccountSelector.ReSelected += (sender, e) =>
+            {
+                var viewModel = this.DataContext as EntityReportViewModel;
+                if (viewModel != null)
+                {
+                    viewModel.AccountSelectorReSelectedCommand.Execute(e.SelectedValue);
+                }
+            };
+        }
+
+        /// <summary>
+        /// 选中筛选模板即应用
+        /// </summary>
+        private void FilterTemplateTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var viewModel = this.DataContext as EntityReportViewModel;
+            if (viewModel != null)
+            {
+                viewModel.FilterTemplateTreeViewSelectionChangeCommand.Execute(e.NewValue);
+            }
         }
 
         /// <summary>
