@@ -10,6 +10,38 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // Takes the implicit style keyed on Control; FindResource throws if no such resource
             // can be reached from here or from the application.
             this.Style = (System.Windows.Style)this.FindResource(typeof(Control));
+            this.Loaded += (sender, e) => AttachDataGridEvents();
+        }
+
+        private bool _isDataGridEventsAttached;
+
+        /// <summary>
+        /// 表格的选择和复制交给标签页视图模型的命令。
+        /// </summary>
+        private void AttachDataGridEvents()
+        {
+            if (_isDataGridEventsAttached || DataGrid == null)
+            {
+                return;
+            }
+            _isDataGridEventsAttached = true;
+            DataGrid.SelectionChanged += (sender, e) =>
+            {
+                var viewModel = DataContext as EntityTabViewModel;
+                // 单元格中的下拉框等的选择变化也会冒泡到这里
+                if (viewModel != null && e.OriginalSource == DataGrid)
+                {
+                    viewModel.SelectionChangedCommand.Execute(DataGrid.SelectedItems);
+                }
+            };
+            DataGrid.CopyingRowClipboardContent += (sender, e) =>
+            {
+                var viewModel = DataContext as EntityTabViewModel;
+                if (viewModel != null)
+                {
+                    viewModel.CopyingRowClipboardContentCommand.Execute(e);
+                }
+            };
         }
 
 
