@@ -6,6 +6,7 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityConflict;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.Metadata;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Ralnotro.Punchline.Tests.EntityProvider;
 using Xunit;
 

@@ -5,6 +5,7 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using Ralnotro.Lannemex.Punchline.Metadata;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Xunit;
 
 namespace Ralnotro.Punchline.Tests.EntityProvider

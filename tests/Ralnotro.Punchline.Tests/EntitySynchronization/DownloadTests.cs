@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntitySynchronization;
+using Ralnotro.Punchline.Tests.SearchEngine;
 using Xunit;
-using static Ralnotro.Punchline.Tests.EntitySynchronization.SyncStandIn;
+using static Ralnotro.Punchline.Tests.DataAccess.Store;
 
 namespace Ralnotro.Punchline.Tests.EntitySynchronization
 {
@@ -15,11 +17,11 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
     {
         public static void Check(DownloadMode mode)
         {
-            var account = SignedInAccount();
+            var account = ApiStandIn.SignedInAccount();
             var center = new EntityDownloadCenter();
             center.DownloadAll(account.Key, DownloadOption.TakeServer, mode, None);
 
-            var stored = (Account)Rows(EntityType.Account, account.Key).Single();
+            var stored = Rows<Account>(EntityType.Account, account.Key).Single();
             Assert.Equal(1001, stored.ID);
             Assert.Equal(500m, stored.Budget);
             // The quota header of the last answer is kept on the account.
@@ -30,7 +32,7 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             Assert.Equal("Flowers", flowers.Name);
             Assert.Equal(CampaignStatus.Enabled, flowers.Status);
             Assert.Equal(CampaignStatus.Paused, plants.Status);
-            Assert.Equal(2, Rows(EntityType.Campaign, account.Key).Count);
+            Assert.Equal(2, Rows<IEntity>(EntityType.Campaign, account.Key).Count);
 
             var roses = Row<AdGroup>(account.Key, 3001);
             var office = Row<AdGroup>(account.Key, 3002);
@@ -46,24 +48,25 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             Assert.Equal(KeywordMatchType.Exact, rose.MatchType);
             Assert.Equal(KeywordStatus.Paused, redRose.Status);
             Assert.Equal(office.Key, Row<Keyword>(account.Key, 4003).BelongedAdGroupKey);
-            Assert.Equal(3, Rows(EntityType.Keyword, account.Key).Count);
+            Assert.Equal(3, Rows<IEntity>(EntityType.Keyword, account.Key).Count);
 
             var creative = Row<Ad>(account.Key, 5001);
             Assert.Equal(roses.Key, creative.BelongedAdGroupKey);
             Assert.Equal("Roses today", creative.Title);
             Assert.Equal(AdStatus.Enabled, creative.Status);
             Assert.Equal(AdStatus.Paused, Row<Ad>(account.Key, 5002).Status);
-            Assert.All(Rows(EntityType.Ad, account.Key), p => Assert.Equal(SyncStatusType.UpToDate, p.SyncStatus));
+            Assert.All(Rows<IEntity>(EntityType.Ad, account.Key), p => Assert.Equal(SyncStatusType.UpToDate, p.SyncStatus));
         }
     }
 
-    public class HttpDownloadTests : IClassFixture<SyncStandIn>
+    /// <summary>A fresh stand-in and database per test.</summary>
+    public class DownloadTests : IDisposable
     {
-        private readonly SyncStandIn standIn;
+        private readonly ApiStandIn standIn = new ApiStandIn();
 
-        public HttpDownloadTests(SyncStandIn standIn)
+        public void Dispose()
         {
-            this.standIn = standIn;
+            standIn.Dispose();
         }
 
         [Fact]
@@ -71,31 +74,11 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
         {
             standIn.Run(() => FullDownload.Check(DownloadMode.Http));
         }
-    }
-
-    public class FileDownloadTests : IClassFixture<SyncStandIn>
-    {
-        private readonly SyncStandIn standIn;
-
-        public FileDownloadTests(SyncStandIn standIn)
-        {
-            this.standIn = standIn;
-        }
 
         [Fact]
         public void DownloadAll_File_StoresTheAccountTreeFromTheGeneratedFile()
         {
             standIn.Run(() => FullDownload.Check(DownloadMode.File));
-        }
-    }
-
-    public class CampaignDownloadTests : IClassFixture<SyncStandIn>
-    {
-        private readonly SyncStandIn standIn;
-
-        public CampaignDownloadTests(SyncStandIn standIn)
-        {
-            this.standIn = standIn;
         }
 
         [Fact]
@@ -106,20 +89,20 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
         private static void NewestThenSelected()
         {
-            var account = SignedInAccount();
+            var account = ApiStandIn.SignedInAccount();
             var center = new EntityDownloadCenter();
 
             var newest = center.GetLastetCampaigns(account.Key, None);
             Assert.Equal(new[] { "Flowers", "Plants" }, newest.OrderBy(p => p.ID).Select(p => p.Name));
-            Assert.Empty(Rows(EntityType.Campaign, account.Key));
+            Assert.Empty(Rows<IEntity>(EntityType.Campaign, account.Key));
 
             center.Download(account.Key, new List<long> { 2002 }, DownloadOption.TakeServer, DownloadMode.Http, None);
             var plants = Row<Campaign>(account.Key, 2002);
             Assert.Equal("Plants", plants.Name);
             Assert.Null(Row<Campaign>(account.Key, 2001));
-            Assert.Equal(new long[] { 3002 }, Rows(EntityType.AdGroup, account.Key).Select(p => p.ID));
-            Assert.Equal(new long[] { 4003 }, Rows(EntityType.Keyword, account.Key).Select(p => p.ID));
-            Assert.Equal(new long[] { 5002 }, Rows(EntityType.Ad, account.Key).Select(p => p.ID));
+            Assert.Equal(new long[] { 3002 }, Rows<IEntity>(EntityType.AdGroup, account.Key).Select(p => p.ID));
+            Assert.Equal(new long[] { 4003 }, Rows<IEntity>(EntityType.Keyword, account.Key).Select(p => p.ID));
+            Assert.Equal(new long[] { 5002 }, Rows<IEntity>(EntityType.Ad, account.Key).Select(p => p.ID));
             Assert.Equal(plants.Key, Row<Ad>(account.Key, 5002).BelongedCampaignKey);
         }
     }

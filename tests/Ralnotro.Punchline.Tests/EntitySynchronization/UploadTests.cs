@@ -6,22 +6,23 @@ using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
+using Ralnotro.Punchline.Tests.SearchEngine;
 using Xunit;
-using static Ralnotro.Punchline.Tests.EntitySynchronization.SyncStandIn;
+using static Ralnotro.Punchline.Tests.DataAccess.Store;
 
 namespace Ralnotro.Punchline.Tests.EntitySynchronization
 {
     /// <summary>
     /// Local adds, edits and deletes made through the providers (as the UI does) and sent with
-    /// EntityUploadCenter, as the UI's upload managers call it.
+    /// EntityUploadCenter, as the UI's upload managers call it; a fresh stand-in and database per test.
     /// </summary>
-    public class UploadTests : IClassFixture<SyncStandIn>
+    public class UploadTests : IDisposable
     {
-        private readonly SyncStandIn standIn;
+        private readonly ApiStandIn standIn = new ApiStandIn();
 
-        public UploadTests(SyncStandIn standIn)
+        public void Dispose()
         {
-            this.standIn = standIn;
+            standIn.Dispose();
         }
 
         [Fact]
@@ -41,15 +42,12 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
         private static void ChangeAndUpload()
         {
-            var account = SignedInAccount();
+            var account = ApiStandIn.SignedInAccount();
             new EntityDownloadCenter().DownloadAll(account.Key, DownloadOption.TakeServer, DownloadMode.Http, None);
 
-            var campaign = new Campaign { BelongedAccountKey = account.Key, Name = "Trees", Budget = 80, StartDate = DateTime.Today, Status = CampaignStatus.Paused, Region = "[]" };
-            Provider(EntityType.Campaign).Add(new List<IEntity> { campaign }, None);
-            var group = new AdGroup { BelongedAccountKey = account.Key, BelongedCampaignKey = campaign.Key, Name = "Oaks", Price = 1m, Status = AdGroupStatus.Enabled, NegativeKeywords = "", ExactNegativeKeywords = "" };
-            Provider(EntityType.AdGroup).Add(new List<IEntity> { group }, None);
-            var keyword = new Keyword { BelongedAccountKey = account.Key, BelongedCampaignKey = campaign.Key, BelongedAdGroupKey = group.Key, Name = "oak", MatchType = KeywordMatchType.Exact, Price = 2m, DestinationUrl = "http://www.example.com/oak", Status = KeywordStatus.Enabled };
-            Provider(EntityType.Keyword).Add(new List<IEntity> { keyword }, None);
+            var campaign = Campaign(account, "Trees");
+            var group = AdGroup(campaign, "Oaks");
+            var keyword = Keyword(group, "oak");
 
             var rose = Row<Keyword>(account.Key, 4001);
             rose.Price = 3.5m;
@@ -58,31 +56,21 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
             new EntityUploadCenter().Upload(account.Key, None);
 
-            var trees = Rows(EntityType.Campaign, account.Key).Single(p => p.Key == campaign.Key);
-            var oaks = Rows(EntityType.AdGroup, account.Key).Single(p => p.Key == group.Key);
-            var oak = Rows(EntityType.Keyword, account.Key).Single(p => p.Key == keyword.Key);
+            var trees = Rows<IEntity>(EntityType.Campaign, account.Key).Single(p => p.Key == campaign.Key);
+            var oaks = Rows<IEntity>(EntityType.AdGroup, account.Key).Single(p => p.Key == group.Key);
+            var oak = Rows<IEntity>(EntityType.Keyword, account.Key).Single(p => p.Key == keyword.Key);
             Assert.All(new[] { trees, oaks, oak }, p => Assert.NotEqual(0, p.ID));
             Assert.All(new[] { trees, oaks, oak, Row<Keyword>(account.Key, 4001) }, p => Assert.Equal(SyncStatusType.UpToDate, p.SyncStatus));
             Assert.Equal(trees.ID, ((AdGroup)oaks).BelongedCampaignID);
             Assert.Null(Row<Ad>(account.Key, 5002));
-            Keep("campaign", trees.ID);
-            Keep("group", oaks.ID);
-            Keep("keyword", oak.ID);
+            ApiStandIn.Keep("campaign", trees.ID);
+            ApiStandIn.Keep("group", oaks.ID);
+            ApiStandIn.Keep("keyword", oak.ID);
         }
 
         public static IEntityProvider Provider(EntityType type)
         {
             return EntityProviderFactory.GetEntityProvider(type);
-        }
-    }
-
-    public class RejectedUploadTests : IClassFixture<SyncStandIn>
-    {
-        private readonly SyncStandIn standIn;
-
-        public RejectedUploadTests(SyncStandIn standIn)
-        {
-            this.standIn = standIn;
         }
 
         [Fact]
@@ -93,14 +81,13 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
         private static void UploadDuplicate()
         {
-            var account = SignedInAccount();
+            var account = ApiStandIn.SignedInAccount();
             // Another client names a campaign "Shrubs" on the server after this one downloaded.
             var token = AccessTokenManager.GetAccessToken(account.Key, None);
             new CampaignService().Add(EntityJsonConverter.ToJsonObject(new Campaign { Name = "Shrubs", Budget = 50, StartDate = DateTime.Today, Region = "[]" }),
                 token.ApiKey, token.AccessToken, DateTime.Now.Ticks.ToString(), None);
 
-            var campaign = new Campaign { BelongedAccountKey = account.Key, Name = "Shrubs", Budget = 80, StartDate = DateTime.Today, Status = CampaignStatus.Paused, Region = "[]" };
-            UploadTests.Provider(EntityType.Campaign).Add(new List<IEntity> { campaign }, None);
+            var campaign = Campaign(account, "Shrubs");
             var center = new EntityUploadCenter();
             UploadProcessingEventArgs progress = null;
             center.Uploading += (sender, e) => progress = e;
@@ -109,20 +96,10 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             // The failed add is counted on the campaigns' progress; the entity stays unsent.
             for (int i = 0; i < 50 && progress == null; i++) System.Threading.Thread.Sleep(100);
             Assert.Equal(1, progress.CampaignUploadProgress.AddFailedCount);
-            var stored = Rows(EntityType.Campaign, account.Key).Single(p => p.Key == campaign.Key);
+            var stored = Rows<IEntity>(EntityType.Campaign, account.Key).Single(p => p.Key == campaign.Key);
             Assert.Equal(0, stored.ID);
             Assert.Equal(SyncStatusType.LocalNew, stored.SyncStatus);
             Assert.Equal(0, progress.CampaignUploadProgress.AddCompletedCount);
-        }
-    }
-
-    public class AccountUploadTests : IClassFixture<SyncStandIn>
-    {
-        private readonly SyncStandIn standIn;
-
-        public AccountUploadTests(SyncStandIn standIn)
-        {
-            this.standIn = standIn;
         }
 
         [Fact]
@@ -133,9 +110,9 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
         private static void EditAccount()
         {
-            var account = SignedInAccount();
+            var account = ApiStandIn.SignedInAccount();
             new EntityDownloadCenter().DownloadAll(account.Key, DownloadOption.TakeServer, DownloadMode.Http, None);
-            account = (Account)Rows(EntityType.Account, account.Key).Single();
+            account = Rows<Account>(EntityType.Account, account.Key).Single();
             var token = AccessTokenManager.GetAccessToken(account.Key, None);
             var service = new AccountService();
 
@@ -144,7 +121,7 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
 
             account.Budget = 600;
             account.ExcludeIP = "1.2.3.4,5.6.7.8";
-            UploadTests.Provider(EntityType.Account).Edit(new List<IEntity> { account }, None);
+            Provider(EntityType.Account).Edit(new List<IEntity> { account }, None);
             new EntityUploadCenter().Upload(account.Key, None);
 
             Assert.Equal(600m, Convert.ToDecimal(service.Get(token.ApiKey, token.AccessToken, "1", None).GetString("budget")));

@@ -1,28 +1,31 @@
-using System;
 using System.IO;
 using Ralnotro.Lannemex.Punchline.Enviroment;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Xunit;
 
 namespace Ralnotro.Punchline.Tests.Enviroment
 {
-    public class AppVariablesTests : IDisposable
+    public class AppVariablesTests : IClassFixture<AppVariablesTests.TestFlag>
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "punchline-appvariables-" + Guid.NewGuid().ToString("N"));
+        private readonly TestFlag program;
 
-        public AppVariablesTests()
+        public AppVariablesTests(TestFlag program)
         {
-            Directory.CreateDirectory(folder);
+            this.program = program;
         }
 
-        public void Dispose()
+        /// <summary>A program configuration that also sets IsTest.</summary>
+        public sealed class TestFlag : DatabaseDomain
         {
-            Directory.Delete(folder, true);
+            public TestFlag() : base("IsTest", "True")
+            {
+            }
         }
 
         /// <summary>
         /// Runs in the AppDomain given the program's configuration file.
         /// </summary>
-        public class Probe : MarshalByRefObject
+        public class Probe : System.MarshalByRefObject
         {
             public string[] Read()
             {
@@ -33,24 +36,7 @@ namespace Ralnotro.Punchline.Tests.Enviroment
         [Fact]
         public void DataFolderAndFlagsComeFromAppSettings()
         {
-            string dataFolder = Path.Combine(folder, "data");
-            string configFile = Path.Combine(folder, "program.exe.config");
-            File.WriteAllText(configFile, "<configuration><appSettings>"
-                + "<add key=\"BaseDataPath\" value=\"" + dataFolder + "\" />"
-                + "<add key=\"IsTest\" value=\"True\" />"
-                + "</appSettings></configuration>");
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile };
-            AppDomain domain = AppDomain.CreateDomain("program", null, setup);
-            try
-            {
-                var probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
-
-                Assert.Equal(new[] { dataFolder, "True", "False" }, probe.Read());
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            Assert.Equal(new[] { Path.Combine(program.Folder, "data"), "True", "False" }, program.Create<Probe>().Read());
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Text;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Export;
 using Ralnotro.Lannemex.Punchline.Metadata;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Ralnotro.Punchline.Tests.EntityProvider;
 using Xunit;
 

@@ -4,11 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Enviroment;
-using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Normezo.Punchline.Feature;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Ralnotro.Punchline.Tests.EntityProvider;
 using Xunit;
 
@@ -51,14 +50,6 @@ namespace Ralnotro.Punchline.Tests.Feature
             return file;
         }
 
-        private static List<T> Rows<T>(EntityType type, int accountKey) where T : IEntity
-        {
-            int total;
-            string table = EntityDataAccessCache.EntityTypeNames[type];
-            return DataAccessFactory.GetEntityDataAccess(type).Get(FieldMetadata.FieldsInTables[table].Select(p => p.FieldName),
-                "AND BelongedAccountKey = " + accountKey, table, "[Key]", 0, 100, out total, false, CancellationToken.None).Cast<T>().ToList();
-        }
-
         private static void Counts(ImportResult result, EntityType type, int total, int added, int edited, int failed)
         {
             ImportResultItem item = result.Results[type];
@@ -81,21 +72,21 @@ namespace Ralnotro.Punchline.Tests.Feature
             Counts(first, EntityType.AdGroup, 1, 1, 0, 0);
             Counts(first, EntityType.Keyword, 3, 2, 0, 1);
             Counts(first, EntityType.Ad, 1, 1, 0, 0);
-            Campaign campaign = Rows<Campaign>(EntityType.Campaign, account.Key).Single();
+            Campaign campaign = Store.Rows<Campaign>(EntityType.Campaign, account.Key).Single();
             Assert.Equal(new object[] { "计划A", 100m, CampaignStatus.Enabled, SyncStatusType.LocalNew }, new object[] { campaign.Name, campaign.Budget, campaign.Status, campaign.SyncStatus });
             Assert.StartsWith("[{\"week\":1,\"hour\":[0,0,0,0,0,0,0,0,1,", campaign.Schedule.Replace(" ", ""));
             // 单元2 is not in the file: the keyword's import makes it under 计划A.
-            List<AdGroup> groups = Rows<AdGroup>(EntityType.AdGroup, account.Key);
+            List<AdGroup> groups = Store.Rows<AdGroup>(EntityType.AdGroup, account.Key);
             Assert.Equal(new[] { "单元1", "单元2" }, groups.Select(p => p.Name).OrderBy(p => p));
             Assert.All(groups, p => Assert.Equal(campaign.Key, p.BelongedCampaignKey));
             AdGroup group1 = groups.Single(p => p.Name == "单元1");
             Assert.Equal(new object[] { 1.5m, "便宜,二手", "免费" }, new object[] { group1.Price, group1.NegativeKeywords, group1.ExactNegativeKeywords });
-            List<Keyword> keywords = Rows<Keyword>(EntityType.Keyword, account.Key).OrderBy(p => p.Name).ToList();
+            List<Keyword> keywords = Store.Rows<Keyword>(EntityType.Keyword, account.Key).OrderBy(p => p.Name).ToList();
             Assert.Equal(new object[] { "鲜花", KeywordMatchType.Exact, 2.5m, KeywordStatus.Enabled, group1.Key },
                 new object[] { keywords[0].Name, keywords[0].MatchType, keywords[0].Price, keywords[0].Status, keywords[0].BelongedAdGroupKey });
             Assert.Equal(new object[] { "鲜花快递", KeywordMatchType.Phrase, 1.2m, KeywordStatus.Paused, groups.Single(p => p.Name == "单元2").Key },
                 new object[] { keywords[1].Name, keywords[1].MatchType, keywords[1].Price, keywords[1].Status, keywords[1].BelongedAdGroupKey });
-            Ad ad = Rows<Ad>(EntityType.Ad, account.Key).Single();
+            Ad ad = Store.Rows<Ad>(EntityType.Ad, account.Key).Single();
             Assert.Equal(new object[] { "送花上门", "当天送达^全城配送", group1.Key }, new object[] { ad.Title, ad.Description1, ad.BelongedAdGroupKey });
 
             // The report: the header, then each row with its outcome and the reason of a failure.
@@ -114,10 +105,10 @@ namespace Ralnotro.Punchline.Tests.Feature
             Counts(second, EntityType.Keyword, 3, 0, 2, 1);
             // Ads are matched by their server ID only, which the export doesn't carry: added again.
             Counts(second, EntityType.Ad, 1, 1, 0, 0);
-            Assert.Equal(campaign.Key, Rows<Campaign>(EntityType.Campaign, account.Key).Single().Key);
-            Assert.Equal(2, Rows<AdGroup>(EntityType.AdGroup, account.Key).Count);
-            Assert.Equal(keywords.Select(p => p.Key), Rows<Keyword>(EntityType.Keyword, account.Key).OrderBy(p => p.Name).Select(p => p.Key));
-            Assert.Equal(2, Rows<Ad>(EntityType.Ad, account.Key).Count);
+            Assert.Equal(campaign.Key, Store.Rows<Campaign>(EntityType.Campaign, account.Key).Single().Key);
+            Assert.Equal(2, Store.Rows<AdGroup>(EntityType.AdGroup, account.Key).Count);
+            Assert.Equal(keywords.Select(p => p.Key), Store.Rows<Keyword>(EntityType.Keyword, account.Key).OrderBy(p => p.Name).Select(p => p.Key));
+            Assert.Equal(2, Store.Rows<Ad>(EntityType.Ad, account.Key).Count);
             Assert.NotEqual(first.ResultFileName, second.ResultFileName);
         }
     }

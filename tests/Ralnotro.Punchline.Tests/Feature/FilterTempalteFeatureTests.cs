@@ -3,6 +3,7 @@ using System.Linq;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
 using Ralnotro.Normezo.Punchline.Feature;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Ralnotro.Punchline.Tests.EntityProvider;
 using Xunit;
 

@@ -1,14 +1,11 @@
-using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.Enviroment;
-using Ralnotro.Lannemex.Punchline.Metadata;
 using Ralnotro.Normezo.Punchline.Feature;
+using Ralnotro.Punchline.Tests.DataAccess;
 using Ralnotro.Punchline.Tests.EntityProvider;
 using Xunit;
 
@@ -28,9 +25,7 @@ namespace Ralnotro.Punchline.Tests.Feature
 
         private static List<string> AccountNames()
         {
-            int total;
-            return DataAccessFactory.GetEntityDataAccess(EntityType.Account).Get(FieldMetadata.FieldsInTables["Account"].Select(p => p.FieldName), string.Empty, "Account", "[Key]", 0, 100, out total, false, CancellationToken.None)
-                .Cast<Account>().Select(p => p.LoginName).ToList();
+            return Store.Get<Account>(EntityType.Account, string.Empty, "Account").Select(p => p.LoginName).ToList();
         }
 
         [Fact]

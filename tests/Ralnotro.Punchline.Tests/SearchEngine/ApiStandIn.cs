@@ -4,76 +4,98 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Threading;
+using Ralnotro.Lannemex.Punchline.Entities;
+using Ralnotro.Lannemex.Punchline.EntityProvider;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 using Ralnotro.Lannemex.Punchline.Json;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
+using Ralnotro.Punchline.Tests.DataAccess;
 
 namespace Ralnotro.Punchline.Tests.SearchEngine
 {
     /// <summary>
-    /// The API stand-in on 127.0.0.1 at a free port, loaded from a data file in a temp folder, and
-    /// an AppDomain whose configuration (appSettings ApiBaseUrl, AuthBaseUrl, AccessTokenBaseUrl,
-    /// CaptchaUrlTemplate) points 015 at it; Connect gives a client running in that domain.
+    /// A data folder (DatabaseDomain) with the API stand-in on 127.0.0.1 at a free port, loaded from
+    /// Data, and the providers initialized; the domain's appSettings (ApiBaseUrl, AuthBaseUrl,
+    /// AccessTokenBaseUrl, CaptchaUrlTemplate) point 015 at it. The stand-in stays in the test's
+    /// own domain: under Mono, System.Web loaded by a listener in the client's domain hides that
+    /// domain's appSettings.
     /// </summary>
-    public sealed class ApiStandIn : IDisposable
+    public sealed class ApiStandIn : DatabaseDomain
     {
-        public const string Data = @"{ ""accounts"": [
-  { ""uid"": 1001, ""userName"": ""alice"", ""password"": ""pw-alice"", ""budget"": ""500"", ""quota"": 1000, ""excludeIp"": [],
+        public const string Data = @"{ ""update"": { ""appid"": ""GsDj1.0.0.10"" },
+  ""accounts"": [
+  { ""uid"": 1001, ""userName"": ""alice"", ""password"": ""pw-alice"", ""balance"": ""3000.00"", ""budget"": ""500"", ""quota"": 5000, ""allowDomain"": ""example.com"",
     ""campaigns"": [
-      { ""id"": 2001, ""name"": ""Flowers"", ""budget"": ""200"", ""status"": ""enable"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"",
+      { ""id"": 2001, ""name"": ""Flowers"", ""budget"": ""200"", ""region"": ""[]"", ""schedule"": ""null"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"", ""status"": ""enable"",
         ""groups"": [
-          { ""id"": 3001, ""name"": ""Roses"", ""price"": ""1.50"", ""status"": ""enable"", ""updateTime"": ""2024-03-01 10:00:00"",
-            ""keywords"": [ { ""id"": 4001, ""word"": ""rose"", ""matchType"": ""exact"", ""price"": ""1.20"", ""status"": ""enable"" } ] },
-          { ""id"": 3002, ""name"": ""Tulips"", ""price"": ""1.00"", ""status"": ""pause"", ""updateTime"": ""2023-01-01 10:00:00"" } ] },
-      { ""id"": 2002, ""name"": ""Plants"", ""status"": ""pause"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"" } ] },
+          { ""id"": 3001, ""name"": ""Roses"", ""price"": ""1.50"", ""status"": ""enable"",
+            ""keywords"": [ { ""id"": 4001, ""word"": ""rose"", ""matchType"": ""exact"", ""price"": ""1.20"", ""destinationUrl"": ""http://www.example.com/rose"", ""status"": ""enable"" },
+                           { ""id"": 4002, ""word"": ""red rose"", ""matchType"": ""phrase"", ""price"": ""2.00"", ""destinationUrl"": ""http://www.example.com/rose"", ""status"": ""pause"" } ],
+            ""creatives"": [ { ""id"": 5001, ""title"": ""Roses today"", ""description1"": ""Fresh roses"", ""description2"": ""Free card"", ""destinationUrl"": ""http://www.example.com/rose"", ""displayUrl"": ""www.example.com"", ""status"": ""enable"" } ] } ] },
+      { ""id"": 2002, ""name"": ""Plants"", ""budget"": ""100"", ""region"": ""[]"", ""schedule"": ""null"", ""startDate"": ""2024-02-01"", ""endDate"": ""2030-12-31"", ""status"": ""pause"",
+        ""groups"": [
+          { ""id"": 3002, ""name"": ""Office"", ""price"": ""0.80"", ""status"": ""pause"", ""updateTime"": ""2023-01-01 10:00:00"",
+            ""keywords"": [ { ""id"": 4003, ""word"": ""office plant"", ""matchType"": ""broad"", ""price"": ""0.90"", ""destinationUrl"": ""http://www.example.com/plant"", ""status"": ""enable"" } ],
+            ""creatives"": [ { ""id"": 5002, ""title"": ""Office plants"", ""description1"": ""Monthly care"", ""destinationUrl"": ""http://www.example.com/plant"", ""displayUrl"": ""www.example.com"", ""status"": ""pause"" } ] } ] } ] },
   { ""uid"": 1002, ""userName"": ""bob"", ""password"": ""pw-bob"", ""quota"": 2,
     ""campaigns"": [ { ""id"": 2101, ""name"": ""Bob's"", ""status"": ""enable"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"" } ] } ] }";
 
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "ApiStandIn" + Guid.NewGuid().ToString("N"));
-        private readonly AppDomain domain;
+        public global::ApiServer.ApiServer Server { get; private set; }
 
-        public ApiStandIn()
+        public ApiStandIn() : this(FreePort())
         {
-            Directory.CreateDirectory(folder);
-            string dataFile = Path.Combine(folder, "data.json");
+        }
+
+        private ApiStandIn(int port) : base(
+            "ApiBaseUrl", "http://127.0.0.1:" + port + "/1.0",
+            "AuthBaseUrl", "http://127.0.0.1:" + port + "/oauth2/authorize",
+            "AccessTokenBaseUrl", "http://127.0.0.1:" + port + "/oauth2/access_token",
+            "CaptchaUrlTemplate", "http://127.0.0.1:" + port + "/image.php?r={0}")
+        {
+            string dataFile = Path.Combine(Folder, "data.json");
             File.WriteAllText(dataFile, Data);
+            Server = new global::ApiServer.ApiServer(dataFile);
+            Server.Start(port);
+            Run(Initialize);
+        }
+
+        private static int FreePort()
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new global::ApiServer.ApiServer(dataFile);
-            Server.Start(port);
-
-            string config = Path.Combine(folder, "client.config");
-            File.WriteAllText(config, string.Format(@"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration><appSettings>
-  <add key=""ApiBaseUrl"" value=""{0}/1.0"" />
-  <add key=""AuthBaseUrl"" value=""{0}/oauth2/authorize"" />
-  <add key=""AccessTokenBaseUrl"" value=""{0}/oauth2/access_token"" />
-  <add key=""CaptchaUrlTemplate"" value=""{0}/image.php?app=i360&amp;r={{0}}"" />
-</appSettings></configuration>", Server.BaseAddress));
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config };
-            domain = AppDomain.CreateDomain("SearchEngineClient", null, setup);
+            return port;
         }
 
-        public global::ApiServer.ApiServer Server { get; private set; }
-
-        public Client Connect()
+        private static void Initialize()
         {
-            return (Client)domain.CreateInstanceAndUnwrap(typeof(Client).Assembly.FullName, typeof(Client).FullName);
+            // Under Mono the first HttpUtility call looks up its encoder in the web configuration,
+            // which then replaces this domain's appSettings; giving it the default encoder first
+            // keeps the program's settings readable.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
+            EntityProviderFactory.Initialize();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            AppDomain.Unload(domain);
+            base.Dispose();
             Server.Stop();
-            Directory.Delete(folder, true);
+        }
+
+        /// <summary>Inside the domain: alice added as the UI adds her, signed in (token cached) as the UI does first.</summary>
+        public static Account SignedInAccount()
+        {
+            var account = new Account { LoginName = "alice", DisplayName = "alice", Password = "pw-alice", IsSavePassword = true };
+            EntityProviderFactory.GetEntityProvider(EntityType.Account).Add(new List<IEntity> { account }, Store.None);
+            if (!AccessTokenManager.CheckAuth("alice", "pw-alice", Store.None)) throw new InvalidOperationException("sign-in refused");
+            return account;
         }
     }
 
     /// <summary>
-    /// Makes 015's calls the way 009 does, in the configured AppDomain. Errors raised through Failed
+    /// Makes 015's calls the way 009 does, in the stand-in's domain (ApiStandIn.Create). Errors raised through Failed
     /// are collected as "code|description"; an exception comes back as InvalidOperationException
     /// with "TypeName: message".
     /// </summary>
@@ -81,14 +103,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
     {
         private readonly List<string> errors = new List<string>();
         private AccessTokenInfo token;
-
-        public Client()
-        {
-            // Under Mono, once System.Web is in use the appSettings of a second AppDomain read as
-            // empty, so the addresses are read before the first call.
-            RuntimeHelpers.RunClassConstructor(typeof(ServiceBase).TypeHandle);
-            RuntimeHelpers.RunClassConstructor(typeof(UrlResource).TypeHandle);
-        }
 
         private ServiceBase lastService;
 

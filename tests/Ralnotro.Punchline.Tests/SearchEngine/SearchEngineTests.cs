@@ -19,7 +19,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
 
         private Client SignedIn(string userName, string password)
         {
-            var client = standIn.Connect();
+            var client = standIn.Create<Client>();
             client.SignIn(userName, password);
             return client;
         }
@@ -27,7 +27,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         [Fact]
         public void SignIn_RightPasswordCachesToken_WrongPasswordIsRefused()
         {
-            var client = standIn.Connect();
+            var client = standIn.Create<Client>();
             client.SignIn("alice", "pw-alice");
             Assert.True(client.HasCachedAccessToken("alice"));
 
@@ -42,8 +42,10 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             var client = SignedIn("alice", "pw-alice");
 
             Assert.Equal(new long[] { 2001, 2002 }, client.CampaignIds());
-            Assert.Equal(new long[] { 3001, 3002 }, client.GroupIds(2001, null));
+            Assert.Equal(new long[] { 3001 }, client.GroupIds(2001, null));
+            Assert.Equal(new long[] { 3002 }, client.GroupIds(2002, null));
             Assert.Equal(new long[] { 3001 }, client.GroupIds(2001, new DateTime(2024, 1, 1)));
+            Assert.Empty(client.GroupIds(2002, new DateTime(2024, 1, 1)));
             Assert.Empty(client.GroupIds(2101, null));
         }
 
@@ -52,9 +54,9 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         {
             var client = SignedIn("alice", "pw-alice");
 
-            long[] ids = client.AddKeywords(3001, "{\"groupId\":3001,\"keywords\":{\"phrase\":[{\"word\":\"red rose\",\"price\":2,\"url\":\"http://www.example.com/r\"}]}}");
+            long[] ids = client.AddKeywords(3001, "{\"groupId\":3001,\"keywords\":{\"phrase\":[{\"word\":\"pink rose\",\"price\":2,\"url\":\"http://www.example.com/r\"}]}}");
             long id = Assert.Single(ids);
-            Assert.Equal("red rose", standIn.Server.Find("keyword", id)["word"]);
+            Assert.Equal("pink rose", standIn.Server.Find("keyword", id)["word"]);
 
             Assert.Equal(id, client.EditKeyword("{\"id\":" + id + ",\"status\":\"pause\",\"price\":3}"));
             var keyword = JsonObject.Parse(client.GetKeywords(new[] { id })).GetArray("keywordList").GetObject(0);
