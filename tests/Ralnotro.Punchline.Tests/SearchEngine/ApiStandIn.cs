@@ -23,7 +23,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
     /// </summary>
     public sealed class ApiStandIn : DatabaseDomain
     {
-        public const string Data = @"{ ""update"": { ""appid"": ""GsDj1.0.0.10"" },
+        public const string Data = @"{ ""update"": { ""appid"": ""GsDj1.0.0.10"", ""exe"": ""setup.exe"" },
   ""accounts"": [
   { ""uid"": 1001, ""userName"": ""alice"", ""password"": ""pw-alice"", ""balance"": ""3000.00"", ""budget"": ""500"", ""quota"": 5000, ""allowDomain"": ""example.com"",
     ""campaigns"": [
@@ -55,6 +55,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         {
             string dataFile = Path.Combine(Folder, "data.json");
             File.WriteAllText(dataFile, Data);
+            File.WriteAllBytes(Path.Combine(Folder, "setup.exe"), Enumerable.Range(0, 100000).Select(i => (byte)(i % 251)).ToArray());
             Server = new global::ApiServer.ApiServer(dataFile);
             Server.Start(port);
             Run(Initialize);
