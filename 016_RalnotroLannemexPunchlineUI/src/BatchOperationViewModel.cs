@@ -172,6 +172,18 @@ namespace Ralnotro.Lannemex.Punchline.UI
             BatchOperateResultViewModel = new BatchOperateResultViewModel(EntityType);
             BatchOperateResultViewModel.GoBackToInput += BatchOperateResultViewModelGoBackToInput;
             BatchOperateResultViewModel.Canceled += BatchOperateResultViewModelCanceled;
+            BatchOperateResultViewModel.PropertyChanged += BatchOperateResultViewModelPropertyChanged;
+        }
+
+        /// <summary>
+        /// 上传完成后通知外部(刷新列表)
+        /// </summary>
+        private void BatchOperateResultViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "IsUploadFinished" && ((BatchOperateResultViewModel)sender).IsUploadFinished)
+            {
+                RaiseOperateFinishedEvent();
+            }
         }
 
         private void BatchOperateResultViewModelCanceled(object sender, EventArgs e)
