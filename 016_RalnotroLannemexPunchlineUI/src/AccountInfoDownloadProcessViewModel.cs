@@ -10,6 +10,7 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityConflict;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
+using IFilter = Ralnotro.Lannemex.Punchline.EntityQuery.IFilter;
 using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
 using Ralnotro.Lannemex.Punchline.UIControls;
@@ -775,13 +776,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             switch (args.DownloadStage)
             {
-                case DownloadStageType.TopEntity:
+                case DownloadStageType.Downloading:
                     CurrentStepInfo = "正在下载账户文件...";
                     CurrentProcessingEntityType = EntityType.None;//账户不显示在这里
 
                     break;
 
-                case DownloadStageType.Staging:
+                case DownloadStageType.Processing:
                     // The entity type is set before the text, which builds its display name from
                     // it.
                     CurrentProcessingEntityType = args.EntityType;
@@ -806,7 +807,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     DownloadedAdAmount = args.AdDownloadProgress.TotalChangeCompletedCount;//创意
                     break;
 
-                case DownloadStageType.Finish:
+                case DownloadStageType.CalculateCompleted:
                     CurrentStepInfo = "计算需要同步的数量完毕!";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
@@ -815,7 +816,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     CurrentStepInfo = "正在计算需要同步的数量...";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
-                case DownloadStageType.Queue:
+                case DownloadStageType.Begin:
                     CurrentStepInfo = "开始下载...";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
@@ -836,7 +837,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // starting at 5, three TopEntity events give 7, then 9, then 10, where the bar stays.
             switch (args.DownloadStage)
             {
-                case DownloadStageType.TopEntity:
+                case DownloadStageType.Downloading:
                     {
                         int minPersent = 5;
                         int maxPersent = 10;
@@ -852,7 +853,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                         Progress = newPersent > maxPersent ? maxPersent : newPersent;
                         break;
                     }
-                case DownloadStageType.Staging:
+                case DownloadStageType.Processing:
                     {
                         int minPersent = 30;
                         int maxPersent = 100;
@@ -880,7 +881,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                         break;
                     }
 
-                case DownloadStageType.Finish:
+                case DownloadStageType.CalculateCompleted:
                     {
                         int minPersent = 20;
                         int maxPersent = 30;
@@ -910,7 +911,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                         break;
                     }
 
-                case DownloadStageType.Queue:
+                case DownloadStageType.Begin:
                     Progress = 5;
                     break;
             }

@@ -6,6 +6,7 @@ using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using Ralnotro.Lannemex.Punchline.EntityQuery;
+using IFilter = Ralnotro.Lannemex.Punchline.EntityQuery.IFilter;
 using System.Windows;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 

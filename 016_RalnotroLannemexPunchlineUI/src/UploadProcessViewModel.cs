@@ -1506,22 +1506,22 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             switch (args.UploadStage)
             {
-                case UploadStageType.Initial:
+                case UploadStageType.Begin:
                     CurrentUploadStepInfo = "开始上传...";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
-                case UploadStageType.UploadClientConnectivityTestExecuting:
+                case UploadStageType.Calculating:
                     CurrentUploadStepInfo = "正在计算需要上传的数量...";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
-                case UploadStageType.UploadAllInfoExecuting:
+                case UploadStageType.CalculateCompleted:
                     CurrentUploadStepInfo = "计算需要上传的数量完毕!";
                     CurrentProcessingEntityType = EntityType.None;
                     break;
                 // The event carries cumulative progress for all five types at once, so each row is
                 // overwritten, not added to. Processed items = succeeded + failed; for example, 8
                 // done and 2 failed gives 10 of the total.
-                case UploadStageType.Uploading:
+                case UploadStageType.Processing:
                     CurrentProcessingEntityType = args.EntityType;
                     CurrentUploadStepInfo = string.Format("正在上传{0}...", DisplayNameProvider.GetEntityTypeDisplayName(CurrentProcessingEntityType));
                     _accountUploadResult.UploadTotalCount = args.AccountUploadProgress.TotalCount;
@@ -1567,13 +1567,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 switch (args.UploadStage)
                 {
-                    case UploadStageType.Initial:
+                    case UploadStageType.Begin:
                         UploadProgressValue = 10;
                         break;
                     // There is no real measure of progress here, so each event adds 2 and stops at
                     // the band's top. For example, 18 becomes 20, and a later event still stays at
                     // 20.
-                    case UploadStageType.UploadClientConnectivityTestExecuting:
+                    case UploadStageType.Calculating:
                         {
                             int minValue = 10;
                             int maxValue = 20;
@@ -1587,7 +1587,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                             UploadProgressValue = newValue > maxValue ? maxValue : newValue;
                         }
                         break;
-                    case UploadStageType.UploadAllInfoExecuting:
+                    case UploadStageType.CalculateCompleted:
                         {
                             int minValue = 20;
                             int maxValue = 30;
@@ -1601,7 +1601,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                             UploadProgressValue = newValue > maxValue ? maxValue : newValue;
                         }
                         break;
-                    case UploadStageType.Uploading:
+                    case UploadStageType.Processing:
                         {
                             int minValue = 30;
                             int maxValue = 100;
