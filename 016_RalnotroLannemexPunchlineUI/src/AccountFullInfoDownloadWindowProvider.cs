@@ -13,10 +13,22 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         public static void ShowWindow(AccountObject accountObject)
         {
-            var newWindow = new CommonChildWindow("下载账户");
+            ShowWindow("下载账户", new AccountFullInfoDownloadViewModel(accountObject));
+        }
+
+        /// <summary>
+        ///     显示下载最近修改的窗口（同一个下载视图）
+        /// </summary>
+        public static void ShowRecentChangeWindow(AccountObject accountObject)
+        {
+            ShowWindow("下载最近修改", new AccountRecentChangeInfoDownloadViewModel(accountObject));
+        }
+
+        private static void ShowWindow(string title, AccountInfoDownloadViewModel vm)
+        {
+            var newWindow = new CommonChildWindow(title);
             var view = new AccountInfoDownloadView();
             view.Width = 500;
-            var vm = new AccountFullInfoDownloadViewModel(accountObject);
             vm.Canceled += new EventHandler((e, arg) => newWindow.Close());
             vm.Closed += new EventHandler((e, arg) => newWindow.Close());
             view.DataContext = vm;

@@ -316,11 +316,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
             var newWindow = new CommonChildWindow("账户管理");
             var view = new AccountManagementView();
             view.Width = 500;
-            var vm = new AccountManagementViewModel();
+            // The view creates its view model itself; that one instance is used here.
+            var vm = (AccountManagementViewModel)view.DataContext;
             // Handlers are attached before ShowDialog because ShowDialog blocks until the window
             // closes.
             vm.Closed += new EventHandler((e, arg) => {newWindow.Close();});
-            view.DataContext = vm;
             newWindow.Content = view;
             newWindow.ShowDialog();
         }
@@ -332,6 +332,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         private void OnDownloadRecentChange()
         {
+            DownloadAccountInfo(AccountFullInfoDownloadWindowProvider.ShowRecentChangeWindow);
+        }
+        private void OnDownloadAccountInfo()
+        {
+            DownloadAccountInfo(AccountFullInfoDownloadWindowProvider.ShowWindow);
         }
         /// <summary>
         /// Password resolution order: a saved password is used as is. Otherwise a password cached
@@ -339,7 +344,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// the user is prompted. The download window opens only once one of these has supplied a
         /// password. Cancelling the prompt just closes it, and nothing is downloaded.
         /// </summary>
-        private void OnDownloadAccountInfo()
+        private void DownloadAccountInfo(Action<AccountObject> showWindow)
         {
             if (CurrentContext.CurrentAccount== null)
             {
@@ -360,7 +365,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     vm.ManageCompleted+=new EventHandler<AccountObjectEventArgs>((e,arg)=>
                         {
                             newWindow.Close();
-                            AccountFullInfoDownloadWindowProvider.ShowWindow(CurrentContext.CurrentAccount);
+                            showWindow(CurrentContext.CurrentAccount);
                         });
                     view.DataContext = vm;
                     newWindow.Content = view;
@@ -372,12 +377,12 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // The cached password is written into the entity so the download window, which
                     // receives only the account, can use it.
                     CurrentContext.CurrentAccount.AccountEntity.Password = AccountPassword.Passwords[CurrentContext.CurrentAccount.AccountEntity.Key];
-                    AccountFullInfoDownloadWindowProvider.ShowWindow(CurrentContext.CurrentAccount);
+                    showWindow(CurrentContext.CurrentAccount);
                 }
             }
             else
             {
-                AccountFullInfoDownloadWindowProvider.ShowWindow(CurrentContext.CurrentAccount);
+                showWindow(CurrentContext.CurrentAccount);
             }
         }
         private void OnUpdateStatus()
