@@ -9,5 +9,38 @@ namespace Ralnotro.Lannemex.Punchline.UI
     /// </summary>
     public abstract class EntityEditBaseView : System.Windows.Controls.UserControl
     {
+        protected EntityEditBaseView()
+        {
+            this.Loaded += (sender, e) => AttachEditItems(this);
+        }
+
+        /// <summary>
+        /// 编辑项的修改即时写回实体：视图模型编辑的就是实体（取消时由它撤销）。
+        /// </summary>
+        private static void AttachEditItems(DependencyObject parent)
+        {
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            {
+                var item = child as Ralnotro.Lannemex.Punchline.UIControls.BaseMultipleEditItem;
+                if (item != null)
+                {
+                    item.PropertyChanged -= EditItem_PropertyChanged;
+                    item.PropertyChanged += EditItem_PropertyChanged;
+                }
+                else if (child is DependencyObject)
+                {
+                    AttachEditItems((DependencyObject)child);
+                }
+            }
+        }
+
+        private static void EditItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var item = (Ralnotro.Lannemex.Punchline.UIControls.BaseMultipleEditItem)sender;
+            if (e.PropertyName == "HasChanges" && item.HasChanges)
+            {
+                item.ConfirmChange();
+            }
+        }
     }
 }
