@@ -12,6 +12,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             // BudgetEditItem stays null until this runs, so touch it only afterwards.
             InitializeComponent();
+            this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             // The seven named edit items stay null until this call loads the XAML.
             InitializeComponent();
+            this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
 
       

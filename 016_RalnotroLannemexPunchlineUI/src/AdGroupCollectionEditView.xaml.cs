@@ -13,6 +13,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             // Named edit items such as PriceEditItem are null before this call.
             InitializeComponent();
+            this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
     }
 }

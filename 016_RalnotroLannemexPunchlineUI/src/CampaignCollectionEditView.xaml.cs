@@ -14,6 +14,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // StartDateEditItem, EndDateEditItem and the other named items are null before this
             // call.
             InitializeComponent();
+            this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
     }
 }

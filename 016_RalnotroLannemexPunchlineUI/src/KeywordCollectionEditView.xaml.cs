@@ -14,6 +14,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // KeywordEditItem, MatchTypeEditItem and their siblings stay null until this call
             // returns.
             InitializeComponent();
+            this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
     }
 }

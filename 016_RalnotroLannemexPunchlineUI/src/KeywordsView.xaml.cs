@@ -15,9 +15,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
-        /// 编辑项的修改即时写回实体：视图模型编辑的就是实体（取消时由它撤销）。
+        /// 编辑项的修改即时写回实体（或实体集合）：视图模型编辑的就是它（取消时由它撤销）。
+        /// 批量编辑视图也用它。
         /// </summary>
-        private static void AttachEditItems(DependencyObject parent)
+        public static void AttachEditItems(DependencyObject parent)
         {
             foreach (object child in LogicalTreeHelper.GetChildren(parent))
             {

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using PropertyInfo = System.Reflection.PropertyInfo;
 using Ralnotro.Lannemex.Punchline.UICommon;
 
 namespace Ralnotro.Lannemex.Punchline.UI
@@ -43,6 +46,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         protected override void InitEntityChangeInfo()
         {
+            MonitorEntityObjectCollection();
             // Null collection means nothing to stamp; the shadow below is still handled.
             if (EntityObjectCollection != null)
             {
@@ -117,6 +121,51 @@ namespace Ralnotro.Lannemex.Punchline.UI
             }
         }
 
+
+        private EntityObjectCollection _monitoredEntityObjectCollection;
+
+        /// <summary>
+        /// 视图的编辑项把修改写进实体集合：每次修改同步到校验用的影子集合，并按"Is{属性名}Changed"记入修改监视器。
+        /// </summary>
+        private void MonitorEntityObjectCollection()
+        {
+            if (_monitoredEntityObjectCollection == EntityObjectCollection)
+            {
+                return;
+            }
+            if (_monitoredEntityObjectCollection != null)
+            {
+                ((INotifyPropertyChanged)_monitoredEntityObjectCollection).PropertyChanged -= EntityObjectCollection_PropertyChanged;
+            }
+            _monitoredEntityObjectCollection = EntityObjectCollection;
+            if (_monitoredEntityObjectCollection != null)
+            {
+                ((INotifyPropertyChanged)_monitoredEntityObjectCollection).PropertyChanged += EntityObjectCollection_PropertyChanged;
+            }
+        }
+
+        void EntityObjectCollection_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            PropertyInfo property = sender.GetType().GetProperty(e.PropertyName);
+            if (property == null)
+            {
+                return;
+            }
+            if (ValidationMonitorViewModel != null && ValidationMonitorViewModel.EntityObjectCollection != null)
+            {
+                object shadow = ValidationMonitorViewModel.EntityObjectCollection;
+                PropertyInfo shadowProperty = shadow.GetType().GetProperty(e.PropertyName);
+                if (shadowProperty != null && shadowProperty.CanWrite)
+                {
+                    shadowProperty.SetValue(shadow, property.GetValue(sender, null), null);
+                }
+            }
+            PropertyInfo flag = this.ChangesMonitorViewModel.GetType().GetProperty("Is" + e.PropertyName + "Changed");
+            if (flag != null && flag.CanWrite)
+            {
+                flag.SetValue(this.ChangesMonitorViewModel, true, null);
+            }
+        }
 
         public string Notes
         {
