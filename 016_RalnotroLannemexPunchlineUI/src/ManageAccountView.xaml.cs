@@ -25,5 +25,17 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // null until InitializeComponent has run.
             get { return this.PasswordBox; }
         }
+
+        /// <summary>
+        /// 密码框不能绑定，输入改变时把密码框交给视图模型的 PasswordChangedCommand
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var viewModel = DataContext as BaseManageAccountViewModel;
+            if (viewModel != null)
+            {
+                viewModel.PasswordChangedCommand.Execute(PasswordBox);
+            }
+        }
     }
 }
