@@ -40,6 +40,18 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
+        /// 删除选中的自定义筛选模板（只有 IsCanRemove 的模板可删除）
+        /// </summary>
+        private void DeleteFilterTemplate_Click(object sender, RoutedEventArgs e)
+        {
+            var filterTemplateObject = this.FilterTemplateTreeView.SelectedItem as FilterTemplateObject;
+            if (filterTemplateObject != null && filterTemplateObject.IsCanRemove)
+            {
+                FilterTemplateWindowProvider.DeleteFilterTemplate(filterTemplateObject);
+            }
+        }
+
+        /// <summary>
         /// Exposes the named document pane so callers can add report tabs.
         /// </summary>
         public LayoutDocumentPane LayoutDocumentPane

@@ -749,6 +749,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
             ReportExportView reportExportView = new ReportExportView();
 
             var viewModel = new ReportExportViewModel();
+            // The dialog exports the rows of this grid's query, or its selected rows.
+            viewModel.EntityDistributeQuery = GetQuery();
+            viewModel.SelectedEntityKeys = DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p => p.EntityObject.Key).ToList();
 
             // The export dialog is modal. Closing its view model closes the window and returns
             // from ShowDialog.

@@ -35,6 +35,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
             newWindow.Content = view;
             newWindow.ShowDialog();
         }
+
+        /// <summary>
+        /// 删除过滤模板；删除完成后重新加载自定义模板
+        /// </summary>
+        public static void DeleteFilterTemplate(FilterTemplateObject filterTemplateObject) {
+            FilterTemplateDeleteManager manager = new FilterTemplateDeleteManager();
+            manager.DeleteCompleted += (sender, e) => { FilterTemplateConfig.Instance.LoadCustomFilterTemplates(); };
+            manager.Remove(filterTemplateObject.FilterTempalteExtension);
+        }
     }
 
     public class FilterTemplateEditViewModel : BaseViewModel

@@ -363,7 +363,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             // The cache is cleared and an account change is announced after every import, failed
             // ones included, because a partial import may already have changed data.
             DistributeQueryCache.Clear();
-            CurrentContext.NotifyManager.Nofity(new NotifyMessage(NotifyMessageType.AccountCollectionChanged));
+            CurrentContext.NotifyManager.Nofity(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
         }
         private void ShowResult(EntityImportCompletedEventArgs args)
         {

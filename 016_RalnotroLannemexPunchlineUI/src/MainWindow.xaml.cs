@@ -16,13 +16,16 @@ namespace Ralnotro.Lannemex.Punchline.UI
         private System.Windows.Forms.NotifyIcon _notifyIcon;
 
         /// <summary>
-        /// 从托盘菜单退出：关闭时不再询问
+        /// 从托盘菜单或主菜单退出：关闭时不再询问
         /// </summary>
         private bool _isExitingFromSystemTray;
 
         public MainWindow()
         {
             InitializeComponent();
+            // 菜单“退出”与托盘“退出”一样：直接退出，关闭时不再询问
+            var exitCommand = GlobalFunctions.Instance.ExitCommand;
+            GlobalFunctions.Instance.ExitCommand = new VisualCommand(() => { _isExitingFromSystemTray = true; exitCommand.Execute(null); });
         }
 
         /// <summary>

@@ -1,9 +1,14 @@
-namespace Ralnotro.Lannemex.Punchline.UI
+﻿namespace Ralnotro.Lannemex.Punchline.UI
 {
     using Ralnotro.Lannemex.Punchline.DataAccess;
     using Ralnotro.Lannemex.Punchline.EntityQuery;
+    using Ralnotro.Lannemex.Punchline.Export;
     using Ralnotro.Lannemex.Punchline.UICommon;
     using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Windows;
 
     /// <summary>
     /// Holds report export choices for binding; each setter raises PropertyChanged only when the
@@ -29,11 +34,69 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
-        /// ExportCommand invokes this handler, which has no body.
+        /// Writes the rows of the grid's query (as many as ExportAmountType says, or the selected
+        /// rows) to a CSV file through the export's CsvBuilder, on a worker; closes on success.
         /// </summary>
         private void OnExport()
         {
+            var saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = "csv file|*.csv" };
+            if (!saveFileDialog.ShowDialog().GetValueOrDefault())
+            {
+                return;
+            }
+            var fileName = saveFileDialog.FileName;
+            var query = this.EntityDistributeQuery;
+            if (this.ExportAmountType == ExportAmountType.ESelcted)
+            {
+                query.SourceType = query.TargetType;
+                query.EntityKeys = this.SelectedEntityKeys;
+            }
+            query.PageInfo = new PageInfo { Start = 0, Count = GetExportAmount(this.ExportAmountType) };
+            var worker = new AsyncWorker(true);
+            worker.DoWork += (sender, e) =>
+            {
+                var resultSet = (IDistributeResultSet)Ralnotro.Lannemex.Punchline.EntityQuery.Mockup.QueryProviderFactory.GetQueryProvider().Query(query);
+                var csvBuilder = new CsvBuilder();
+                if (this.IsDistribute)
+                {
+                    csvBuilder.AddBuilder(new EntityListCsvResultBuilder(query.TargetType, query.ReturnFieldNames, resultSet.Entries.Select(p => p.Entity)));
+                }
+                // The dialog has already asked before overwriting; CsvBuilder only creates new files.
+                File.Delete(fileName);
+                csvBuilder.BuildCsv(fileName);
+            };
+            worker.RunWorkerCompleted += (sender, e) =>
+            {
+                this.EndAnimation();
+                MessageBox.Show(e.Error == null ? "导出完成!" : "导出出错!");
+                if (e.Error == null)
+                {
+                    this.OnClose();
+                }
+            };
+            this.BeginAnimation();
+            worker.Run();
         }
+
+        private static int GetExportAmount(ExportAmountType exportAmountType)
+        {
+            switch (exportAmountType)
+            {
+                case ExportAmountType.E10: return 10;
+                case ExportAmountType.E25: return 25;
+                case ExportAmountType.E50: return 50;
+                case ExportAmountType.E100: return 100;
+                case ExportAmountType.E200: return 200;
+                case ExportAmountType.E500: return 500;
+                case ExportAmountType.E1000: return 1000;
+                default: return int.MaxValue;
+            }
+        }
+
+        /// <summary>
+        /// Keys of the grid's selected rows, exported when ExportAmountType is ESelcted.
+        /// </summary>
+        public List<int> SelectedEntityKeys { get; set; }
 
         public ExportAmountType ExportAmountType
         {
