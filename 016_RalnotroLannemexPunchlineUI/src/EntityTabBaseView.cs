@@ -48,6 +48,27 @@ namespace Ralnotro.Lannemex.Punchline.UI
         public abstract DataGrid DataGrid { get;}
 
         /// <summary>
+        /// 翻页：表格的数据源是服务器分页的集合视图
+        /// </summary>
+        protected void PreviousPage_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var pagedCollectionView = DataGrid == null ? null : DataGrid.ItemsSource as IPagedCollectionView;
+            if (pagedCollectionView != null)
+            {
+                pagedCollectionView.MoveToPreviousPage();
+            }
+        }
+
+        protected void NextPage_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var pagedCollectionView = DataGrid == null ? null : DataGrid.ItemsSource as IPagedCollectionView;
+            if (pagedCollectionView != null)
+            {
+                pagedCollectionView.MoveToNextPage();
+            }
+        }
+
+        /// <summary>
         /// Explicit implementation so IViewProvider callers get this control's own resource
         /// dictionary.
         /// </summary>
