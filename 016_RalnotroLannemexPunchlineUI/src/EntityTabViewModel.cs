@@ -749,8 +749,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
             ReportExportView reportExportView = new ReportExportView();
 
             var viewModel = new ReportExportViewModel();
-            // The dialog exports the rows of this grid's query, or its selected rows.
-            viewModel.EntityDistributeQuery = GetQuery();
+            // The dialog exports the rows of this grid's query (while a node is shown), or its selected rows.
+            if (CurrentEntityObject != null)
+            {
+                viewModel.EntityDistributeQuery = GetQuery();
+            }
             viewModel.SelectedEntityKeys = DataGridItemsSourceViewModel.SelectedEntityObjects.Select(p => p.EntityObject.Key).ToList();
 
             // The export dialog is modal. Closing its view model closes the window and returns
