@@ -73,7 +73,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                 
                 if (distributeQuery.StatisticNames != null && distributeQuery.StatisticNames.Count > 0)
                 {
-                    foreach (var stat in distributeQuery.StatisticNames)
+                    // 调用方可能追加已在默认指标中的名称（账户标签页的各级数量），每个指标只取一次
+                    foreach (var stat in distributeQuery.StatisticNames.Distinct())
                     {
                         // Every statistic name must be a known field. The value is read by the
                         // field's column name and converted, so a DBNull value would throw.
@@ -160,7 +161,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
             //添加指标数据字段
             if (distributeQuery.StatisticNames != null && distributeQuery.StatisticNames.Count > 0)
             {
-                returnColns.AddRange(distributeQuery.StatisticNames);
+                returnColns.AddRange(distributeQuery.StatisticNames.Distinct());
             }
             return returnColns;
         }

@@ -251,12 +251,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
-        /// The edit command always edits the single current account. EditMultipleAccounts is not
-        /// reached from this path.
+        /// The edit command edits the selected account rows together, or else the current account.
         /// </summary>
         protected override void EditEntities()
         {
-            if (this.Account != null)
+            // 选中多个账户行时批量编辑，否则编辑当前账户
+            List<SelectableEntityObject> selectedEntityObjects = this.GetEffectiveSelectedEntityObjects();
+            if (selectedEntityObjects.Count > 1)
+                this.EditMultipleAccounts(selectedEntityObjects.Select(p => (AccountObject)p.EntityObject).ToList());
+            else if (this.Account != null)
                 this.EditSingleAccount(this.Account);
         }
 
@@ -354,10 +357,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 this.LoadDetailData();
             };
 
-            // Only the account shown in the tab is revoked; the selected rows passed in are
-            // ignored. This line dereferences _account without a null check, so it relies on an
+            // The fallback dereferences _account without a null check, so it relies on an
             // account having been loaded before revoke runs.
-            operationManager.OperateAccounts(new List<Account>() { this._account.AccountEntity });
+            // 撤销选中的账户行；没有选中行时（账户页没有表格）撤销当前账户
+            List<Account> accounts = selectedEntityObjects.Select(p => ((AccountObject)p.EntityObject).AccountEntity).ToList();
+            if (accounts.Count == 0)
+                accounts.Add(this._account.AccountEntity);
+            operationManager.OperateAccounts(accounts);
         }
 
         protected override void OnPaste()

@@ -49,12 +49,22 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         public virtual ColumnInfoCollection GetStatisticsColumnCollection()
         {
-            // The metric group is empty here with only its header; subclasses override this to add
-            // metric columns.
-            return new ColumnInfoCollection()
+            // The metric group holds one read-only column per statistic that this type's
+            // distribute query returns (counts per parent); subclasses may override it.
+            ColumnInfoCollection columns = new ColumnInfoCollection()
             {
                 Header = "指标"
             };
+            foreach (string statisticName in QueryInfoProvider.GetEntityQueryStatistics(EntityType))
+            {
+                columns.Add(new ColumnInfo(new PropertyInfo(FieldMetadata.FieldInfos[statisticName])
+                {
+                    Field = "EntityObject.EntityStatisticMetrics[" + statisticName + "]",
+                    IsFilterable = false,
+                    IsReadonly = true
+                }));
+            }
+            return columns;
         }
 
         /// <summary>
