@@ -130,6 +130,32 @@ namespace Ralnotro.Punchline.Tests.EntityQuery
             program.Run(Distributed);
         }
 
+        private static void AccountCounted()
+        {
+            Seed();
+            // The account tab asks for the account's default statistics plus the three lower-level counts.
+            var statistics = FieldMetadata.AccountFullQueryStatistics.ToList();
+            statistics.AddRange(new[] { "AdGroupCount", "KeywordCount", "AdCount" });
+            var query = new EntityDistributeQuery
+            {
+                SourceType = EntityType.Account,
+                TargetType = EntityType.Account,
+                EntityKeys = new List<int> { accountKey },
+                ReturnFieldNames = FieldMetadata.AccountFullQueryProperties,
+                PageInfo = new PageInfo { Start = 0, Count = 10 },
+                StatisticNames = statistics,
+            };
+            IDistributeEntry account = ((DistributeResultSet)Provider.Query(query)).Entries.Single();
+
+            Assert.Equal(new[] { 3d, 2d, 3d, 0d }, new[] { "CampaignCount", "AdGroupCount", "KeywordCount", "AdCount" }.Select(p => account.EntityStatisticMetrics[p]));
+        }
+
+        [Fact]
+        public void AccountTabCountsQueryGivesEachCountOnce()
+        {
+            program.Run(AccountCounted);
+        }
+
         [Fact]
         public void MockupProviderAnswersAQuery()
         {
