@@ -1,4 +1,3 @@
-using System.Configuration;
 using Ralnotro.Normezo.Punchline.Feature;
 using Ralnotro.Lannemex.Punchline.UICommon;
 
@@ -12,14 +11,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
         #region Fields
 
         /// <summary>
-        ///     {0} 为 AppInfo.Url，{1} 为 AppInfo.AppID；可由配置项 UpdateExeUrlFormat 改写
+        ///     {0} 为 AppInfo.Url，{1} 为 AppInfo.AppID
         /// </summary>
-        private static readonly string UpdateExeUrlFormat = ConfigurationManager.AppSettings["UpdateExeUrlFormat"] ?? "{0}{1}.exe";
+        private const string UpdateExeUrlFormat = "{0}{1}.exe";
 
         /// <summary>
-        ///     {0} 为 AppInfo.Url，{1} 为 AppInfo.AppID；可由配置项 UpdateLogUrlFormat 改写
+        ///     {0} 为 AppInfo.Url，{1} 为 AppInfo.AppID
         /// </summary>
-        private static readonly string UpdateLogUrlFormat = ConfigurationManager.AppSettings["UpdateLogUrlFormat"] ?? "{0}{1}.txt";
+        private const string UpdateLogUrlFormat = "{0}{1}.txt";
 
         #endregion Fields
 

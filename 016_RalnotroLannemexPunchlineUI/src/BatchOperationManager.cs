@@ -29,7 +29,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             get { return _processNotifier; }
         }
 
-        public event EventHandler<BatchOperateCompletedEventArgs> BatchOperateCompleted;
+        public event EventHandler<UploadCompletedEventArgs> BatchOperateCompleted;
 
         public event EventHandler<EntityProcessingEventArgs> BatchOperateProcessing;
 
@@ -119,7 +119,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             var handler = BatchOperateCompleted;
             if (handler != null)
             {
-                handler(this, new BatchOperateCompletedEventArgs { Result = result });
+                handler(this, new UploadCompletedEventArgs { Result = result });
             }
         }
 
@@ -131,13 +131,5 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 handler(this, EventArgs.Empty);
             }
         }
-    }
-
-    /// <summary>
-    /// 批量操作完成：上传结果
-    /// </summary>
-    public class BatchOperateCompletedEventArgs : EventArgs
-    {
-        public EntityProvider.UploadResult Result { get; set; }
     }
 }
