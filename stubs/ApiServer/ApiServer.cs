@@ -389,12 +389,6 @@ namespace ApiServer
                         result[kind + "IdList"] = ids;
                         break;
                     }
-                case "getInfoById":
-                    {
-                        Item item = Own(account, kind, Convert.ToInt64(p["id"]));
-                        if (item == null) return Error(NotExist[kind], kind + " not exist");
-                        return ToJson(item);
-                    }
                 case "getInfoByIdList":
                 case "getStatusByIdList":
                     {

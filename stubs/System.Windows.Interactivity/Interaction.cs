@@ -50,11 +50,6 @@ namespace System.Windows.Interactivity
             get { return this.items.Count; }
         }
 
-        public Behavior this[int index]
-        {
-            get { return this.items[index]; }
-        }
-
         public void Add(Behavior behavior)
         {
             this.Insert(this.items.Count, behavior);

@@ -130,14 +130,7 @@ namespace AvalonDock.Layout
             {
                 return;
             }
-            Window window = this.floatingWindow;
-            this.HideContent();
-            this.floatingWindow = null;
-            this.IsFloating = false;
-            if (!this.windowClosing)
-            {
-                window.Close();
-            }
+            this.LeaveWindow();
             if (this.Tab != null)
             {
                 this.Tab.Visibility = Visibility.Visible;
@@ -203,14 +196,7 @@ namespace AvalonDock.Layout
             }
             if (this.IsFloating)
             {
-                Window window = this.floatingWindow;
-                this.HideContent();
-                this.floatingWindow = null;
-                this.IsFloating = false;
-                if (!this.windowClosing)
-                {
-                    window.Close();
-                }
+                this.LeaveWindow();
             }
             if (this.Tab != null)
             {
@@ -218,6 +204,21 @@ namespace AvalonDock.Layout
                 this.Tab = null;
             }
             this.Parent = null;
+        }
+
+        /// <summary>
+        /// Ends floating: the content leaves the window, which closes unless it is closing already.
+        /// </summary>
+        private void LeaveWindow()
+        {
+            Window window = this.floatingWindow;
+            this.HideContent();
+            this.floatingWindow = null;
+            this.IsFloating = false;
+            if (!this.windowClosing)
+            {
+                window.Close();
+            }
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Ralnotro.Punchline.Tests.Common
         }
 
         [Fact]
-        public void GivesUpAfterRetryTimesWithTheLastFailure()
+        public void GivesUpAfterRetryTimesWithTheLastFailure_CancelledTokenStopsRetrying()
         {
             var calls = 0;
 
@@ -37,12 +37,8 @@ namespace Ralnotro.Punchline.Tests.Common
 
             Assert.Equal(2, calls);
             Assert.Equal("attempt 2", ex.Message);
-        }
 
-        [Fact]
-        public void CancelledTokenStopsRetrying()
-        {
-            var calls = 0;
+            calls = 0;
             var cancelled = new CancellationToken(true);
 
             Assert.Throws<OperationCanceledException>(() => MethodRetry.Try(() =>

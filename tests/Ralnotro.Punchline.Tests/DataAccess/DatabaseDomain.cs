@@ -1,14 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Xunit;
 
 namespace Ralnotro.Punchline.Tests.DataAccess
 {
     /// <summary>
     /// A program AppDomain with a data folder of its own (BaseDataPath in its configuration), so
-    /// SqliteHelper makes its database there on first use, as the program does. Jobs run in it as
-    /// static methods; a failure comes back as the exception's text.
+    /// SqliteHelper makes its database there on first use, as the program does, and the providers
+    /// initialized as at program start. Jobs run in it as static methods; a failure comes back as
+    /// the exception's text.
     /// </summary>
     public class DatabaseDomain : IDisposable
     {
@@ -45,6 +47,7 @@ namespace Ralnotro.Punchline.Tests.DataAccess
             File.WriteAllText(configFile, "<configuration><appSettings><add key=\"BaseDataPath\" value=\"" + Path.Combine(Folder, "data") + "\" />" + settings + "</appSettings></configuration>");
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile };
             domain = AppDomain.CreateDomain("program", null, setup);
+            Run(EntityProviderFactory.Initialize);
         }
 
         public void Run(Action job)

@@ -24,7 +24,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void WrittenReadBackWithParentKeys()
         {
-            Store.Init();
             Account account = Store.NewAccount("tree");
             Campaign campaign = Store.NewCampaign(account, 101, "campaign");
             AdGroup adGroup = Store.NewAdGroup(account, 101, 201, "group", 1.5m);
@@ -53,7 +52,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void EditedAndRemoved()
         {
-            Store.Init();
             Account account = Store.NewAccount("edit");
             Campaign campaign = Store.NewCampaign(account, 111, "before");
             AdGroup adGroup = Store.NewAdGroup(account, 111, 211, "group");
@@ -84,7 +82,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void BackedUpAndRevoked()
         {
-            Store.Init();
             Account account = Store.NewAccount("revoke");
             Campaign synced = Store.NewCampaign(account, 121, "synced");
             Campaign added = Store.Add(new Campaign { BelongedAccountKey = account.Key, Name = "added", Region = "[0]", SyncStatus = SyncStatusType.LocalNew, CreatedDate = DateTime.Now, ModifiedDate = DateTime.Now });
@@ -115,7 +112,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void ConflictCountedAndTaken()
         {
-            Store.Init();
             Account account = Store.NewAccount("conflict");
             Campaign local = Store.NewCampaign(account, 131, "local");
             Store.NewCampaign(account, 132, "other");
@@ -144,7 +140,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void Merged()
         {
-            Store.Init();
             Account account = Store.NewAccount("merge");
             Campaign local = Store.NewCampaign(account, 141, "local");
             Campaign kept = Store.NewCampaign(account, 142, "kept");
@@ -174,7 +169,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
 
         private static void PasswordEncrypted()
         {
-            Store.Init();
             Account account = Store.NewAccount("secret");
 
             string stored = (string)Store.Scalar("SELECT Password FROM Account WHERE [Key] = " + account.Key);

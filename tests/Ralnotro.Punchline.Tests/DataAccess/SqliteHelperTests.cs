@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Enviroment;
@@ -16,18 +15,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
             program.Dispose();
         }
 
-        private static object Scalar(string sql)
-        {
-            using (SQLiteConnection connection = SqliteHelper.CreateConnection())
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(sql, connection))
-                {
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static void CreatedFromTheTemplate()
         {
             string file = SqliteHelper.GetDataSource();
@@ -35,24 +22,18 @@ namespace Ralnotro.Punchline.Tests.DataAccess
             Assert.True(File.Exists(file));
             Assert.StartsWith(Path.Combine(AppVariables.BASE_DATA_PATH, "db"), file);
             SqliteHelper.CheckDatabaseVersion();
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM Account")));
-        }
-
-        [Fact]
-        public void GetDataSourceCreatesTheDatabaseFromTheTemplate()
-        {
-            program.Run(CreatedFromTheTemplate);
+            Assert.Equal(0L, Convert.ToInt64(Store.Scalar("SELECT COUNT(*) FROM Account")));
         }
 
         private static void LeaveAnOldDatabase()
         {
-            SqliteHelper.GetDataSource();
-            Scalar("UPDATE SystemConfig SET [Value] = 'old' WHERE Code = 'dbVersion'; INSERT INTO Account (LoginName) VALUES ('left over')");
+            CreatedFromTheTemplate();
+            Store.Scalar("UPDATE SystemConfig SET [Value] = 'old' WHERE Code = 'dbVersion'; INSERT INTO Account (LoginName) VALUES ('left over')");
             Assert.Throws<InvalidDatabaseVersionException>(() => SqliteHelper.CheckDatabaseVersion());
         }
 
         [Fact]
-        public void DatabaseOfAnotherVersionIsDeletedAndMadeAnew()
+        public void DatabaseIsMadeFromTheTemplate_AnotherVersionIsDeletedAndMadeAnew()
         {
             program.Run(LeaveAnOldDatabase);
             program.Restart();

@@ -18,11 +18,6 @@ namespace Ralnotro.Punchline.Tests.DataAccess
     {
         public static readonly CancellationToken None = CancellationToken.None;
 
-        public static void Init()
-        {
-            new EntityDataAccessCache().Initialize();
-        }
-
         /// <summary>Every column of the table but its key.</summary>
         public static List<string> Fields(string table)
         {

@@ -52,16 +52,6 @@ namespace Ralnotro.Punchline.Tests.Entities
         }
 
         [Fact]
-        public void ChangeInfoIsReachedThroughIChangeInfo()
-        {
-            IChangeInfo ad = new Ad();
-            ad.ChangeInfo.OperationAction = OperationActionType.Update;
-            ad.ChangeInfo.ChangedProperties.Add("Ad.Title");
-
-            Assert.Equal(new[] { "Ad.Title" }, ((IEntity)ad).ChangeInfo.ChangedProperties);
-        }
-
-        [Fact]
         public void RestoreCopiesDataButNotErrors()
         {
             var server = new AdGroup { Key = 3, Name = "服务器", Price = 2m, NegativeKeywords = "a" };

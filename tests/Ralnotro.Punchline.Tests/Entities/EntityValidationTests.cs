@@ -29,7 +29,7 @@ namespace Ralnotro.Punchline.Tests.Entities
         }
 
         [Fact]
-        public void ValidEntitiesPassEveryRule()
+        public void ValidEntitiesPassEveryRule_AnInvalidOneReportsItsError()
         {
             var adGroup = new AdGroup { BelongedCampaignKey = 1, Name = "单元", Price = 0.3m, NegativeKeywords = "a,b" };
             var keyword = new Keyword { BelongedCampaignKey = 1, BelongedAdGroupKey = 2, Name = "鲜花", Price = null, DestinationUrl = "http://a.com/x" };
@@ -40,14 +40,9 @@ namespace Ralnotro.Punchline.Tests.Entities
                 Assert.True(entity.Validate(), entity.EntityType + ": " + string.Join(",", entity.Errors.Select(e => e.Code)));
                 Assert.False(entity.HasError);
             }
-        }
 
-        [Fact]
-        public void InvalidCampaignIsReportedThroughValidateAndErrors()
-        {
             var campaign = ValidCampaign();
             campaign.Name = null;
-
             Assert.False(campaign.Validate());
             Assert.Equal(new[] { ErrorCode._30201 }, campaign.Errors.Select(e => e.Code).ToArray());
         }

@@ -12,11 +12,11 @@ using Xunit;
 
 namespace Ralnotro.Punchline.Tests.EntityConflict
 {
-    public class EntityConflictTests : IClassFixture<DataFolder>
+    public class EntityConflictTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public EntityConflictTests(DataFolder data)
+        public EntityConflictTests(DatabaseDomain data)
         {
             this.data = data;
         }
@@ -34,16 +34,8 @@ namespace Ralnotro.Punchline.Tests.EntityConflict
 
             var server = (AdGroup)Store.Load(EntityType.AdGroup, adGroup.Key);
             server.Price = 9m;
-            using (var conn = SqliteHelper.CreateConnection())
-            {
-                conn.Open();
-                using (var tran = conn.BeginTransaction())
-                {
-                    DataAccessFactory.GetEntityConflictDataAccess(EntityType.AdGroup).Add(new List<IEntity> { server },
-                        FieldMetadata.FieldsInTables["AdGroup_Conflict"].Where(p => p.Name != "ConflictStatus").Select(p => p.FieldName).ToList(), Store.None, tran);
-                    tran.Commit();
-                }
-            }
+            Store.InTransaction(t => DataAccessFactory.GetEntityConflictDataAccess(EntityType.AdGroup).Add(new List<IEntity> { server },
+                FieldMetadata.FieldsInTables["AdGroup_Conflict"].Where(p => p.Name != "ConflictStatus").Select(p => p.FieldName).ToList(), Store.None, t));
             adGroup.ConflictStatus = ConflictStatusType.Diff;
             EntityProviderFactory.GetEntityProvider(EntityType.AdGroup).Edit(new List<IEntity> { adGroup }, Store.None,
                 FieldMetadata.FieldsInTables["AdGroup"].Where(p => p.Name == "ConflictStatus").Select(p => p.FieldName), false, false, false, false, false);

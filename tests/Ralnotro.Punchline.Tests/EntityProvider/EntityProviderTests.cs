@@ -13,11 +13,11 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
     /// <summary>
     /// Local add, edit, remove and revoke through the providers as the UI's managers call them.
     /// </summary>
-    public class EntityProviderTests : IClassFixture<DataFolder>
+    public class EntityProviderTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public EntityProviderTests(DataFolder data)
+        public EntityProviderTests(DatabaseDomain data)
         {
             this.data = data;
         }
@@ -102,9 +102,10 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
         }
 
         [Fact]
-        public void AddingPastTheLimitThrowsAndAddsNothing()
+        public void AddingPastTheLimitThrowsAndAddsNothing_AHeaderOfAnotherTypeIsRejected()
         {
             data.Run(AddPastLimit);
+            data.Run(RejectHeader);
         }
 
         private static void AddPastLimit()
@@ -161,12 +162,6 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
             var edited = (Keyword)Store.Load(EntityType.Keyword, added.Key);
             Assert.Equal(3m, edited.Price);
             Assert.Equal(SyncStatusType.LocalUpdated, edited.SyncStatus);
-        }
-
-        [Fact]
-        public void AHeaderOfAnotherTypeIsRejected()
-        {
-            data.Run(RejectHeader);
         }
 
         private static void RejectHeader()

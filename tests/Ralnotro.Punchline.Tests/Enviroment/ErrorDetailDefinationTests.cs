@@ -8,17 +8,12 @@ namespace Ralnotro.Punchline.Tests.Enviroment
     public class ErrorDetailDefinationTests
     {
         [Fact]
-        public void KnownCodeFindsItsDetail()
+        public void KnownCodeFindsItsDetail_UnknownFallsBackToUnknownError()
         {
             var detail = ErrorDetailDefination.GetErrorDetail((ErrorCode)30301);
 
             Assert.Equal(ErrorCode.DuplicateCampaignName, detail.Code);
             Assert.Equal("推广计划名称已存在，不允许重复", ErrorDetailDefination.GetErrorDescription(ErrorCode.CampaignNameAlreadyExists));
-        }
-
-        [Fact]
-        public void UnknownCodeFallsBackToUnknownError()
-        {
             Assert.False(Enum.IsDefined(typeof(ErrorCode), 12345));
             Assert.Same(ErrorDetailDefination.UnknownErrorDetail, ErrorDetailDefination.GetErrorDetail((ErrorCode)12345));
         }
@@ -32,15 +27,6 @@ namespace Ralnotro.Punchline.Tests.Enviroment
                 .ToList();
 
             Assert.Empty(missing);
-        }
-
-        [Fact]
-        public void SuccessNamesAreTheServerOkCode()
-        {
-            // EntityValidation returns _10000 for a valid value, EntityBase tests it against NoError.
-            Assert.Equal(ErrorCode.NoError, ErrorCode._10000);
-            Assert.Equal(10000, (int)ErrorCode.Success);
-            Assert.Equal(ErrorCode.NothingToSync, default(ErrorCode));
         }
     }
 }

@@ -11,11 +11,11 @@ using Xunit;
 
 namespace Ralnotro.Punchline.Tests.Export
 {
-    public class FullAccountExporterTests : IClassFixture<DataFolder>
+    public class FullAccountExporterTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public FullAccountExporterTests(DataFolder data)
+        public FullAccountExporterTests(DatabaseDomain data)
         {
             this.data = data;
         }

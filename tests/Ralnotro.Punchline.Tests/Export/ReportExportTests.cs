@@ -33,7 +33,6 @@ namespace Ralnotro.Punchline.Tests.Export
 
         private static void ExportReport()
         {
-            Store.Init();
             Account account = Store.NewAccount("report");
             foreach (var name in new[] { "apple", "ban\"ana", "cherry" })
             {

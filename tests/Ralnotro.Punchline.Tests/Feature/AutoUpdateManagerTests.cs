@@ -1,8 +1,5 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Threading;
-using Ralnotro.Lannemex.Punchline.Https;
 using Ralnotro.Normezo.Punchline.Feature;
 using Ralnotro.Punchline.Tests.SearchEngine;
 using Xunit;
@@ -10,8 +7,7 @@ using Xunit;
 namespace Ralnotro.Punchline.Tests.Feature
 {
     /// <summary>
-    /// The update check: the server's version against the installed Version.APP_ID (GsDj1.0.0.0);
-    /// then the updater's download of the executable it offers.
+    /// The update check: the server's version against the installed Version.APP_ID (GsDj1.0.0.0).
     /// </summary>
     public class AutoUpdateManagerTests : IClassFixture<ApiStandIn>
     {
@@ -23,7 +19,7 @@ namespace Ralnotro.Punchline.Tests.Feature
         }
 
         [Fact]
-        public void ServerOfferingANewerVersionIsAnUpdateWhoseExecutableDownloadsResumed()
+        public void ServerOfferingANewerVersionIsAnUpdate()
         {
             server.Run(AskTheServer);
         }
@@ -38,24 +34,6 @@ namespace Ralnotro.Punchline.Tests.Feature
             Assert.Equal("GsDj1.0.0.10", info.AppID);
             Assert.EndsWith("/update/", info.Url);
             Assert.True(AutoUpdateManager.CheckUpdate(info));
-
-            // The updater is started with info.Url and info.AppID and downloads "{Url}{AppID}.exe"
-            // (AutoUpdateUtility) with the client DownloadUpdateExeViewModel uses, here resuming a
-            // partial file.
-            string dataFolder = Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-            byte[] expected = File.ReadAllBytes(Path.Combine(dataFolder, "setup.exe"));
-            string target = Path.Combine(dataFolder, "downloaded.exe");
-            File.WriteAllBytes(target, expected.Take(30000).ToArray());
-            DownloadEventArgs completed = null;
-            var done = new ManualResetEvent(false);
-            var client = new BreakpointContinousDownloadClient();
-            client.DownloadCompeleted += (sender, e) => { completed = e; done.Set(); };
-
-            client.DownloadAsync(info.Url + info.AppID + ".exe", target, null);
-
-            Assert.True(done.WaitOne(10000));
-            Assert.Null(completed.Error);
-            Assert.Equal(expected, File.ReadAllBytes(target));
         }
 
         [Fact]

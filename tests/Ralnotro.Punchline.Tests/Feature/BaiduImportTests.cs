@@ -16,11 +16,11 @@ namespace Ralnotro.Punchline.Tests.Feature
     /// <summary>
     /// The other vendor's bulk export imported into an account, as the UI's import dialog runs it.
     /// </summary>
-    public class BaiduImportTests : IClassFixture<DataFolder>
+    public class BaiduImportTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public BaiduImportTests(DataFolder data)
+        public BaiduImportTests(DatabaseDomain data)
         {
             this.data = data;
         }

@@ -12,11 +12,11 @@ namespace Ralnotro.Punchline.Tests.Feature
     /// <summary>
     /// Saved filter templates, as the filter panel saves, lists, applies and deletes them.
     /// </summary>
-    public class FilterTempalteFeatureTests : IClassFixture<DataFolder>
+    public class FilterTempalteFeatureTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public FilterTempalteFeatureTests(DataFolder data)
+        public FilterTempalteFeatureTests(DatabaseDomain data)
         {
             this.data = data;
         }

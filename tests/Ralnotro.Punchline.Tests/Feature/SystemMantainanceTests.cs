@@ -14,11 +14,11 @@ namespace Ralnotro.Punchline.Tests.Feature
     /// <summary>
     /// Backing up the whole local database and restoring it, as the program's backup dialog does.
     /// </summary>
-    public class SystemMantainanceTests : IClassFixture<DataFolder>
+    public class SystemMantainanceTests : IClassFixture<DatabaseDomain>
     {
-        private readonly DataFolder data;
+        private readonly DatabaseDomain data;
 
-        public SystemMantainanceTests(DataFolder data)
+        public SystemMantainanceTests(DatabaseDomain data)
         {
             this.data = data;
         }

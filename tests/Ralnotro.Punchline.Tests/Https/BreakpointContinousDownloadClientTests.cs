@@ -58,7 +58,7 @@ namespace Ralnotro.Punchline.Tests.Https
         }
 
         [Fact]
-        public void DownloadsTheWholeFile()
+        public void DownloadsTheWholeFile_ResumesAPartialOneWithARangeRequest()
         {
             using (var server = new LocalHttpServer(Serve))
             {
@@ -70,19 +70,9 @@ namespace Ralnotro.Punchline.Tests.Https
                 Assert.False(e.Cancelled);
                 Assert.False(continued);
                 Assert.Equal(content, File.ReadAllBytes(file));
-            }
-        }
 
-        [Fact]
-        public void ResumesAPartialFileWithARangeRequest()
-        {
-            using (var server = new LocalHttpServer(Serve))
-            {
-                string file = Path.Combine(folder, "update.exe");
                 File.WriteAllBytes(file, content.Take(40000).ToArray());
-                bool continued;
-
-                var e = Download(server.Url + "update.exe", file, out continued);
+                e = Download(server.Url + "update.exe", file, out continued);
 
                 Assert.False(e.Cancelled);
                 Assert.True(continued);

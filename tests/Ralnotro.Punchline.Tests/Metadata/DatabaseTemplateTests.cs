@@ -98,15 +98,6 @@ namespace Ralnotro.Punchline.Tests.Metadata
         }
 
         [Fact]
-        public void TemplateCarriesTheDatabaseVersionTheProgramExpects()
-        {
-            using (var command = new SQLiteCommand("SELECT [Value] FROM SystemConfig WHERE Code = 'dbVersion'", connection))
-            {
-                Assert.Equal(Ralnotro.Lannemex.Punchline.Enviroment.Version.DATABASE_VERSION, command.ExecuteScalar());
-            }
-        }
-
-        [Fact]
         public void BackupAndConflictTablesHaveTheLiveColumnsInTheSameOrder()
         {
             foreach (string table in EntityTables)

@@ -16,14 +16,14 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
 {
     /// <summary>
     /// A data folder (DatabaseDomain) with the API stand-in on 127.0.0.1 at a free port, loaded from
-    /// Data, and the providers initialized; the domain's appSettings (ApiBaseUrl, AuthBaseUrl,
+    /// Data; the domain's appSettings (ApiBaseUrl, AuthBaseUrl,
     /// AccessTokenBaseUrl, CaptchaUrlTemplate) point 015 at it. The stand-in stays in the test's
     /// own domain: under Mono, System.Web loaded by a listener in the client's domain hides that
     /// domain's appSettings.
     /// </summary>
     public sealed class ApiStandIn : DatabaseDomain
     {
-        public const string Data = @"{ ""update"": { ""appid"": ""GsDj1.0.0.10"", ""exe"": ""setup.exe"" },
+        public const string Data = @"{ ""update"": { ""appid"": ""GsDj1.0.0.10"" },
   ""accounts"": [
   { ""uid"": 1001, ""userName"": ""alice"", ""password"": ""pw-alice"", ""balance"": ""3000.00"", ""budget"": ""500"", ""quota"": 5000, ""allowDomain"": ""example.com"",
     ""campaigns"": [
@@ -55,7 +55,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         {
             string dataFile = Path.Combine(Folder, "data.json");
             File.WriteAllText(dataFile, Data);
-            File.WriteAllBytes(Path.Combine(Folder, "setup.exe"), Enumerable.Range(0, 100000).Select(i => (byte)(i % 251)).ToArray());
             Server = new global::ApiServer.ApiServer(dataFile);
             Server.Start(port);
             Run(Initialize);
@@ -76,7 +75,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             // which then replaces this domain's appSettings; giving it the default encoder first
             // keeps the program's settings readable.
             System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
-            EntityProviderFactory.Initialize();
         }
 
         public override void Dispose()
@@ -169,19 +167,9 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             Guard(() => { Service<AccountService>().UpdateBudget(budget, token.ApiKey, token.AccessToken, Ticks, CancellationToken.None); return 0; });
         }
 
-        public void UpdateExcludeIP(string excludeIp)
-        {
-            Guard(() => { Service<AccountService>().UpdateExcludeIP(excludeIp, token.ApiKey, token.AccessToken, Ticks, CancellationToken.None); return 0; });
-        }
-
         public string AccountInfo()
         {
             return Guard(() => Service<AccountService>().Get(token.ApiKey, token.AccessToken, Ticks, CancellationToken.None).ToString());
-        }
-
-        public string ExcludeIP()
-        {
-            return Guard(() => Service<AccountService>().GetExcludeIP(token.ApiKey, token.AccessToken, Ticks, CancellationToken.None).ToString());
         }
 
         private static string Ticks

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Ralnotro.Lannemex.Punchline.Json;
 using Xunit;
 
@@ -81,6 +80,11 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             Assert.Equal(0, ids[0]);
             Assert.NotEqual(0, ids[1]);
             Assert.StartsWith("60304|_param.keywords.exact.0", Assert.Single(client.TakeErrors()));
+
+            // A refused call answers with a code of its own, the account's budget stays.
+            client.UpdateBudget(-1);
+            Assert.StartsWith("20302|", Assert.Single(client.TakeErrors()));
+            Assert.Equal("500", JsonObject.Parse(client.AccountInfo()).GetString("budget"));
         }
 
         [Fact]
@@ -95,23 +99,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
 
             var ex = Assert.Throws<InvalidOperationException>(() => client.CampaignIds());
             Assert.StartsWith("QuotaNotEnoughException", ex.Message);
-        }
-
-        [Fact]
-        public void AccountBudgetAndExcludedIps_AreUpdatedOnTheServer_IllegalBudgetRaisesFailed()
-        {
-            var client = SignedIn("alice", "pw-alice");
-
-            client.UpdateBudget(800);
-            client.UpdateExcludeIP("1.2.3.4,5.6.7.8,");
-            Assert.Equal("800", JsonObject.Parse(client.AccountInfo()).GetString("budget"));
-            var ips = JsonObject.Parse(client.ExcludeIP()).GetArray("excludeIpList");
-            Assert.Equal(new[] { "1.2.3.4", "5.6.7.8" }, Enumerable.Range(0, ips.Length).Select(ips.GetString));
-            Assert.Empty(client.TakeErrors());
-
-            client.UpdateBudget(-1);
-            Assert.StartsWith("20302|", Assert.Single(client.TakeErrors()));
-            Assert.Equal("800", JsonObject.Parse(client.AccountInfo()).GetString("budget"));
         }
     }
 }

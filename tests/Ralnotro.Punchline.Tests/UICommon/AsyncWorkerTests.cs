@@ -50,7 +50,7 @@ namespace Ralnotro.Punchline.Tests.UICommon
         }
 
         [Fact]
-        public void AFailingWorkReachesTheCompletionAsError()
+        public void AFailingWorkReachesTheCompletionAsError_CancelReportsCancelled()
         {
             var worker = new AsyncWorker(false);
             worker.DoWork += (sender, e) => { throw new InvalidOperationException("failed"); };
@@ -59,12 +59,9 @@ namespace Ralnotro.Punchline.Tests.UICommon
 
             Assert.IsType<InvalidOperationException>(completed.Error);
             Assert.False(completed.Cancelled);
-        }
 
-        [Fact]
-        public void CancelStopsTheWorkThroughItsTokenAndReportsCancelled()
-        {
-            var worker = new AsyncWorker(true);
+            // Cancel stops the work through its token.
+            worker = new AsyncWorker(true);
             using (var started = new ManualResetEvent(false))
             {
                 worker.DoWork += (sender, e) =>
@@ -78,7 +75,7 @@ namespace Ralnotro.Punchline.Tests.UICommon
                     }
                 };
 
-                var completed = RunAndWait(worker, null, w =>
+                completed = RunAndWait(worker, null, w =>
                 {
                     Assert.True(started.WaitOne(TimeSpan.FromSeconds(10)));
                     w.Cancel();
