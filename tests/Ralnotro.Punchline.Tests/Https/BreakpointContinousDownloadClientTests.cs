@@ -11,7 +11,7 @@ namespace Ralnotro.Punchline.Tests.Https
     public class BreakpointContinousDownloadClientTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "punchline-download-" + Guid.NewGuid().ToString("N"));
-        private readonly byte[] content = Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray();
+        private readonly byte[] content = Enumerable.Range(0, 10000).Select(i => (byte)(i * 7)).ToArray();
         private string rangeHeader;
 
         public BreakpointContinousDownloadClientTests()
@@ -71,12 +71,12 @@ namespace Ralnotro.Punchline.Tests.Https
                 Assert.False(continued);
                 Assert.Equal(content, File.ReadAllBytes(file));
 
-                File.WriteAllBytes(file, content.Take(40000).ToArray());
+                File.WriteAllBytes(file, content.Take(4000).ToArray());
                 e = Download(server.Url + "update.exe", file, out continued);
 
                 Assert.False(e.Cancelled);
                 Assert.True(continued);
-                Assert.Equal("bytes=40000-", rangeHeader);
+                Assert.Equal("bytes=4000-", rangeHeader);
                 Assert.Equal(content.Length, e.TotalSize);
                 Assert.Equal(content, File.ReadAllBytes(file));
             }

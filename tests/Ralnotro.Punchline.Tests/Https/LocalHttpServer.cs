@@ -17,17 +17,23 @@ namespace Ralnotro.Punchline.Tests.Https
         public LocalHttpServer(Action<HttpListenerContext> handler)
         {
             this.handler = handler;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = string.Format("http://127.0.0.1:{0}/", port);
+            Url = string.Format("http://127.0.0.1:{0}/", FreePort());
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(Loop) { IsBackground = true }.Start();
         }
 
         public string Url { get; private set; }
+
+        /// <summary>A port free on 127.0.0.1 just now.</summary>
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
 
         private void Loop()
         {

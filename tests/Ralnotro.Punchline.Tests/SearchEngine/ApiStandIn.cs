@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.Entities;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
@@ -43,7 +41,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
 
         public global::ApiServer.ApiServer Server { get; private set; }
 
-        public ApiStandIn() : this(FreePort())
+        public ApiStandIn() : this(Https.LocalHttpServer.FreePort())
         {
         }
 
@@ -58,15 +56,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             Server = new global::ApiServer.ApiServer(dataFile);
             Server.Start(port);
             Run(Initialize);
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         private static void Initialize()
