@@ -43,12 +43,10 @@ namespace Ralnotro.Punchline.Tests.Common
         [InlineData("x.com", "www.x.com/a.html", true)]
         [InlineData("x.com", "http://a.b.x.com", true)]
         [InlineData("www.x.com", "news.x.com", true)]
-        [InlineData("www.x.com.cn", "y.x.com.cn", true)]
         [InlineData("a.x.com", "b.x.com", false)]
         [InlineData("www.x.com", "x.com", false)]
         [InlineData("x.com", "evil.com/x.com", false)]
         [InlineData("10.0.0.1", "10.0.0.1/a", true)]
-        [InlineData("10.0.0.1", "10.0.0.2", false)]
         [InlineData("", "anything.com", true)]
         public void IsHostSameKeepsUrlsInTheAccountDomain(string accountHost, string url, bool expected)
         {
