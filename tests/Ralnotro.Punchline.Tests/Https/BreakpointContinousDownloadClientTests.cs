@@ -11,7 +11,7 @@ namespace Ralnotro.Punchline.Tests.Https
     public class BreakpointContinousDownloadClientTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "punchline-download-" + Guid.NewGuid().ToString("N"));
-        private readonly byte[] content = Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray();
+        private readonly byte[] content = Enumerable.Range(0, 10000).Select(i => (byte)(i * 7)).ToArray();
         private string rangeHeader;
 
         public BreakpointContinousDownloadClientTests()
@@ -58,7 +58,7 @@ namespace Ralnotro.Punchline.Tests.Https
         }
 
         [Fact]
-        public void DownloadsTheWholeFile()
+        public void DownloadsTheWholeFile_ResumesAPartialOneWithARangeRequest()
         {
             using (var server = new LocalHttpServer(Serve))
             {
@@ -70,23 +70,13 @@ namespace Ralnotro.Punchline.Tests.Https
                 Assert.False(e.Cancelled);
                 Assert.False(continued);
                 Assert.Equal(content, File.ReadAllBytes(file));
-            }
-        }
 
-        [Fact]
-        public void ResumesAPartialFileWithARangeRequest()
-        {
-            using (var server = new LocalHttpServer(Serve))
-            {
-                string file = Path.Combine(folder, "update.exe");
-                File.WriteAllBytes(file, content.Take(40000).ToArray());
-                bool continued;
-
-                var e = Download(server.Url + "update.exe", file, out continued);
+                File.WriteAllBytes(file, content.Take(4000).ToArray());
+                e = Download(server.Url + "update.exe", file, out continued);
 
                 Assert.False(e.Cancelled);
                 Assert.True(continued);
-                Assert.Equal("bytes=40000-", rangeHeader);
+                Assert.Equal("bytes=4000-", rangeHeader);
                 Assert.Equal(content.Length, e.TotalSize);
                 Assert.Equal(content, File.ReadAllBytes(file));
             }
