@@ -154,5 +154,17 @@ namespace Ralnotro.Punchline.Tests.EntityQuery
         {
             program.Run(AccountCounted);
         }
+
+        [Fact]
+        public void MockupProviderAnswersAQuery()
+        {
+            var query = new EntityDistributeQuery { SourceType = EntityType.Account, TargetType = EntityType.Campaign, EntityKeys = new List<int> { 1 }, PageInfo = new PageInfo { Start = 0, Count = 4 } };
+
+            var result = (DistributeResultSet)((IEntityQueryProvider)new MockupQueryProvider()).Query(query);
+
+            Assert.Equal(10, result.TotalCount);
+            Assert.Equal(4, result.Entries.Count);
+            Assert.All(result.Entries, p => Assert.Equal(1, ((Campaign)p.Entity).BelongedAccountKey));
+        }
     }
 }
