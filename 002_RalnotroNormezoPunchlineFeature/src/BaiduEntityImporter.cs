@@ -97,7 +97,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
             // asynchronously and may see later values than the ones at the time of raising.
             ImportProgressedEventArgs phase = new ImportProgressedEventArgs()
             {
-                Phase = UploadPhase.PreProcess,
+                Phase = UploadPhase.Reading,
                 EntityType = EntityType.None,
                 CurrentResult = new ImportResult()
                 {
@@ -138,7 +138,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     position++;
                 }
             }
-            phase.Phase = UploadPhase.InsertOrUpdateEntities;
+            phase.Phase = UploadPhase.Importing;
             phase.EntityType = EntityType.Campaign;
             // Totals are filled before importing so listeners can show progress against a known
             // count.
@@ -235,7 +235,7 @@ namespace Ralnotro.Normezo.Punchline.Feature
                     rlt.Results[entityType].FailedCount = entities.Count - validNotExistEntities.Count - validExistEntities.Count;
                 }
             }
-            phase.Phase = UploadPhase.PostProcess;
+            phase.Phase = UploadPhase.Reporting;
             OnImportProgressed(phase);
 
             //Export result.

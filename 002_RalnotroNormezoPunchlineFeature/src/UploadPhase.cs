@@ -8,8 +8,8 @@ namespace Ralnotro.Normezo.Punchline.Feature
         /// <summary>
         /// Phases run in this order during an import or synchronize.
         /// </summary>
-        PreProcess,
-        InsertOrUpdateEntities,
-        PostProcess
+        Reading,
+        Importing,
+        Reporting
     }
 }

@@ -128,11 +128,8 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 
 						token.ThrowIfCancellationRequested();
 
-						command.CommandText = string.Format("DROP TABLE {0}", perspective);
-						command.ExecuteNonQuery();
-
 						// Key回填：Add写入的是临时表的rowid
-						command.CommandText = string.Format("SELECT [{0}], [{1}] FROM {2} WHERE [{0}] IN ({3})", fieldID.Name, primaryField.Name, originPerspective, string.Join(",", entityList.Select(p => p.ID)));
+						command.CommandText = string.Format("SELECT [{0}], [{1}] FROM {2} WHERE [{0}] IN (SELECT [{0}] FROM {3})", fieldID.Name, primaryField.Name, originPerspective, perspective);
 						var keys = new Dictionary<long, int>();
 						using (var reader = command.ExecuteReader())
 						{
@@ -142,6 +139,9 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 							}
 						}
 						entityList.Where(p => keys.ContainsKey(p.ID)).Everyone(p => p.Key = keys[p.ID]);
+
+						command.CommandText = string.Format("DROP TABLE {0}", perspective);
+						command.ExecuteNonQuery();
 					}
 
 					transaction.Commit();

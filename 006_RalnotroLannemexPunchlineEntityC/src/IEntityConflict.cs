@@ -37,8 +37,10 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
     {
         Self,
         Cascading,
-        // 界面使用的名称：单个实体 = Self；当前范围和根级联 = Cascading
-        None = Self, CurrentFilter = Cascading, CascadeRoot = Cascading
+        // The names the UI uses: one item is Self; the current filter and the root cascade are Cascading.
+        None = Self,
+        CurrentFilter = Cascading,
+        CascadeRoot = Cascading
     }
 
 }

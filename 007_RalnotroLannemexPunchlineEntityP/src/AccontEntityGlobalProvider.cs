@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.DataAccess;
 using Ralnotro.Lannemex.Punchline.Entities;
@@ -50,10 +49,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         /// </summary>
         public List<Account> GetAllAccount()
         {
-            int totalCount;
-            return DataAccessFactory.GetEntityDataAccess(EntityType.Account)
-                .Get(FieldMetadata.Account_FieldInfos.Select(p => p.FieldName), string.Empty, EntityDataAccessCache.EntityTypeNames[EntityType.Account], string.Empty, 0, int.MaxValue, out totalCount, false, CancellationToken.None)
-                .Cast<Account>().ToList();
+            return new AccountDataAccess().GetAllAccount();
         }
 
         private static void Save(Account account, CancellationToken cancelToken, params string[] fieldNames)

@@ -16,9 +16,17 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         OverwriteChange = 1,
 
         /// <summary>
-        /// 保留本地修改（服务端版本成为备份）= KeepChange；取服务端版本覆盖本地 = OverwriteChange
+        /// The names the UI uses: keep the local change (the server version becomes the backup).
         /// </summary>
-        UseOldEntity = KeepChange, KeepLocal = KeepChange, Local = KeepChange,
-        UseCurrentEntity = OverwriteChange, TakeServer = OverwriteChange, Server = OverwriteChange
+        UseOldEntity = KeepChange,
+        KeepLocal = KeepChange,
+        Local = KeepChange,
+
+        /// <summary>
+        /// The names the UI uses: the server version overwrites the local one.
+        /// </summary>
+        UseCurrentEntity = OverwriteChange,
+        TakeServer = OverwriteChange,
+        Server = OverwriteChange
     }
 }

@@ -139,6 +139,15 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
         /// <summary>
         /// 区间（不含两端、左闭、右闭、左开、右开）；含两端的区间即 Between
         /// </summary>
-        [EnumMember] IntervalNotContain, [EnumMember] IntervalLeftClosed, [EnumMember] IntervalRightClosed, [EnumMember] IntervalLeftOpen, [EnumMember] IntervalRightOpen,
+        [EnumMember]
+        IntervalNotContain,
+        [EnumMember]
+        IntervalLeftClosed,
+        [EnumMember]
+        IntervalRightClosed,
+        [EnumMember]
+        IntervalLeftOpen,
+        [EnumMember]
+        IntervalRightOpen,
     }
 }

@@ -425,7 +425,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             double length;
             switch (args.Phase)
             {
-                case UploadPhase.PreProcess:
+                case UploadPhase.Reading:
                     //初始阶段
                     CurrentStepInfo = "正在解析文件...";
                     start = _readingStartProgressValue;
@@ -446,7 +446,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     }
                     ProgressValue = currentProgressValue1;
                     break;
-                case UploadPhase.InsertOrUpdateEntities:
+                case UploadPhase.Importing:
                     CurrentStepInfo = string.Format("正在处理{0}...", DisplayNameProvider.GetEntityTypeDisplayName(args.EntityType));
                     start = _importingStartProgressVlaue;
                     end = _reportingStartProgressVlaue;
@@ -475,7 +475,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     // rows fill in while the import runs.
                     RefreshProgressState(args.CurrentResult);
                     break;
-                case UploadPhase.PostProcess:
+                case UploadPhase.Reporting:
                     CurrentStepInfo = ("正在生成结果...");
                     start = _reportingStartProgressVlaue;
                     end = _endProgressValue;
