@@ -464,12 +464,11 @@ namespace Ralnotro.Lannemex.Punchline.Entities
 
         /// <summary>
         /// The given fields (e.g. "Keyword.Status") whose values differ from other's, leaving out the
-        /// key and the local bookkeeping fields (dates, sync and conflict state).
+        /// system fields (FieldInfo.SYSTEM_FIELDS).
         /// </summary>
         protected List<string> CompareDifference(IEntity other, IEnumerable<Metadata.FieldInfo> fields)
         {
-            string[] bookkeeping = { "Key", "CreatedDate", "ModifiedDate", "SyncStatus", "SyncDate", "SyncErrorCode", "ConflictStatus", "ServerCreatedDate", "ServerModifiedDate" };
-            return fields.Where(p => !bookkeeping.Contains(p.Name) && GetType().GetProperty(p.PropertyName) != null
+            return fields.Where(p => !Metadata.FieldInfo.SYSTEM_FIELDS.Contains(p.Name) && GetType().GetProperty(p.PropertyName) != null
                                      && !object.Equals(GetType().GetProperty(p.PropertyName).GetValue(this, null), GetType().GetProperty(p.PropertyName).GetValue(other, null)))
                          .Select(p => p.FieldName).ToList();
         }
