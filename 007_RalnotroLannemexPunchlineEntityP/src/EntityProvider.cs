@@ -21,16 +21,10 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
     /// </summary>
     public abstract class EntityProvider : IEntityProvider
     {
-        #region Events
-
         public event EventHandler<EntityProcessingEventArgs> AddProcessing;
         public event EventHandler<ProcessingEventArgs> RevokeProcessing;
         public event EventHandler<EntityProcessingEventArgs> EditProcessing;
         public event EventHandler<EntityProcessingEventArgs> RemoveProcessing;
-
-        #endregion
-
-        #region Properties
 
         protected abstract EntityType EntityType { get; }
 
@@ -46,10 +40,6 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
         {
             get { return EntityDataAccessCache.EntityTypeNames[EntityType]; }
         }
-
-        #endregion
-
-        #region IEntityProvider 成员
 
         public virtual void CalculateErrors(IEnumerable<IEntity> entities)
         {
@@ -354,10 +344,6 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
 
         public abstract void ResolveParent(int accountKey, IEnumerable<IEntity> entities, CancellationToken token, SQLiteTransaction transaction, bool autoGenerateParent = true);
 
-        #endregion
-
-        #region Protected virtual
-
         protected virtual void SetDefaultValue(IEntity entity)
         {
             entity.ModifiedDate = DateTime.Now;
@@ -410,10 +396,6 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
             }
             return result;
         }
-
-        #endregion
-
-        #region Private
 
         private List<IEntity> EditEntities(List<IEntity> list, CancellationToken cancelToken, IEnumerable<string> fieldNames,
                                            bool isBackup, bool isSetDefaultValue, bool isRemoveBackup, bool isResolveChildren,
@@ -533,7 +515,5 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 handler(this, new EntityProcessingEventArgs { TotalCount = entities.Count, FinishedCount = entities.Count, Entities = entities });
             }
         }
-
-        #endregion
     }
 }
