@@ -63,8 +63,14 @@ namespace Ralnotro.Punchline.Tests.Entities
         }
 
         [Fact]
-        public void CampaignBudgetScheduleAndRegionRules()
+        public void BudgetScheduleAndRegionRules()
         {
+            // The account budget goes in steps of 10.
+            var account = new Account { Budget = 20m };
+            Assert.Equal(string.Empty, account["Budget"]);
+            account.Budget = 25m;
+            Assert.Equal(Message(ErrorCode._20302), account["Budget"]);
+
             var campaign = ValidCampaign();
             campaign.Budget = 100.5m;
             Assert.Equal(Message(ErrorCode._30503), campaign["Budget"]);
