@@ -71,5 +71,20 @@ namespace Ralnotro.Punchline.Tests.Json
             inner["bid"] = new JsonValue(1);
             Assert.Contains("{\"price\":2.5,\"bid\":1}", jo.ToString());
         }
+
+        [Fact]
+        public void WrittenParsedObjectReadsBackTheSameValues()
+        {
+            var again = JsonObject.Parse(JsonObject.Parse(Response).ToString());
+
+            Assert.Equal(new[] { "res", "count" }, again.Keys);
+            var res = again.GetObject("res");
+            Assert.Equal(3000000000L, res.GetArray("ids").GetInt(1));
+            var item = res.GetArray("items").GetObject(0);
+            Assert.Equal("计划\"A\"", item.GetString("name"));
+            Assert.Equal("a", item.GetArray("tags").GetString(0));
+            Assert.Equal("b", item.GetArray("tags").GetArray(1).GetString(0));
+            Assert.Equal("12", again.GetString("count"));
+        }
     }
 }
