@@ -21,9 +21,9 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         public override EntityType EntityType => EntityType.Ad;
 
         /// <summary>
-        /// Fills in whichever parent link is missing. Local ads carry BelongedAdGroupID, so the
-        /// group key and campaign fields are looked up by ID. Synchronized ads carry
-        /// BelongedAdGroupKey, so the group ID and campaign fields are looked up by key. Ads with
+        /// Fills in whichever parent link is missing. Up-to-date ads (written from the server) carry
+        /// BelongedAdGroupID, so the group key and campaign fields are looked up by ID. Locally new
+        /// ads carry BelongedAdGroupKey, so the group ID and campaign fields are looked up by key. Ads with
         /// any other SyncStatus are left unchanged.
         /// </summary>
         protected override void ResolveParentKey<T>(IEnumerable<T> entities, CancellationToken token, SQLiteTransaction transaction)

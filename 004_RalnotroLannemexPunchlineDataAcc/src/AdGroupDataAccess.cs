@@ -17,9 +17,10 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         }
 
         /// <summary>
-        /// Same two-way lookup as for ads, one level up. Local groups get BelongedCampaignKey from
-        /// the campaign with their BelongedCampaignID. Synchronized groups get BelongedCampaignID
-        /// from the campaign with their BelongedCampaignKey. Other sync states are untouched.
+        /// Same two-way lookup as for ads, one level up. Up-to-date groups (written from the server)
+        /// get BelongedCampaignKey from the campaign with their BelongedCampaignID. Locally new groups
+        /// get BelongedCampaignID from the campaign with their BelongedCampaignKey. Other sync states
+        /// are untouched.
         /// </summary>
         protected override void ResolveParentKey<T>(IEnumerable<T> entities, CancellationToken token, SQLiteTransaction transaction)
         {

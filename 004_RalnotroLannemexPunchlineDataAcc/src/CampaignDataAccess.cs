@@ -164,8 +164,8 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
             SQLiteCommand cmd = new SQLiteCommand() { Connection = transaction.Connection, Transaction = transaction };
             using (cmd)
             {
-                // Children whose SyncStatus is Waiting keep their current ConflictStatus. Only the
-                // rest are marked ParentConflict.
+                // Children whose SyncStatus is LocalNew keep their current ConflictStatus. Only the
+                // rest are marked HigherCampaignConflict.
                 cmd.CommandText = string.Format("UPDATE AdGroup SET ConflictStatus = {0} WHERE BelongedCampaignKey in ({1}) AND SyncStatus != {2}", (int)ConflictStatusType.HigherCampaignConflict, string.Join(",", entityKeys),
                     (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();

@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 
             using (SQLiteCommand cmd = new SQLiteCommand { Connection = transaction.Connection, Transaction = transaction })
             {
-                // Live rows in the NeedMigrateAndPendingSync state are deleted rather than kept.
+                // Live rows in the LocalNew state are deleted rather than kept.
                 cmd.CommandText = string.Format("DELETE FROM {0} WHERE {1} IN {2} AND SyncStatus = {3}",
                         sourcePerspective, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.LocalNew);
                 cmd.ExecuteNonQuery();
@@ -80,7 +80,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 
             using (SQLiteCommand cmd = new SQLiteCommand { Connection = transaction.Connection, Transaction = transaction })
             {
-                // Rows left in Processing go back to Normal once restored.
+                // Rows left in ChildrenDirty go back to UpToDate once restored.
                 cmd.CommandText = string.Format("UPDATE {0} SET SyncStatus = {1} WHERE {2} IN {3} AND SyncStatus = {4}",
                         sourcePerspective, (int)SyncStatusType.UpToDate, primaryField.Name.Bracket(), string.Join(",", entityKeys).Parentheses(), (int)SyncStatusType.ChildrenDirty);
                 cmd.ExecuteNonQuery();

@@ -24,8 +24,9 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         }
 
         /// <summary>
-        /// New keywords are linked to their ad group by its ID and get the ad group key from it.
-        /// Deleted keywords are linked by the ad group key and get the IDs from it. Both also copy
+        /// Up-to-date keywords (written from the server) are linked to their ad group by its ID and
+        /// get the ad group key from it. Locally new keywords are linked by the ad group key and get
+        /// the IDs from it. Both also copy
         /// the campaign key and ID from the ad group.
         /// </summary>
         protected override void  ResolveParentKey<T>(IEnumerable<T> entities, CancellationToken token, SQLiteTransaction transaction)
@@ -50,7 +51,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
                 // On cancellation, an update that already ran stays in the caller's transaction.
                 token.ThrowIfCancellationRequested();
 
-                // Only Deleted keywords are resolved by key; other statuses are left untouched.
+                // Only locally new keywords are resolved by key; other statuses are left untouched.
                 var nonNewEntityKeys = entities.Where(p => p.SyncStatus == SyncStatusType.LocalNew).Select(p => p.Key).ToList();
                                 
                 if (nonNewEntityKeys.Count > 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
@@ -308,14 +309,16 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
             {
                 return new List<IEntity>();
             }
-            int totalCount;
-            List<string> selectFields = FieldMetadata.FieldsInTables[TypeName].Select(p => p.FieldName).ToList();
+            FieldInfo[] selectFields = FieldMetadata.FieldsInTables[TypeName].ToArray();
             string uidName = FieldMetadata.FieldInfos[FieldMetadata.ObjectNames[TypeName]].Name;
-            string expression = string.Join(",", names.Select(p => SqliteHelper.EscapeQuota(p.EntityName).Quota())).Parentheses();
-            return DataAccessFactory.GetEntityDataAccess(EntityType).Get(selectFields,
-                                                   string.Format("AND BelongedAccountKey = {0} AND {1} IN {2}", accountKey, uidName, expression),
-                                                   EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective,
-                                                   "Key", 0, int.MaxValue, out totalCount, false, cancelToken);
+            var parameters = new[] { accountKey }.Cast<object>().Concat(names.Select(p => p.EntityName)).Select(p => new SQLiteParameter { Value = p });
+            DataTable table = SqliteHelper.ExecuteDataSet(SqliteHelper.CONNECTION_STRING,
+                                                   string.Format("SELECT {0} FROM {1} WHERE BelongedAccountKey = ? AND {2} IN ({3}) ORDER BY [Key]", selectFields.Select(p => p.Name).CommaBracketJoin(),
+                                                                 EntityDataAccessCache.PrimaryFields[EntityType].QueryPerspective, uidName, "?".Repeat(",", names.Count)),
+                                                   CommandType.Text, parameters.ToArray()).Tables[0];
+            // 按输入实体的类型读出行（与 IEntityDataAccess.Get 相同的赋值）
+            var setter = typeof(EntityValueSetter).GetMethod("SetEntityValue").MakeGenericMethod(names[0].GetType());
+            return table.Rows.Cast<DataRow>().Select(row => (IEntity)setter.Invoke(null, new object[] { row, selectFields, EntityDataAccessCache.EntityPropertyInfos[EntityType] })).ToList();
         }
 
         /// <summary>
@@ -487,13 +490,11 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
             {
                 return new Dictionary<int, SyncStatusType>();
             }
-            int totalCount;
-            FieldInfo primaryField = EntityDataAccessCache.PrimaryFields[EntityType];
-            var fields = FieldMetadata.FieldsInTables[TypeName].Where(p => p.IsPrimaryKey || p.Name == "SyncStatus").Select(p => p.FieldName);
-            return DataAccessFactory.GetEntityDataAccess(EntityType)
-                .Get(fields, string.Format("AND {0} IN {1}", primaryField.Name.Bracket(), string.Join(",", keyList).Parentheses()),
-                     TypeName, "Key", 0, int.MaxValue, out totalCount, false, cancelToken)
-                .ToDictionary(p => p.Key, p => p.SyncStatus);
+            string primaryName = EntityDataAccessCache.PrimaryFields[EntityType].Name.Bracket();
+            return SqliteHelper.ExecuteDataSet(SqliteHelper.CONNECTION_STRING,
+                                               string.Format("SELECT {0}, SyncStatus FROM {1} WHERE {0} IN ({2})", primaryName, TypeName.Bracket(), "?".Repeat(",", keyList.Count)),
+                                               CommandType.Text, keyList.Select(p => new SQLiteParameter { Value = p }).ToArray())
+                .Tables[0].Rows.Cast<DataRow>().ToDictionary(p => Convert.ToInt32(p[0]), p => (SyncStatusType)Convert.ToInt32(p[1]));
         }
 
         private object GetParentKey(IEntity entity)

@@ -1,4 +1,4 @@
-﻿namespace Ralnotro.Lannemex.Punchline.UI
+namespace Ralnotro.Lannemex.Punchline.UI
 {
     using Ralnotro.Lannemex.Punchline.DataAccess;
     using Ralnotro.Lannemex.Punchline.EntityQuery;

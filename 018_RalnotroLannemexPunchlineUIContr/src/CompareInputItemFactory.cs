@@ -42,7 +42,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 case CompareType.IsNotNullString:
                     return GetOneInputItem(valueType);
                 case CompareType.Between:
-                    // Include is the only comparison that yields a two-value range input.
+                    // Between is the only comparison that yields a two-value range input.
                     return GetTwoInputItem(valueType);
                 default:
                     // Any CompareType not listed above throws, so a new comparison kind must be

@@ -44,8 +44,8 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                         //选中则改变比较方向
                         switch (cType)
                         {
-                            // A "yes" choice reverses the user's direction, so Include becomes
-                            // Exclude and the reverse.
+                            // A "not all" choice reverses the user's direction, so Contains becomes
+                            // NotContains and the reverse.
                             case CompareType.Contains:
                                 cType = CompareType.NotContains;
                                 break;
@@ -59,7 +59,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                     default:
                         throw new InvalidOperationException("不支持的过滤值!");
                 }
-                // The factory fills this through ref; the returned item is only used to reach a
+                // The factory fills this through out; the returned item is only used to reach a
                 // value filter.
                 IFilter filter = null;
                 FilterItem filterItem = UIFilterFactory.Get(cType, schedule, out filter);

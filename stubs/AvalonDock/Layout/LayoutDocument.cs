@@ -2,17 +2,14 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Media;
 
 namespace AvalonDock.Layout
 {
     /// <summary>
-    /// A document of a pane: a title, an icon and the content shown in its tab, or, while it floats,
-    /// in a window of its own. Closing it (its tab's close button, or its floating window) raises
-    /// Closing; unless cancelled it leaves its pane.
+    /// A document of a pane: a title, an icon and the content shown in its tab. It never floats here.
+    /// Closing it (its tab's close button) raises Closing; unless cancelled it leaves its pane.
     /// </summary>
     public class LayoutDocument : INotifyPropertyChanged, INotifyPropertyChanging
     {
@@ -20,10 +17,7 @@ namespace AvalonDock.Layout
         private object content;
         private ImageSource iconSource;
         private bool canClose = true;
-        private bool isFloating;
         private bool isSelected;
-        private Window floatingWindow;
-        private bool windowClosing;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -42,13 +36,8 @@ namespace AvalonDock.Layout
             get { return this.content; }
             set
             {
-                if (this.content != value)
-                {
-                    // The old content leaves its host before the new one comes in.
-                    this.HideContent();
-                    this.SetProperty(ref this.content, value, "Content");
-                    this.ShowContent();
-                }
+                this.SetProperty(ref this.content, value, "Content");
+                this.ShowContent();
             }
         }
 
@@ -68,12 +57,11 @@ namespace AvalonDock.Layout
         }
 
         /// <summary>
-        /// True while the document shows in a window of its own rather than in its pane.
+        /// Whether the document shows in a window of its own; never, in this stand-in.
         /// </summary>
         public bool IsFloating
         {
-            get { return this.isFloating; }
-            private set { this.SetProperty(ref this.isFloating, value, "IsFloating"); }
+            get { return false; }
         }
 
         /// <summary>
@@ -97,46 +85,10 @@ namespace AvalonDock.Layout
         internal TabItem Tab { get; set; }
 
         /// <summary>
-        /// Moves the document out of its pane into a window of its own.
-        /// </summary>
-        public void Float()
-        {
-            if (this.IsFloating || this.Tab == null)
-            {
-                return;
-            }
-            this.IsFloating = true;
-            this.HideContent();
-            Window window = new Window { Width = 800, Height = 600, Owner = Window.GetWindow(this.Tab) };
-            window.SetBinding(Window.TitleProperty, new Binding("Title") { Source = this });
-            window.Closing += this.OnFloatingWindowClosing;
-            this.floatingWindow = window;
-            this.Tab.Visibility = Visibility.Collapsed;
-            if (this.IsSelected)
-            {
-                this.Parent.SelectFirstDockedExcept(this);
-                this.IsSelected = false;
-            }
-            this.ShowContent();
-            window.Show();
-        }
-
-        /// <summary>
-        /// Puts a floating document back into its pane and selects it.
+        /// Puts a floating document back into its pane; a document here is always in its pane.
         /// </summary>
         public void Dock()
         {
-            if (!this.IsFloating)
-            {
-                return;
-            }
-            this.LeaveWindow();
-            if (this.Tab != null)
-            {
-                this.Tab.Visibility = Visibility.Visible;
-                this.ShowContent();
-                this.IsSelected = true;
-            }
         }
 
         /// <summary>
@@ -161,42 +113,14 @@ namespace AvalonDock.Layout
             return true;
         }
 
-        private void OnFloatingWindowClosing(object sender, CancelEventArgs e)
-        {
-            if (this.floatingWindow == null)
-            {
-                return;
-            }
-            bool closed;
-            this.windowClosing = true;
-            try
-            {
-                closed = this.Close();
-            }
-            finally
-            {
-                this.windowClosing = false;
-            }
-            if (this.floatingWindow == null)
-            {
-                // Docked back (by a Closing handler, or by leaving the pane): the empty window closes.
-                return;
-            }
-            e.Cancel = !closed;
-        }
-
         /// <summary>
-        /// Called by the pane the document leaves: its tab goes and a floating window closes.
+        /// Called by the pane the document leaves: its tab goes.
         /// </summary>
         internal void RemoveFrom(LayoutDocumentPane pane)
         {
             if (this.Parent != pane)
             {
                 return;
-            }
-            if (this.IsFloating)
-            {
-                this.LeaveWindow();
             }
             if (this.Tab != null)
             {
@@ -207,44 +131,13 @@ namespace AvalonDock.Layout
         }
 
         /// <summary>
-        /// Ends floating: the content leaves the window, which closes unless it is closing already.
-        /// </summary>
-        private void LeaveWindow()
-        {
-            Window window = this.floatingWindow;
-            this.HideContent();
-            this.floatingWindow = null;
-            this.IsFloating = false;
-            if (!this.windowClosing)
-            {
-                window.Close();
-            }
-        }
-
-        /// <summary>
-        /// Puts the content into its host: the floating window while floating, else the tab.
+        /// Puts the content into its tab.
         /// </summary>
         internal void ShowContent()
         {
-            if (this.floatingWindow != null)
-            {
-                this.floatingWindow.Content = this.content;
-            }
-            else if (this.Tab != null)
-            {
-                this.Tab.Content = this.content;
-            }
-        }
-
-        private void HideContent()
-        {
-            if (this.floatingWindow != null)
-            {
-                this.floatingWindow.Content = null;
-            }
             if (this.Tab != null)
             {
-                this.Tab.Content = null;
+                this.Tab.Content = this.content;
             }
         }
 

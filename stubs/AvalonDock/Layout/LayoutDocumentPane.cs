@@ -11,7 +11,7 @@ namespace AvalonDock.Layout
 {
     /// <summary>
     /// A pane of documents, shown as a tab control: one tab per document, its header the document's icon,
-    /// title and (while it can close) a close button. Double-clicking a header floats the document.
+    /// title and (while it can close) a close button.
     /// </summary>
     [ContentProperty("Children")]
     public class LayoutDocumentPane
@@ -94,13 +94,6 @@ namespace AvalonDock.Layout
             header.Children.Add(icon);
             header.Children.Add(title);
             header.Children.Add(close);
-            header.MouseLeftButtonDown += (sender, e) =>
-            {
-                if (e.ClickCount == 2)
-                {
-                    document.Float();
-                }
-            };
 
             TabItem tab = new TabItem { Header = header, Tag = document };
             this.view.Items.Insert(index, tab);
@@ -123,15 +116,6 @@ namespace AvalonDock.Layout
             foreach (TabItem tab in this.view.Items)
             {
                 ((LayoutDocument)tab.Tag).IsSelected = tab.IsSelected;
-            }
-        }
-
-        internal void SelectFirstDockedExcept(LayoutDocument document)
-        {
-            LayoutDocument other = this.children.FirstOrDefault(d => d != document && !d.IsFloating);
-            if (other != null)
-            {
-                other.IsSelected = true;
             }
         }
     }

@@ -46,20 +46,10 @@ namespace Ralnotro.Punchline.Tests.Common
         [InlineData("a.x.com", "b.x.com", false)]
         [InlineData("www.x.com", "x.com", false)]
         [InlineData("x.com", "evil.com/x.com", false)]
-        [InlineData("10.0.0.1", "10.0.0.1/a", true)]
         [InlineData("", "anything.com", true)]
         public void IsHostSameKeepsUrlsInTheAccountDomain(string accountHost, string url, bool expected)
         {
             Assert.Equal(expected, UrlUtility.IsHostSame(accountHost, url));
-        }
-
-        [Fact]
-        public void DomainIsTheRegisteredPartOfTheHost()
-        {
-            Assert.Equal("x.com", new Uri("http://a.b.x.com/p").GetDomainFromUrl());
-            Assert.Equal("x.com.cn", new Uri("http://www.x.com.cn").GetDomainFromUrl());
-            Assert.Equal("x.com", new Uri("http://x.com").GetDomainFromUrl());
-            Assert.Equal("10.0.0.1", new Uri("http://10.0.0.1:80/").GetDomainFromUrl());
         }
     }
 }

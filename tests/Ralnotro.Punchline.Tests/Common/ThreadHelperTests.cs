@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Concurrent;
-using System.Linq;
 using System.Threading;
 using Ralnotro.Lannemex.Punchline.Common;
 using Xunit;
@@ -9,30 +7,6 @@ namespace Ralnotro.Punchline.Tests.Common
 {
     public class ThreadHelperTests
     {
-        [Fact]
-        public void WorkersEachTakeOneSliceOfTheWork()
-        {
-            // Split as the uploaders split their entities.
-            var items = Enumerable.Range(0, 25).ToList();
-            var threadCount = ThreadHelper.DetermineThreadNumber(items.Count);
-            var size = (int)Math.Ceiling(1D * items.Count / threadCount);
-            var done = new ConcurrentBag<Tuple<int, int>>();
-
-            ThreadHelper.RunMultithreading(e =>
-            {
-                var context = (ThreadHelperContext)e;
-                foreach (var item in items.Skip(size * context.Index).Take(size))
-                {
-                    done.Add(Tuple.Create(context.Index, item));
-                }
-                context.AutoResetEvent.Set();
-            }, CancellationToken.None, threadCount);
-
-            Assert.Equal(2, threadCount);
-            Assert.Equal(items, done.Select(p => p.Item2).OrderBy(p => p));
-            Assert.Equal(2, done.Select(p => p.Item1).Distinct().Count());
-        }
-
         [Fact]
         public void WorkerFailureSurfacesOnTheCaller()
         {

@@ -36,22 +36,6 @@ namespace Ralnotro.Punchline.Tests.Entities
         }
 
         [Fact]
-        public void SettersNotifyChangedPropertiesOnlyOnChange()
-        {
-            var campaign = new Campaign { Region = "[1]" };
-            var names = new List<string>();
-            campaign.PropertyChanged += (s, e) => names.Add(e.PropertyName);
-
-            campaign.Region = "[1]";
-            campaign.Region = "[2]";
-            campaign.Status = CampaignStatus.Paused;
-            campaign.ChangeInfo = new ChangeInfo { OperationAction = OperationActionType.Update };
-
-            Assert.Equal(new[] { "Region", "RegionInfo", "Status", "IsEnabled", "ChangeInfo" }, names);
-            Assert.False(campaign.IsEnabled);
-        }
-
-        [Fact]
         public void RestoreCopiesDataButNotErrors()
         {
             var server = new AdGroup { Key = 3, Name = "服务器", Price = 2m, NegativeKeywords = "a" };

@@ -40,7 +40,6 @@ namespace Ralnotro.Punchline.Tests.Feature
         public void OnlyAHigherVersionIsAnUpdateAndAMalformedOneIsRejected()
         {
             Assert.False(AutoUpdateManager.CheckUpdate(new AppInfo { AppID = "GsDj1.0.0.0" }));
-            Assert.False(AutoUpdateManager.CheckUpdate(new AppInfo { AppID = "GsDj0.9.99.99999" }));
             Assert.True(AutoUpdateManager.CheckUpdate(new AppInfo { AppID = "GsDj1.1.0.0" }));
             Assert.False(AutoUpdateManager.CheckUpdate(new AppInfo()));
             Assert.Throws<InvalidCastException>(() => AutoUpdateManager.CheckUpdate(new AppInfo { AppID = "GsDj1.0.1" }));

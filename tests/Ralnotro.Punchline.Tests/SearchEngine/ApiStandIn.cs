@@ -121,11 +121,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             return Guard(() => Service<AccountService>().GetCampaignIDList(token.ApiKey, token.AccessToken, Ticks, CancellationToken.None).ToArray());
         }
 
-        public long[] GroupIds(long campaignId, DateTime? fromTime)
-        {
-            return Guard(() => Service<AdGroupService>().GetIDList(campaignId, token.ApiKey, token.AccessToken, Ticks, CancellationToken.None, fromTime: fromTime).ToArray());
-        }
-
         public string GetKeywords(long[] ids)
         {
             return Guard(() => Service<KeywordService>().Get(ids.ToList(), token.ApiKey, token.AccessToken, Ticks, CancellationToken.None).ToString());

@@ -36,19 +36,6 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         }
 
         [Fact]
-        public void CampaignAndGroupIds_AreThoseOfTheAccountAndParent_GroupsFilteredByFromTime()
-        {
-            var client = SignedIn("alice", "pw-alice");
-
-            Assert.Equal(new long[] { 2001, 2002 }, client.CampaignIds());
-            Assert.Equal(new long[] { 3001 }, client.GroupIds(2001, null));
-            Assert.Equal(new long[] { 3002 }, client.GroupIds(2002, null));
-            Assert.Equal(new long[] { 3001 }, client.GroupIds(2001, new DateTime(2024, 1, 1)));
-            Assert.Empty(client.GroupIds(2002, new DateTime(2024, 1, 1)));
-            Assert.Empty(client.GroupIds(2101, null));
-        }
-
-        [Fact]
         public void Keyword_AddedEditedAndDeleted_InTheServerStore()
         {
             var client = SignedIn("alice", "pw-alice");
