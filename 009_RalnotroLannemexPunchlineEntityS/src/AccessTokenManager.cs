@@ -21,7 +21,8 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         private static readonly object objLock = new object();
         private const int ERROR_RANGE = 300;
         public const string AUTH_TOKEN_QUERY_KEY = "code";
-        public const string AUTH_SUCCEED_URL = "openapi.360.cn/page/oauth2_succeed";
+        // The success page sits on the host of the configured sign-in address.
+        public static readonly string AUTH_SUCCEED_URL = new Uri(UrlResource.AuthBaseUrl).Authority + "/page/oauth2_succeed";
         
         #region Storage
         private static Dictionary<int, AccessTokenInfo> accountTokens;

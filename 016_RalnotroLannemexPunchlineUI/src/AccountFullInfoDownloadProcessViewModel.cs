@@ -89,6 +89,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
             List<long> campaignIDs=selectedCampaigns.Select(p => p.CampaignEntity.ID).ToList();									
 			 DownloadFromNewestCampaignsManager manager = new DownloadFromNewestCampaignsManager();
 
+			Debug.Assert(null == DownloadManager);
+			DownloadManager = manager;
+
 			manager.Downloading += (sender, e) =>
 			{
 				OnDownloadProcessing(e);
@@ -105,6 +108,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 			DownloadFromNewestCampaignsQuery downloadQuery = new DownloadFromNewestCampaignsQuery();
 			downloadQuery.AccountKey = this.AccountRangeSelectorViewModel.AccountObject.Key;
 			downloadQuery.CampaignIDs = campaignIDs;
+			downloadQuery.Option = downloadOption;
 			manager.IsSavePassword = this.AccountRangeSelectorViewModel.AccountObject.AccountEntity.IsSavePassword;
 			manager.Download(downloadQuery);
 		}

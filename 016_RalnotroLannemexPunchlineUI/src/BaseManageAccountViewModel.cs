@@ -411,7 +411,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 newWindow.Content = browser;
                 browser.Navigated += (sender, e) =>
                     {
-                        if (e.Uri.AbsoluteUri.Contains("openapi.360.cn/page/oauth2_succeed"))
+                        if (e.Uri.AbsoluteUri.Contains(AccessTokenManager.AUTH_SUCCEED_URL))
                         {
                             var query = e.Uri.Query;
                             var mQuey = System.Web.HttpUtility.ParseQueryString(query);

@@ -525,7 +525,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                                 MessageBox.Show("导入完成，即将重启程序!");
 
                                 // The relaunch starts a new process from the entry assembly's
-                                // location. Shutdown sits in finally, so the current instance
+                                // location. Exit sits in finally, so the current instance
                                 // exits whether or not that launch succeeds.
                                 try
                                 {
@@ -537,7 +537,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                                 }
                                 finally
                                 {
-                                    Application.Current.Shutdown();
+                                    ExitCommand.Execute(null);
                                 }
                             }
                             else

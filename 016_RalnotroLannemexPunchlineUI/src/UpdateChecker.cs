@@ -70,7 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
 				throw new InvalidOperationException("更新程序丢失，更新失败!");
 			}
 			bool flag2 = process.Start();
-			Application.Current.Shutdown();
+			GlobalFunctions.Instance.ExitCommand.Execute(null);
 		}
 
 		public static void Update(AppInfo appInfo)

@@ -3,6 +3,7 @@ using System.Linq;
 using Ralnotro.Normezo.Punchline.Feature;
 using Ralnotro.Lannemex.Punchline.Common;
 using Ralnotro.Lannemex.Punchline.EntityProvider;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 using Ralnotro.Lannemex.Punchline.SearchEngine;
 using Ralnotro.Lannemex.Punchline.UICommon;
 
@@ -30,7 +31,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         #region Methods
 
         /// <summary>
-        ///     检查更新；服务器只回答持有访问令牌的账户，所以只用已缓存令牌的账户，第一个回答的为准
+        ///     检查更新；服务器只回答持有访问令牌的账户，所以用已缓存令牌或保存了密码的账户（无令牌时先登录取得），第一个回答的为准
         /// </summary>
         public void CheckAccountUpdateInfo()
         {
@@ -38,11 +39,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
             asyncWorker.DoWork += (sender, e) =>
             {
                 var accounts = new AccontEntityGlobalProvider().GetAllAccount()
-                    .Where(p => Security.HasCachedAccessToken(p.LoginName));
+                    .Where(p => Security.HasCachedAccessToken(p.LoginName) || p.IsSavePassword);
                 foreach (var account in accounts)
                 {
                     try
                     {
+                        if (!Security.HasCachedAccessToken(account.LoginName) && !AccessTokenManager.CheckAuth(account, asyncWorker.CancellationTokenSource.Token))
+                        {
+                            continue;
+                        }
                         e.Result = AutoUpdateManager.GetUpdateInfo(account.Key, asyncWorker.CancellationTokenSource.Token);
                         return;
                     }

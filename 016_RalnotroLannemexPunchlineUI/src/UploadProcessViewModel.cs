@@ -905,7 +905,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 CurrentContext.ClearCurrentAccount();
             }
-            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountCollectionChanged));
+            CurrentContext.NotifyProvider.Notify(new NotifyMessage(NotifyMessageType.AccountStructureChanged));
             BeforeProcessClose();
             RaiseClosedEvent();
         }

@@ -156,8 +156,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
 
         /// <summary>
-        /// Cancellation goes through the worker only; the download itself gets
-        /// CancellationToken.None.
+        /// Cancellation goes through the worker, whose token the download gets.
         /// </summary>
         public void Cancel()
         {

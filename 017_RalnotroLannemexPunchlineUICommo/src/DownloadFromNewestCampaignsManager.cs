@@ -5,7 +5,7 @@ using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 namespace Ralnotro.Lannemex.Punchline.UICommon
 {
     /// <summary>
-    /// Downloads every option for the chosen campaigns of one account, in normal mode.
+    /// Downloads the chosen campaigns of one account with the query's option, in normal mode.
     /// </summary>
     public class DownloadFromNewestCampaignsManager : BaseDownloadManager
     {
@@ -20,14 +20,14 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
         protected override void DoDownload()
         {
+            var cancelToken = AsyncWorker.CancellationTokenSource.Token;
             if (IsSavePassword)
             {
-                // DownloadOption.All is passed here, so the query's Option property is ignored.
                 EntityDownloadCenter.Download(_downloadQuery.AccountKey,
                                               _downloadQuery.CampaignIDs,
-                                              DownloadOption.TakeServer,
+                                              _downloadQuery.Option,
                                               DownloadMode.Http,
-                                              CancellationToken.None);
+                                              cancelToken);
             }
             else
             {
@@ -36,9 +36,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 EntityDownloadCenter.Download(_downloadQuery.AccountKey,
                                               AccountPassword.Passwords[_downloadQuery.AccountKey],
                                               _downloadQuery.CampaignIDs,
-                                              DownloadOption.TakeServer,
+                                              _downloadQuery.Option,
                                               DownloadMode.Http,
-                                              CancellationToken.None);
+                                              cancelToken);
             }
         }
     }

@@ -14,7 +14,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
 
 
         /// <summary>
-        /// The manager always downloads with DownloadOption.All and never reads this property.
+        /// Keep-local or take-server, passed on to the download.
         /// </summary>
         public DownloadOption Option { get; set; }
     }

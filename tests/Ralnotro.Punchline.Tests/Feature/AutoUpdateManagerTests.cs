@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using System.Threading;
+using Ralnotro.Lannemex.Punchline.EntityProvider;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
 using Ralnotro.Normezo.Punchline.Feature;
 using Ralnotro.Punchline.Tests.SearchEngine;
 using Xunit;
@@ -26,8 +29,10 @@ namespace Ralnotro.Punchline.Tests.Feature
 
         private static void AskTheServer()
         {
-            // The UI signs the account in first; the check uses its cached token.
+            // The UI signs the account in first; the check uses its cached token. At start
+            // UpdateManager signs in a stored account with its saved password.
             var account = ApiStandIn.SignedInAccount();
+            Assert.True(AccessTokenManager.CheckAuth(new AccontEntityGlobalProvider().GetAllAccount().Single(p => p.IsSavePassword), CancellationToken.None));
 
             AppInfo info = AutoUpdateManager.GetUpdateInfo(account.Key, CancellationToken.None);
 

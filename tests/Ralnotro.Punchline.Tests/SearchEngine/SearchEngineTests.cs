@@ -1,4 +1,9 @@
 using System;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Ralnotro.Lannemex.Punchline.EntitySynchronization;
+using Ralnotro.Lannemex.Punchline.Https;
 using Ralnotro.Lannemex.Punchline.Json;
 using Xunit;
 
@@ -33,6 +38,19 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
             var ex = Assert.Throws<InvalidOperationException>(() => client.SignIn("bob", "wrong"));
             Assert.StartsWith("AuthorizationException", ex.Message);
             Assert.False(client.HasCachedAccessToken("bob"));
+
+            standIn.Run(SignInInTheBrowser);
+        }
+
+        /// <summary>Inside the domain: the authorization dialog's browser lands on the page it watches for, and its code is taken.</summary>
+        private static void SignInInTheBrowser()
+        {
+            byte[] form = Encoding.UTF8.GetBytes("username=alice&password=pw-alice");
+            using (HttpWebResponse page = Http.Req(AccessTokenManager.GetAuthUrl(), "POST", form, 60, null, new ManualResetEvent(false), "application/x-www-form-urlencoded"))
+            {
+                Assert.Contains(AccessTokenManager.AUTH_SUCCEED_URL, page.ResponseUri.AbsoluteUri);
+                AccessTokenManager.CompleteAuthorization(System.Web.HttpUtility.ParseQueryString(page.ResponseUri.Query)["code"], CancellationToken.None);
+            }
         }
 
         [Fact]
