@@ -108,27 +108,22 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         public List<T> Edit<T>(IEnumerable<T> entities, IEnumerable<string> fieldNames, CancellationToken token, SQLiteTransaction transaction) where T : IEntity
         {
             var fields = fieldNames.Select(p => FieldMetadata.FieldInfos[p]).ToArray();
-            FieldInfo[] tempFields = fields;
             using (SQLiteCommand command = new SQLiteCommand { Connection = transaction.Connection, Transaction = transaction })
             {
-                command.CommandText = string.Format("UPDATE {0} SET {1} WHERE {2} = ?;",
-                                                    perspective, fields.Select(p => p.Name).BracketJoin(" = ?,") + " = ?",
-                                                    primaryField.Name.Bracket());
                 foreach (T entity in entities)
                 {
                     token.ThrowIfCancellationRequested();
-                    
+                    FieldInfo[] tempFields = fields;
                     if (entity.ChangedFieldNames != null && entity.ChangedFieldNames.Count > 0)
                     {
 
                         tempFields = fieldNames.Intersect(entity.ChangedFieldNames).Select(p => FieldMetadata.FieldInfos[p]).ToArray();
                         if (tempFields.Length == 0)
                             continue;
-
-                        command.CommandText = string.Format("UPDATE {0} SET {1} WHERE {2} = ?;",
-                                                            perspective, tempFields.Select(p => p.Name).BracketJoin(" = ?,") + " = ?",
-                                                            primaryField.Name.Bracket());                        
                     }
+                    command.CommandText = string.Format("UPDATE {0} SET {1} WHERE {2} = ?;",
+                                                        perspective, tempFields.Select(p => p.Name).BracketJoin(" = ?,") + " = ?",
+                                                        primaryField.Name.Bracket());
 
                     for (int i = 0; i < tempFields.Length + 1; ++i)
                         command.Parameters.Add(new SQLiteParameter());

@@ -251,6 +251,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
                 }
                 if (toEditedEntities.Count > 0)
                 {
+                    // 空单元格不覆盖已存的值：只写给出的字段与系统字段
+                    toEditedEntities.Everyone(p => p.ChangedFieldNames.AddRange(GetSystemFields()));
                     Edit(toEditedEntities, cancelToken, GetEditFields(), true, true, false, false, false, accountKey);
                 }
             }

@@ -154,14 +154,22 @@ namespace Ralnotro.Punchline.Tests.EntityProvider
             var added = result.Results[0].Entity;
             Assert.Equal(SyncStatusType.LocalNew, Store.Load(EntityType.Keyword, added.Key).SyncStatus);
 
-            // The same rows again with a new price edit the stored keywords instead of adding.
+            // The same rows again edit the stored keywords instead of adding; empty cells keep the stored values.
             Store.MarkSynced(Store.Load(EntityType.Keyword, added.Key), 77);
-            var again = EntityProviderFactory.GetEntityProvider(EntityType.Keyword).Upload(account.Key, header + "\r\n华北\t北京\t手机\t3\t" + enabled + "\r\n", Store.None, null, true);
+            var again = EntityProviderFactory.GetEntityProvider(EntityType.Keyword).Upload(account.Key, header + "\r\n华北\t北京\t手机\t3\t" + enabled + "\r\n华北\t上海\t手机\t\t\r\n", Store.None, null, true);
             Assert.Equal(ErrorCode.Success, again.ErrorCode);
             Assert.Equal(2, provider.GetTotalCount(account.Key));
             var edited = (Keyword)Store.Load(EntityType.Keyword, added.Key);
             Assert.Equal(3m, edited.Price);
             Assert.Equal(SyncStatusType.LocalUpdated, edited.SyncStatus);
+            var kept = (Keyword)Store.Load(EntityType.Keyword, result.Results[2].Entity.Key);
+            Assert.Equal(2m, kept.Price);
+
+            // An edit naming its fields doesn't narrow the next one, which names none (all are written).
+            edited.ChangedFieldNames.Add("Keyword.Price");
+            kept.Status = KeywordStatus.Paused;
+            provider.Edit(new List<IEntity> { edited, kept }, Store.None);
+            Assert.Equal(KeywordStatus.Paused, ((Keyword)Store.Load(EntityType.Keyword, kept.Key)).Status);
         }
 
         private static void RejectHeader()
