@@ -339,9 +339,9 @@ namespace Ralnotro.FileParser {
 
                 return splitValues.ToArray();
             } else if ( count != 0 ) {
-                return line.Split( this.Delimeters, count, System.StringSplitOptions.None );
+                return System.Array.ConvertAll( line.Split( this.Delimeters, count, System.StringSplitOptions.None ), this.DecodeFieldValue );
             } else {
-                return line.Split( this.Delimeters, System.StringSplitOptions.None );
+                return System.Array.ConvertAll( line.Split( this.Delimeters, System.StringSplitOptions.None ), this.DecodeFieldValue );
             }
         }
 

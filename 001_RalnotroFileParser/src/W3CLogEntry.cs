@@ -123,10 +123,12 @@ namespace Ralnotro.FileParser {
         #region Public Methods and Operators
 
         /// <summary>
-        /// Runs after parsing. If the log has no cs-uri-query field, the name getter throws here.
+        /// Runs after parsing. A log with no cs-uri-query field keeps an empty QueryString.
         /// </summary>
         public override void InvalidateCachedProperties() {
-            this.ParseQueryString( this.UriQueryString );
+            if ( this.FieldMappings.ContainsKey( FieldNameUriQueryString ) ) {
+                this.ParseQueryString( this.UriQueryString );
+            }
         }
         #endregion
     }

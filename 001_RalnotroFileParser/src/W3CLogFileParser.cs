@@ -17,11 +17,8 @@ namespace Ralnotro.FileParser {
             : base( new FileStream( path, FileMode.Open ), encoding, " ", "#" ) {
         }
 
-        /// <summary>
-        /// This overload uses the base defaults of comma and "#", not a space delimiter.
-        /// </summary>
         public W3CLogFileParser( Stream stream )
-            : base( stream ) {
+            : this( stream, Encoding.UTF8 ) {
         }
 
         public W3CLogFileParser( Stream stream, Encoding encoding )

@@ -133,32 +133,36 @@ namespace Ralnotro.Punchline.Tests.FileParser
                 "#Software: test server\n"
                 + "#Version: 1.0\n"
                 + "#Fields: date time c-ip cs-method cs-uri-stem cs-uri-query cs(User-Agent) cs(Referer) sc-status\n"
-                + "2024-01-02 03:04:05 192.168.1.2 GET /ad/click.aspx id=42&kw=shoes&flag Mozilla/5.0 http://x.com/ 200\n"
-                + "#Fields: time cs-uri-query c-ip\n"
-                + "06:07:08 id=7 10.0.0.9\n", Encoding.UTF8);
+                + "2024-01-02 03:04:05 192.168.1.2 GET /ad/click.aspx id=42&kw=shoes&flag Mozilla/5.0+(X11;+Linux+x86_64) http://x.com/ 200\n"
+                + "#Fields: time c-ip\n"
+                + "06:07:08 10.0.0.9\n", Encoding.UTF8);
 
-            List<Entry> entries;
-            using (var parser = new W3CLogFileParser(path))
+            // Read from its path and from a stream alike; the second part has no cs-uri-query.
+            foreach (var open in new Func<SimpleFileParser>[] { () => new W3CLogFileParser(path), () => new W3CLogFileParser(File.OpenRead(path)) })
             {
-                entries = ReadAll(parser);
+                List<Entry> entries;
+                using (var parser = open())
+                {
+                    entries = ReadAll(parser);
+                }
+
+                Assert.Equal(2, entries.Count);
+                var first = Assert.IsType<W3CLogEntry>(entries[0]);
+                Assert.Equal("2024-01-02", first.Date);
+                Assert.Equal("03:04:05", first.Time);
+                Assert.Equal("192.168.1.2", first.ClientIPAddress);
+                Assert.Equal("/ad/click.aspx", first.UriResource);
+                Assert.Equal("Mozilla/5.0 (X11; Linux x86_64)", first.UserAgent);
+                Assert.Equal("http://x.com/", first.Referrer);
+                Assert.Equal("42", first.QueryString["id"]);
+                Assert.Equal("shoes", first.QueryString["kw"]);
+                Assert.Equal(string.Empty, first.QueryString["flag"]);
+
+                var second = (W3CLogEntry)entries[1];
+                Assert.Equal("06:07:08", second.Time);
+                Assert.Equal("10.0.0.9", second.ClientIPAddress);
+                Assert.Empty(second.QueryString);
             }
-
-            Assert.Equal(2, entries.Count);
-            var first = Assert.IsType<W3CLogEntry>(entries[0]);
-            Assert.Equal("2024-01-02", first.Date);
-            Assert.Equal("03:04:05", first.Time);
-            Assert.Equal("192.168.1.2", first.ClientIPAddress);
-            Assert.Equal("/ad/click.aspx", first.UriResource);
-            Assert.Equal("Mozilla/5.0", first.UserAgent);
-            Assert.Equal("http://x.com/", first.Referrer);
-            Assert.Equal("42", first.QueryString["id"]);
-            Assert.Equal("shoes", first.QueryString["kw"]);
-            Assert.Equal(string.Empty, first.QueryString["flag"]);
-
-            var second = (W3CLogEntry)entries[1];
-            Assert.Equal("06:07:08", second.Time);
-            Assert.Equal("10.0.0.9", second.ClientIPAddress);
-            Assert.Equal("7", second.QueryString["id"]);
         }
     }
 }
