@@ -395,9 +395,6 @@ namespace Ralnotro.Lannemex.Punchline.Https
                 ProgressedElapseSeconds = elapseSeconds
             };
             DownloadAction action = OnDownloadBreaked(e);
-            // The listener sees the error in the break event. The completed event that may follow
-            // carries none.
-            e.Error = null;
             if (action == DownloadAction.Continue)
             {
                 // Cancel signals this handle, so the wait ends early.

@@ -117,10 +117,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
 			{
 				Application.Current.Dispatcher.Invoke(new Action(delegate
 				{
+					this._isDownloadFinished = true;
 					bool flag = e.Error == null;
 					if (flag)
 					{
-						this._isDownloadFinished = true;
 						this.OnOperationCompleted(tempFileName);
 					}
 					else

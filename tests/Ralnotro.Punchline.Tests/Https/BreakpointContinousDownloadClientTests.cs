@@ -25,10 +25,15 @@ namespace Ralnotro.Punchline.Tests.Https
         }
 
         /// <summary>
-        /// Serves content, honouring "Range: bytes=N-" with 206 and the bytes from N.
+        /// Serves content at /update.exe, honouring "Range: bytes=N-" with 206 and the bytes from N; 404 elsewhere.
         /// </summary>
         private void Serve(HttpListenerContext c)
         {
+            if (c.Request.Url.AbsolutePath != "/update.exe")
+            {
+                c.Response.StatusCode = 404;
+                return;
+            }
             rangeHeader = c.Request.Headers["Range"];
             int from = 0;
             if (rangeHeader != null)
@@ -58,7 +63,7 @@ namespace Ralnotro.Punchline.Tests.Https
         }
 
         [Fact]
-        public void DownloadsTheWholeFile_ResumesAPartialOneWithARangeRequest()
+        public void DownloadsTheWholeFile_ResumesAPartialOneWithARangeRequest_AMissingOneEndsWithItsError()
         {
             using (var server = new LocalHttpServer(Serve))
             {
@@ -79,6 +84,11 @@ namespace Ralnotro.Punchline.Tests.Https
                 Assert.Equal("bytes=4000-", rangeHeader);
                 Assert.Equal(content.Length, e.TotalSize);
                 Assert.Equal(content, File.ReadAllBytes(file));
+
+                // The updater's view reads a completed event with no error as finished.
+                e = Download(server.Url + "missing.exe", Path.Combine(folder, "missing.exe"), out continued);
+                Assert.False(e.Cancelled);
+                Assert.IsType<WebException>(e.Error);
             }
         }
     }
