@@ -38,13 +38,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
             });
             conflictView.SetBinding(ConflictResolveView.TakeServerCommmandProperty, new Binding("TakeServerCommmand"));
             conflictView.SetBinding(ConflictResolveView.KeepLocalCommmandProperty, new Binding("KeepLocalCommmand"));
-            // The close button only closes the window. IsDetailVisible stays true, so the next
-            // compare toggles it off and no window is shown.
             conflictView.CloseCommmand = new VisualCommand<object>((obj) => _newWindow.Close());
             conflictView.Content = new AccountCompareItem();
             _newWindow.Content = conflictView;
             // Blocks until the window closes.
             _newWindow.ShowDialog();
+            // However the window closed, the details close with it, so the next compare opens
+            // them again and loads its own data.
+            OnClose();
         }
     }
 }

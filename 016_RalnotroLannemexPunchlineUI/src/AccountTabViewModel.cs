@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using Ralnotro.Lannemex.Punchline.Entities;
+using Ralnotro.Lannemex.Punchline.EntityConflict;
+using Ralnotro.Lannemex.Punchline.EntityProvider;
 using Ralnotro.Lannemex.Punchline.UICommon;
 using Ralnotro.Lannemex.Punchline.UIControls;
 using System.Windows;
@@ -364,6 +366,14 @@ namespace Ralnotro.Lannemex.Punchline.UI
             if (accounts.Count == 0)
                 accounts.Add(this._account.AccountEntity);
             operationManager.OperateAccounts(accounts);
+        }
+
+        /// <summary>
+        /// 账户页没有表格：解决当前账户的冲突
+        /// </summary>
+        protected override void DoResolveConflict(ConflictResolveOption option)
+        {
+            OperationProgressWindowProvider.ShowConflictResolveWindow(this.EntityType, new List<BaseEntityObject> { this.Account }, option, ConflictResolveScopeOption.None, LoadDetailData);
         }
 
         protected override void OnPaste()

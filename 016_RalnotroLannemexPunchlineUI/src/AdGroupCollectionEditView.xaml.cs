@@ -15,5 +15,17 @@ namespace Ralnotro.Lannemex.Punchline.UI
             InitializeComponent();
             this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
+
+        private void NegativeKeywordsInfo_Click(object sender, RoutedEventArgs e)
+        {
+            var adGroups = ((AdGroupCollectionEditViewModel)this.DataContext).AdGroupObjectCollection;
+            new AdGroupCollectionNegativeKeywordCustomEditor().Edit(adGroups, adGroups.NegativeKeywordsInfo);
+        }
+
+        private void ExactNegativeKeywordsInfo_Click(object sender, RoutedEventArgs e)
+        {
+            var adGroups = ((AdGroupCollectionEditViewModel)this.DataContext).AdGroupObjectCollection;
+            new AdGroupCollectionExactNegativeKeywordCustomEditor().Edit(adGroups, adGroups.ExactNegativeKeywordsInfo);
+        }
     }
 }

@@ -16,5 +16,17 @@ namespace Ralnotro.Lannemex.Punchline.UI
             InitializeComponent();
             this.Loaded += (sender, e) => EntityEditBaseView.AttachEditItems(this);
         }
+
+        private void ScheduleInfo_Click(object sender, RoutedEventArgs e)
+        {
+            var campaigns = ((CampaignCollectionEditViewModel)this.DataContext).CampaignObjectCollection;
+            new CampaignCollectionScheduleCustomEditor().Edit(campaigns, campaigns.ScheduleInfo);
+        }
+
+        private void RegionInfo_Click(object sender, RoutedEventArgs e)
+        {
+            var campaigns = ((CampaignCollectionEditViewModel)this.DataContext).CampaignObjectCollection;
+            new CampaignCollectionRegionCustomEditor().Edit(campaigns, campaigns.RegionInfo);
+        }
     }
 }

@@ -188,13 +188,13 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         /// <summary>
         /// 响应命令之前，需要让冲突视图展开的操作；
-        /// 比如账户帐户属性冲突，响应之前，需要让冲突视图展开
+        /// 比如账户帐户属性冲突，响应之前，需要让冲突视图展开；关闭时也发出，让宿主收起
         /// </summary>
         public event EventHandler SetDetailVisible;
 
         /// <summary>
-        /// Raises SetDetailVisible so a host can expand the conflict view before the command's work
-        /// goes on.
+        /// Raises SetDetailVisible so a host can expand (or, after a close, collapse) the conflict
+        /// view to match IsDetailVisible.
         /// </summary>
         protected virtual void OnIsDetailVisible()
         {
@@ -212,9 +212,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
         protected virtual void OnCompare()
         {
             IsDetailVisible = !IsDetailVisible;
+            OnIsDetailVisible();
             if (IsDetailVisible)
             {
-                OnIsDetailVisible();
                 LoadServerVersion();
                 LoadBackupVersion();
             }
@@ -223,6 +223,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
         protected virtual void OnClose()
         {
             IsDetailVisible = false;
+            OnIsDetailVisible();
         }
 
         /// <summary>

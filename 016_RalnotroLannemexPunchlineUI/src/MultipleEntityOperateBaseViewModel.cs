@@ -160,7 +160,8 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     shadowProperty.SetValue(shadow, property.GetValue(sender, null), null);
                 }
             }
-            PropertyInfo flag = this.ChangesMonitorViewModel.GetType().GetProperty("Is" + e.PropertyName + "Changed");
+            // 集合的"{属性名}Info"（自定义编辑器写回）记入"Is{属性名}Changed"，如 ScheduleInfo 记入 IsScheduleChanged
+            PropertyInfo flag = this.ChangesMonitorViewModel.GetType().GetProperty("Is" + e.PropertyName.Replace("Info", "") + "Changed");
             if (flag != null && flag.CanWrite)
             {
                 flag.SetValue(this.ChangesMonitorViewModel, true, null);

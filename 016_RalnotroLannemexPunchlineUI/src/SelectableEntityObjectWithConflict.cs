@@ -40,12 +40,12 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
-        /// A conflict signal only ever opens the detail panel, and it goes through the property so
-        /// the view model exists.
+        /// The detail panel opens and closes with the conflict view, and it goes through the
+        /// property so the view model exists.
         /// </summary>
         void ConflictInfoViewModel_SetDetailVisible(object sender, EventArgs e)
         {
-            this.DataGridRowDetailViewModel.IsDetailVisible = true;
+            this.DataGridRowDetailViewModel.IsDetailVisible = this.DataGridRowDetailViewModel.ConflictInfoViewModel.IsDetailVisible;
         }
 
         /// <summary>

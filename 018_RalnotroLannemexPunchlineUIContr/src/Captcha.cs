@@ -1,18 +1,21 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using Ralnotro.Lannemex.Punchline.SearchEngine;
 
 namespace Ralnotro.Lannemex.Punchline.UIControls
 {
     /// <summary>
-    /// 验证码：显示 Security.GetCaptchaUrl() 给出的验证码图片和一个输入框；
-    /// Validate 在输入不为空时把输入交给 Security.Captcha，ChangeCaptcha 换一张图片并清空输入。
+    /// 验证码：控件自己出题（几位随机数字），把题目画成图片，旁边一个输入框；
+    /// Validate 在输入与题目相同时才通过，ChangeCaptcha 换一道题并清空输入。
     /// </summary>
     public class Captcha : Control
     {
+        private static readonly Random _random = new Random();
+
+        private string _code;
+
         public static readonly DependencyProperty CaptchaSourceProperty =
             DependencyProperty.Register("CaptchaSource", typeof(ImageSource), typeof(Captcha), new PropertyMetadata(null));
 
@@ -63,15 +66,21 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 ErrorMessage = "请输入验证码!";
                 return false;
             }
+            if (InputText.Trim() != _code)
+            {
+                ErrorMessage = "验证码错误!";
+                return false;
+            }
             ErrorMessage = string.Empty;
-            Security.Captcha = InputText.Trim();
             return true;
         }
 
         public void ChangeCaptcha()
         {
             InputText = string.Empty;
-            CaptchaSource = new BitmapImage(new Uri(Security.GetCaptchaUrl(), UriKind.RelativeOrAbsolute));
+            _code = _random.Next(10000).ToString("D4");
+            var text = new FormattedText(_code, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Arial"), 20, Brushes.Black, VisualTreeHelper.GetDpi(this).PixelsPerDip);
+            CaptchaSource = new DrawingImage(new GeometryDrawing(Brushes.Black, null, text.BuildGeometry(new Point())));
         }
     }
 }
