@@ -472,5 +472,15 @@ namespace Ralnotro.Lannemex.Punchline.Entities
                                      && !object.Equals(GetType().GetProperty(p.PropertyName).GetValue(this, null), GetType().GetProperty(p.PropertyName).GetValue(other, null)))
                          .Select(p => p.FieldName).ToList();
         }
+
+        /// <summary>
+        /// Equals of the entity types: other is of this type and the given properties (the fields
+        /// synchronized with the server) hold equal values.
+        /// </summary>
+        protected bool EqualsIn(object other, params string[] propertyNames)
+        {
+            return object.ReferenceEquals(this, other) || other != null && other.GetType() == GetType()
+                   && propertyNames.All(p => object.Equals(GetType().GetProperty(p).GetValue(this, null), GetType().GetProperty(p).GetValue(other, null)));
+        }
     }
 }

@@ -541,5 +541,21 @@ namespace Ralnotro.Lannemex.Punchline.Entities
         #endregion
 
         #endregion
+
+        #region 指定类型的实体，应该覆写Object.Equals与Object.GetHashCode
+
+        /// <summary>
+        /// 判断对象是否相等（与服务端同步的字段）
+        /// </summary>
+        public override bool Equals(Object obj)
+        {
+            return EqualsIn(obj, nameof(Name), nameof(MatchType), nameof(Price), nameof(DestinationUrl), nameof(Status));
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+        #endregion
     }
 }

@@ -109,19 +109,19 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
         public List<IEntity> GetLocalEntities(int accountKey, IEnumerable<long> entityIDs, CancellationToken cancelToken)
         {
-            return QueryLocalEntities(accountKey, EntityType.Campaign, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
+            return QueryLocalEntities(accountKey, EntityType.Account, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
         }
         public List<IEntity> GetLocalEntities(int accountKey, IEnumerable<string> entityNames, SyncStatusType status, CancellationToken cancelToken)
         {
-            return QueryLocalEntities(accountKey, EntityType.Campaign, EntityType.Ad, "Ad.Title", entityNames, status, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
+            return QueryLocalEntities(accountKey, EntityType.Account, EntityType.Ad, "Ad.Title", entityNames, status, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
         }
         public List<IEntity> GetLocalChangedEntities(int accountKey, IEnumerable<long> entityIDs, CancellationToken cancelToken)
         {
-            return QueryLocalChangedEntities(accountKey, EntityType.Campaign, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
+            return QueryLocalChangedEntities(accountKey, EntityType.Account, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
         }
         public List<IEntity> GetLocalBackupEntities(int accountKey, IEnumerable<long> entityIDs, CancellationToken cancelToken)
         {
-            return QueryLocalBackupEntities(accountKey, EntityType.Campaign, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
+            return QueryLocalBackupEntities(accountKey, EntityType.Account, EntityType.Ad, entityIDs, FieldMetadata.Ad_FieldInfos.Select(p => p.FieldName).ToList(), cancelToken);
         }
         /// <summary>
         /// The editable fields are the ad table's fields, minus the primary key, the Belonged*

@@ -259,11 +259,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 DateTime start = DateTime.Now;
 
                 var serverEntities = serverEntityDownloader.GetServerEntities(accountKey, batchKeys, cancelToken).ToList();
-                var entityKeys = EntityKeyDataAccess.GetEntityKeys(entityType, accountKey, batchKeys);
-                // Keys are matched to server entities by position, so GetEntityKeys must return
-                // one key per ID in the same order as the entities. A shorter list fails on
-                // indexing.
-                serverEntities.Everyone((p, j) => p.Key = entityKeys[j]);
+                var entityKeys = EntityKeyDataAccess.GetEntityMappingKeys(entityType, accountKey, batchKeys);
+                // Keys are matched to server entities by ID; an account's key is the account key.
+                serverEntities.Everyone(p => p.Key = entityType == EntityType.Account ? accountKey : entityKeys[p.ID]);
                 if (option == DownloadOption.TakeServer)
                 {
                     serverEntities.Everyone(p => { p.SyncDate = start.Ticks; p.ModifiedDate = start; p.ConflictStatus = ConflictStatusType.None; });

@@ -329,8 +329,8 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     var validatedEntities = entitiesToBeUpdated.Where(p => !p.HasError).ToList();
                     var invalidatedEntities = entitiesToBeUpdated.Where(p => p.HasError).ToList();
 
-                    // Entities that passed are saved with operation logging. Entities that failed
-                    // are saved below without it.
+                    // Entities that passed and entities that failed are both saved with operation
+                    // logging, so each is counted as completed or failed.
                     entityProvider.Edit(validatedEntities,
                         cancelToken,
                         fieldsToUpdate: FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[entityType]]
@@ -341,7 +341,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         cancelToken,
                         fieldsToUpdate: FieldMetadata.FieldsInTables[EntityDataAccessCache.EntityTypeNames[entityType]]
                         .Where(p => !p.IsPrimaryKey && p.Name != "ServerCreatedDate" && p.Name != "ServerModifiedDate" && p.FieldName != string.Format("{0}.CreatedDate", EntityDataAccessCache.EntityTypeNames[entityType]))
-                        .Select(p => p.FieldName));
+                        .Select(p => p.FieldName), logOperatingEntities: true);
                 }
             }
 

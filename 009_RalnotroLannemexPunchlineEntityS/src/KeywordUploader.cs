@@ -212,7 +212,9 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
             ThreadHelper.RunMultithreading(AddTask, cancelToken, threadCount);
 
-            return result;
+            // IDs in the order of the entities given (result is grouped by ad group), since the
+            // caller pairs them by position.
+            return entities.Select(p => p.ID).ToList();
         }
 
         public List<long> Edit(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)

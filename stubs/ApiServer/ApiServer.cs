@@ -654,7 +654,7 @@ namespace ApiServer
         };
         private static readonly Dictionary<string, string> StatusText = new Dictionary<string, string>
         {
-            { "enable", "启用" }, { "pause", "暂停" }, { "pending", "待审核" }, { "reject", "审核拒绝" }
+            { "enable", "启用" }, { "pause", "暂停" }, { "pending", "待审核" }, { "reject", "审核不通过" }
         };
         private static readonly Dictionary<string, string> MatchTypeText = new Dictionary<string, string>
         {
@@ -663,7 +663,8 @@ namespace ApiServer
 
         /// <summary>
         /// Writes the account's (or the listed campaigns') objects as a GB2312 CSV file, parents
-        /// before children, one row per negative word, and returns its fileId.
+        /// before children, one row per negative word (ID 0: a row with the group's ID is read as
+        /// the group), and returns its fileId.
         /// </summary>
         private Dictionary<string, object> GenerateFile(Account account, string idList)
         {
@@ -685,7 +686,7 @@ namespace ApiServer
                     foreach (var type in new[] { "negativeWords", "exactNegativeWords" })
                     {
                         foreach (var word in (g.Fields[type] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                            Row(sb, g, new Dictionary<string, string>(groupColumns) { { "否定关键词", word }, { "关键词匹配模式", type == "negativeWords" ? "短语" : "精确" } });
+                            Row(sb, g, new Dictionary<string, string>(groupColumns) { { "ID", "0" }, { "否定关键词", word }, { "关键词匹配模式", type == "negativeWords" ? "短语" : "精确" } });
                     }
                     foreach (var k in Children(account, "keyword", g.Id))
                     {
@@ -712,7 +713,7 @@ namespace ApiServer
 
         private static void Row(StringBuilder sb, Item item, Dictionary<string, string> values)
         {
-            values["ID"] = item.Id.ToString();
+            if (!values.ContainsKey("ID")) values["ID"] = item.Id.ToString();
             values["创建时间"] = item.Created.ToString(DATE_TIME);
             values["修改时间"] = item.Updated.ToString(DATE_TIME);
             sb.AppendLine(string.Join(",", Columns.Select(c =>

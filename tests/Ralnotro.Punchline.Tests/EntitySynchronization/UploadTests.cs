@@ -30,12 +30,12 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
         {
             standIn.Run(ChangeAndUpload);
 
-            long campaignId = standIn.Kept<long>("campaign"), groupId = standIn.Kept<long>("group"), keywordId = standIn.Kept<long>("keyword");
+            long campaignId = standIn.Kept<long>("campaign"), groupId = standIn.Kept<long>("group");
+            long[] keywordIds = standIn.Kept<long[]>("keywords");
             Assert.Equal("Trees", standIn.Server.Find("campaign", campaignId)["name"]);
             Assert.Equal(campaignId, Convert.ToInt64(standIn.Server.Find("group", groupId)["campaignId"]));
-            var oak = standIn.Server.Find("keyword", keywordId);
-            Assert.Equal("oak", oak["word"]);
-            Assert.Equal(groupId, Convert.ToInt64(oak["groupId"]));
+            Assert.Equal(new object[] { "oak", "fern", "acorn" }, keywordIds.Select(p => standIn.Server.Find("keyword", p)["word"]));
+            Assert.Equal(new[] { groupId, 3001, groupId }, keywordIds.Select(p => Convert.ToInt64(standIn.Server.Find("keyword", p)["groupId"])));
             Assert.Equal(3.5m, Convert.ToDecimal(standIn.Server.Find("keyword", 4001)["price"]));
             Assert.Null(standIn.Server.Find("creative", 5002));
         }
@@ -48,6 +48,8 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             var campaign = Campaign(account, "Trees");
             var group = AdGroup(campaign, "Oaks");
             var keyword = Keyword(group, "oak");
+            // New keywords under one group, another, then the first again.
+            var others = new[] { Keyword(Row<AdGroup>(account.Key, 3001), "fern"), Keyword(group, "acorn") };
 
             var rose = Row<Keyword>(account.Key, 4001);
             rose.Price = 3.5m;
@@ -65,7 +67,7 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             Assert.Null(Row<Ad>(account.Key, 5002));
             ApiStandIn.Keep("campaign", trees.ID);
             ApiStandIn.Keep("group", oaks.ID);
-            ApiStandIn.Keep("keyword", oak.ID);
+            ApiStandIn.Keep("keywords", new[] { keyword }.Concat(others).Select(k => Rows<IEntity>(EntityType.Keyword, account.Key).Single(p => p.Key == k.Key).ID).ToArray());
         }
 
         public static IEntityProvider Provider(EntityType type)
@@ -88,18 +90,25 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
                 token.ApiKey, token.AccessToken, DateTime.Now.Ticks.ToString(), None);
 
             var campaign = Campaign(account, "Shrubs");
-            var center = new EntityUploadCenter();
-            UploadProcessingEventArgs progress = null;
-            center.Uploading += (sender, e) => progress = e;
-            center.Upload(account.Key, None);
+            var progress = Upload(account.Key);
 
             // The failed add is counted on the campaigns' progress; the entity stays unsent.
-            for (int i = 0; i < 50 && progress == null; i++) System.Threading.Thread.Sleep(100);
             Assert.Equal(1, progress.CampaignUploadProgress.AddFailedCount);
             var stored = Rows<IEntity>(EntityType.Campaign, account.Key).Single(p => p.Key == campaign.Key);
             Assert.Equal(0, stored.ID);
             Assert.Equal(SyncStatusType.LocalNew, stored.SyncStatus);
             Assert.Equal(0, progress.CampaignUploadProgress.AddCompletedCount);
+        }
+
+        /// <summary>Uploads as the UI's upload managers do and gives the last progress reported.</summary>
+        private static UploadProcessingEventArgs Upload(int accountKey)
+        {
+            var center = new EntityUploadCenter();
+            UploadProcessingEventArgs progress = null;
+            center.Uploading += (sender, e) => progress = e;
+            center.Upload(accountKey, None);
+            for (int i = 0; i < 50 && progress == null; i++) System.Threading.Thread.Sleep(100);
+            return progress;
         }
 
         [Fact]
@@ -128,6 +137,12 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             var ips = service.GetExcludeIP(token.ApiKey, token.AccessToken, "1", None).GetArray("excludeIpList");
             Assert.Equal(new object[] { "1.2.3.4", "5.6.7.8" }, ips.Cast<object>().ToArray());
             Assert.Empty(account.Errors);
+
+            // A refused update (not a step of 10) is counted as failed and leaves the server as it was.
+            account.Budget = 655;
+            Provider(EntityType.Account).Edit(new List<IEntity> { account }, None);
+            Assert.Equal(1, Upload(account.Key).AccountUploadProgress.UpdateFailedCount);
+            Assert.Equal(600m, Convert.ToDecimal(service.Get(token.ApiKey, token.AccessToken, "1", None).GetString("budget")));
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
     ""campaigns"": [
       { ""id"": 2001, ""name"": ""Flowers"", ""budget"": ""200"", ""region"": ""[]"", ""schedule"": ""null"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"", ""status"": ""enable"",
         ""groups"": [
-          { ""id"": 3001, ""name"": ""Roses"", ""price"": ""1.50"", ""status"": ""enable"",
+          { ""id"": 3001, ""name"": ""Roses"", ""price"": ""1.50"", ""negativeWords"": ""cheap rose"", ""exactNegativeWords"": ""free rose"", ""status"": ""enable"",
             ""keywords"": [ { ""id"": 4001, ""word"": ""rose"", ""matchType"": ""exact"", ""price"": ""1.20"", ""destinationUrl"": ""http://www.example.com/rose"", ""status"": ""enable"" },
                            { ""id"": 4002, ""word"": ""red rose"", ""matchType"": ""phrase"", ""price"": ""2.00"", ""destinationUrl"": ""http://www.example.com/rose"", ""status"": ""pause"" } ],
             ""creatives"": [ { ""id"": 5001, ""title"": ""Roses today"", ""description1"": ""Fresh roses"", ""description2"": ""Free card"", ""destinationUrl"": ""http://www.example.com/rose"", ""displayUrl"": ""www.example.com"", ""status"": ""enable"" } ] } ] },
@@ -35,7 +35,7 @@ namespace Ralnotro.Punchline.Tests.SearchEngine
         ""groups"": [
           { ""id"": 3002, ""name"": ""Office"", ""price"": ""0.80"", ""status"": ""pause"", ""updateTime"": ""2023-01-01 10:00:00"",
             ""keywords"": [ { ""id"": 4003, ""word"": ""office plant"", ""matchType"": ""broad"", ""price"": ""0.90"", ""destinationUrl"": ""http://www.example.com/plant"", ""status"": ""enable"" } ],
-            ""creatives"": [ { ""id"": 5002, ""title"": ""Office plants"", ""description1"": ""Monthly care"", ""destinationUrl"": ""http://www.example.com/plant"", ""displayUrl"": ""www.example.com"", ""status"": ""pause"" } ] } ] } ] },
+            ""creatives"": [ { ""id"": 5002, ""title"": ""Office plants"", ""description1"": ""Monthly care"", ""destinationUrl"": ""http://www.example.com/plant"", ""displayUrl"": ""www.example.com"", ""status"": ""reject"" } ] } ] } ] },
   { ""uid"": 1002, ""userName"": ""bob"", ""password"": ""pw-bob"", ""quota"": 2,
     ""campaigns"": [ { ""id"": 2101, ""name"": ""Bob's"", ""status"": ""enable"", ""startDate"": ""2024-01-01"", ""endDate"": ""2030-12-31"" } ] } ] }";
 
