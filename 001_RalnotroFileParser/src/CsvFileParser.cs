@@ -12,7 +12,7 @@ namespace Ralnotro.FileParser {
         }
 
         public CsvFileParser( string path, Encoding encoding )
-            : base( new FileStream( path, FileMode.Open ), encoding, ",", "#" ) {
+            : base( new FileStream( path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite ), encoding, ",", "#" ) {
         }
 
         public CsvFileParser( Stream stream )
