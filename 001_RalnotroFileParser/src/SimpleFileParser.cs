@@ -77,12 +77,13 @@ namespace Ralnotro.FileParser {
         private string _delimiter;
         private readonly List<string> _errorLines = new List<string>();
         /// <summary>
-        /// The template has three alternatives: an unquoted run ending at the delimiter or end of
-        /// line, a quoted value with doubled quotes inside, or an empty field before a delimiter.
+        /// The template has four alternatives: an unquoted run ending at the delimiter or end of
+        /// line, a quoted value with doubled quotes inside, an empty field before a delimiter, or
+        /// an empty field at the end of a line that ends with the delimiter.
         /// {0} and {1} are inserted raw into a character class, so multi-character or regex-special
         /// delimiters change the pattern's meaning.
         /// </summary>
-        private string _fieldSplitPatternTemplate = "((?<field>[^{0}{1}]+)({0}|$))|({1}(?<field>([^{1}]|{1}{1})*?){1}({0}|$))|(?<field>){0}";
+        private string _fieldSplitPatternTemplate = "((?<field>[^{0}{1}]+)({0}|$))|({1}(?<field>([^{1}]|{1}{1})*?){1}({0}|$))|(?<field>){0}|(?<field>)(?<={0})$";
         private Dictionary<string, int> _fieldMappings;
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace Ralnotro.Punchline.Tests.FileParser
         [Fact]
         public void SimpleFileSplitsOnItsDelimiterAndSkipsTagAndBlankLines()
         {
-            var path = WriteFile("#note\n1\t2\t3\n\n4\t5\t6\t7\n", Encoding.UTF8);
+            var path = WriteFile("#note\n1\t2\t3\n\n4\t5\t6\t7\n\"8\"\t9\t\n", Encoding.UTF8);
 
             List<Entry> entries;
             using (var parser = new SimpleFileParser(path, "\t", "#"))
@@ -78,10 +78,12 @@ namespace Ralnotro.Punchline.Tests.FileParser
                 entries = ReadAll(parser);
             }
 
-            Assert.Equal(2, entries.Count);
+            Assert.Equal(3, entries.Count);
             Assert.Equal(new[] { "1", "2", "3" }, entries[0].FieldValues);
             // Extra delimiters stay in the last field.
             Assert.Equal("6\t7", entries[1]["c"]);
+            // A quoted line ending with the delimiter has an empty last field.
+            Assert.Equal(new[] { "8", "9", "" }, entries[2].FieldValues);
         }
 
         [Fact]
