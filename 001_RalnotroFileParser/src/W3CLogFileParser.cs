@@ -14,7 +14,7 @@ namespace Ralnotro.FileParser {
         }
 
         public W3CLogFileParser( string path, Encoding encoding )
-            : base( new FileStream( path, FileMode.Open ), encoding, " ", "#" ) {
+            : base( new FileStream( path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite ), encoding, " ", "#" ) {
         }
 
         public W3CLogFileParser( Stream stream )
