@@ -282,9 +282,12 @@ namespace Ralnotro.Normezo.Punchline.Feature
         {
             if (ImportProgressed != null)
             {
-                // Raised asynchronously and completed via EndInvoke in the callback; BeginInvoke
-                // on a multicast delegate with more than one subscriber throws.
-                ImportProgressed.BeginInvoke(this, e, res => (((System.Runtime.Remoting.Messaging.AsyncResult)res).AsyncDelegate as ImportProgressedEventHandler).EndInvoke(res), null);
+                // Raised asynchronously and completed via EndInvoke in the callback; each
+                // subscriber is invoked on its own, as BeginInvoke needs a single target.
+                foreach (ImportProgressedEventHandler handler in ImportProgressed.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, e, res => (((System.Runtime.Remoting.Messaging.AsyncResult)res).AsyncDelegate as ImportProgressedEventHandler).EndInvoke(res), null);
+                }
             }
         }
 
