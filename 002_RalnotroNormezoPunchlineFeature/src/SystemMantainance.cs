@@ -43,15 +43,18 @@ namespace Ralnotro.Normezo.Punchline.Feature
                 throw new InvalidDatabaseFileException(string.Format("Cannot read database file {0}, it might be format error or damaged", sourceFillFullName));
             }
 
-            // The existing database is deleted before the copy because File.Copy without overwrite
-            // throws when the target exists. If that copy then fails, no database is left in
-            // place.
+            // The source is first copied beside the live database, so a failed copy leaves the
+            // current database in place. The existing database is then deleted because File.Move
+            // throws when the target exists.
+            string tempDbName = SYSTEM_DB_NAME + ".tmp";
+            File.Copy(sourceFillFullName, tempDbName, true);
+
             if (File.Exists(SYSTEM_DB_NAME))
             {
                 File.Delete(SYSTEM_DB_NAME);
             }
 
-            File.Copy(sourceFillFullName, SYSTEM_DB_NAME);
+            File.Move(tempDbName, SYSTEM_DB_NAME);
         }
     }
 }
