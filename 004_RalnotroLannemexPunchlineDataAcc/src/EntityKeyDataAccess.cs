@@ -197,9 +197,9 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
 					{
 						// Unlike the key-based overload, the parent column here ends in "ID"
 						// rather than the parent's key field name, so it matches on external IDs.
-						// When sourceType equals entityType, the entity's own primary field is
+						// When sourceType equals entityType, the entity's own ID column is
 						// matched against the given IDs.
-						predictSql = string.Format("AND {0} IN ({1})", sourceType == entityType ? EntityDataAccessCache.PrimaryFields[entityType].Name : "Belonged" + EntityDataAccessCache.PrimaryFields[sourceType].ParentName + "ID", String.Join(",", sourceIDs));
+						predictSql = string.Format("AND {0} IN ({1})", sourceType == entityType ? "ID" : "Belonged" + EntityDataAccessCache.PrimaryFields[sourceType].ParentName + "ID", String.Join(",", sourceIDs));
 					}
 					cmd.CommandText = String.Format("SELECT {0} FROM {1} WHERE BelongedAccountKey = {2} {3}", "ID", objectInfo.Name, accountKey, predictSql);
 					using (SQLiteDataAdapter adapter = new SQLiteDataAdapter(cmd))
