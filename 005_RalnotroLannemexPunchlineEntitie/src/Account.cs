@@ -534,7 +534,10 @@ namespace Ralnotro.Lannemex.Punchline.Entities
         /// <returns>对象的HASH码</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (this.Budget.GetHashCode() * 397) ^ (this.ExcludeIP == null ? 0 : this.ExcludeIP.GetHashCode());
+            }
         }
         #endregion
     }
