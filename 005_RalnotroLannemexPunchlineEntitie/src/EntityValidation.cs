@@ -391,7 +391,7 @@ namespace Ralnotro.Lannemex.Punchline.Entities
             if (!UrlUtility.IsValidUrlString(destinationUrl))
             {
                 errorCode = ErrorCode._60604;
-                return true;
+                return false;
             }
             int byteCount = GB2312Encoding.GetByteCount(destinationUrl);
             // The URL must be all single-byte: if the byte count differs from the char count,
@@ -579,7 +579,7 @@ namespace Ralnotro.Lannemex.Punchline.Entities
             if (!UrlUtility.IsValidUrlString(destinationUrl))
             {
                 errorCode = ErrorCode._50605;
-                return true;
+                return false;
             }
 
             int byteCount = GB2312Encoding.GetByteCount(destinationUrl);
@@ -619,7 +619,7 @@ namespace Ralnotro.Lannemex.Punchline.Entities
             if (!UrlUtility.IsValidUrlString(displayUrl))
             {
                 errorCode = ErrorCode._50604;
-                return true;
+                return false;
             }
 
             int byteCount = GB2312Encoding.GetByteCount(displayUrl);
