@@ -177,7 +177,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityConflict
                         // The handler is started asynchronously and the callback only calls
                         // EndInvoke. The same args object is handed to every call, so a slow
                         // handler may see a FinishedCount already raised by a later batch.
-                        ResolveProcessing.BeginInvoke(this, processArgs, delegate(IAsyncResult eventResult)
+                        foreach (EventHandler<ProcessingEventArgs> handler in ResolveProcessing.GetInvocationList())
+                        handler.BeginInvoke(this, processArgs, delegate(IAsyncResult eventResult)
                         {
                             var invokedMethod = ((System.Runtime.Remoting.Messaging.AsyncResult)eventResult).AsyncDelegate
                                 as EventHandler<ProcessingEventArgs>;
