@@ -434,9 +434,9 @@ namespace Ralnotro.Lannemex.Punchline.EntityProvider
 
         public override void CheckExists(List<IEntity> validEntities, List<IEntity> exists, out List<IEntity> toAddedEntities, out List<IEntity> toEditedEntities)
         {
-            // ToDictionary throws on duplicate IDs, so exists must hold each ID once; two rows
-            // with the same ID in one upload would break this.
-            Dictionary<long, IEntity> dic = exists.ToDictionary(p => p.ID);
+            // Rows sharing an ID are grouped first, so a repeated ID in one upload maps to a
+            // single existing entry.
+            Dictionary<long, IEntity> dic = exists.GroupBy(p => p.ID).ToDictionary(g => g.Key, g => g.First());
             toAddedEntities = new List<IEntity>();
             toEditedEntities = new List<IEntity>();
             foreach (var item in validEntities)
