@@ -70,6 +70,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                         ((AdGroup)entity).Campaign = new Campaign() { Name = dr[FieldMetadata.PARENT_PARENTCAMPAIGNNAME.Name].ToString() };
                     }
                     // Ad groups have only a campaign parent, so no ad group object is passed.
+                    ((AdGroup)entity).Campaign = EnsureCampaign(dr, ((AdGroup)entity).Campaign);
                     SetParentValue(dr, ((AdGroup)entity).Campaign, null);
                     break;
                 case EntityType.Keyword:
@@ -80,6 +81,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                         ((Keyword)entity).Campaign = new Campaign() { Name = dr[FieldMetadata.PARENT_PARENTCAMPAIGNNAME.Name].ToString() };
                         ((Keyword)entity).AdGroup = new AdGroup() { Name = dr[FieldMetadata.PARENT_PARENTADGROUPNAME.Name].ToString() };
                     }
+                    ((Keyword)entity).Campaign = EnsureCampaign(dr, ((Keyword)entity).Campaign);
+                    ((Keyword)entity).AdGroup = EnsureAdGroup(dr, ((Keyword)entity).AdGroup);
                     SetParentValue(dr, ((Keyword)entity).Campaign, ((Keyword)entity).AdGroup);
                     break;
                 case EntityType.Ad:
@@ -90,6 +93,8 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                         ((Ad)entity).Campaign = new Campaign() { Name = dr[FieldMetadata.PARENT_PARENTCAMPAIGNNAME.Name].ToString() };
                         ((Ad)entity).AdGroup = new AdGroup() { Name = dr[FieldMetadata.PARENT_PARENTADGROUPNAME.Name].ToString() };
                     }
+                    ((Ad)entity).Campaign = EnsureCampaign(dr, ((Ad)entity).Campaign);
+                    ((Ad)entity).AdGroup = EnsureAdGroup(dr, ((Ad)entity).AdGroup);
                     SetParentValue(dr, ((Ad)entity).Campaign, ((Ad)entity).AdGroup);
                     break;
                 // Only the five entity types are supported, and any other TargetType fails here.
@@ -97,6 +102,29 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                     throw new ArgumentException(string.Format("Query.TargetType {0} invalid", distributeQuery.TargetType));
             }
             return entity;
+        }
+
+        private Campaign EnsureCampaign(DataRow dr, Campaign campaign)
+        {
+            if (campaign == null
+                && (dr.Table.Columns.Contains(FieldMetadata.PARENT_PARENTCAMPAIGNSYNCSTATUS.Name)
+                    || dr.Table.Columns.Contains(FieldMetadata.PARENT_PARENTCAMPAIGNCONFLICTSTATUS.Name)))
+            {
+                return new Campaign();
+            }
+            return campaign;
+        }
+
+        private AdGroup EnsureAdGroup(DataRow dr, AdGroup adGroup)
+        {
+            if (adGroup == null
+                && (dr.Table.Columns.Contains(FieldMetadata.PARENT_PARENTADGROUPSYNCSTATUS.Name)
+                    || dr.Table.Columns.Contains(FieldMetadata.PARENT_PARENTADGROUPCONFLICTSTATUS.Name)
+                    || dr.Table.Columns.Contains(FieldMetadata.PARENT_PARENTADGROUPPRICE.Name)))
+            {
+                return new AdGroup();
+            }
+            return adGroup;
         }
 
         /// <summary>
