@@ -86,7 +86,7 @@ namespace Ralnotro.Lannemex.Punchline.EntityQuery
                     return (Convert.ToBoolean(value)) ? 1.ToString() : 0.ToString();
                 case "datetime":
                 case "smalldatetime":
-                    return string.Format("'{0}'", Convert.ToDateTime(value).ToString("yyy-MM-dd HH:mm:ss"));
+                    return string.Format("'{0}'", Convert.ToDateTime(value).ToString("yyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
                 case "nvarchar":
                 case "varchar":
                 case "char":
