@@ -85,13 +85,13 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     throw new PasswordNotFoundException();
                 }
             }
-            // Only a token already cached under the login name is returned; this method never
-            // requests a new one and returns null on a cache miss.
+            // A token already cached under the login name is returned; on a cache miss a new one
+            // is requested with the account's credentials.
             if (Security.HasCachedAccessToken(account.LoginName))
             {
                 return Security.AccessTokenInfosCache[account.LoginName];
             }
-            return null;
+            return Security.GetAccessToken("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET", account.LoginName, account.Password, token);
         }
 
         public static bool CheckAuth(string accountName,string password,CancellationToken token)

@@ -120,6 +120,8 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
         private static void EditAccount()
         {
             var account = ApiStandIn.SignedInAccount();
+            // A token that is not cached yet is requested with the saved password.
+            Security.AccessTokenInfosCache.Clear();
             new EntityDownloadCenter().DownloadAll(account.Key, DownloadOption.TakeServer, DownloadMode.Http, None);
             account = Rows<Account>(EntityType.Account, account.Key).Single();
             var token = AccessTokenManager.GetAccessToken(account.Key, None);
