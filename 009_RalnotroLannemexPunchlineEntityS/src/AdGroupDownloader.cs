@@ -123,9 +123,8 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 keywordConfilicts = DataAccessFactory.GetEntityDataAccess(EntityType.KeywordConflictOwnership).CheckLocalChange(EntityType.AdGroup, keywordQueryKeys, cancelToken);
             }
             sourceKeys.Everyone(p => {
-                // A key counts as changed if it appears in either result, whatever the bool value
-                // stored there.
-                bool conflict = ads.ContainsKey(p) || keywordConfilicts.ContainsKey(p);
+                // A key counts as changed if either result holds a true value for it.
+                bool conflict = (ads.ContainsKey(p) && ads[p]) || (keywordConfilicts.ContainsKey(p) && keywordConfilicts[p]);
                 result.Add(p, conflict);
             });         
             return result;
