@@ -110,10 +110,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         dicResult[adGroup.BelongedCampaignID].Add(adGroup.Name, adGroup);
                     }
 
-                    // This lookup runs for every row, so each row's campaign name has to be known
-                    // already.
-                    long campaignId = dicCampaign[campaignName];
-                    if (dicResult.ContainsKey(campaignId) && dicResult[campaignId].ContainsKey(entry["推广组名称"]) && !string.IsNullOrEmpty(entry["否定关键词"]))
+                    // This lookup runs for every row. Rows whose campaign name is empty or not yet
+                    // known are skipped here.
+                    long campaignId;
+                    if (!string.IsNullOrEmpty(campaignName) && dicCampaign.TryGetValue(campaignName, out campaignId) && dicResult.ContainsKey(campaignId) && dicResult[campaignId].ContainsKey(entry["推广组名称"]) && !string.IsNullOrEmpty(entry["否定关键词"]))
                     {
                         AdGroup localAdGroup = dicResult[campaignId][adgroupName] as AdGroup;
                         // Negative keywords go into the phrase list or the exact list according to
