@@ -32,7 +32,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
             List<long> result = new List<long>();
-            List<IEntity> changeToPausedEntities = new List<IEntity>();
             
             int totalCount = entities.Count();
             int threadCount = ThreadHelper.DetermineThreadNumber(totalCount);
@@ -41,6 +40,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 {
                     ThreadHelperContext context = (ThreadHelperContext)e;
                     AccessTokenInfo accessToken = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
+                    List<IEntity> changeToPausedEntities = new List<IEntity>();
                     // Each worker takes one contiguous slice of ceil(total / threads) entities,
                     // starting at Index times that size. With 10 entities and 3 threads the size
                     // is 4, so the slices hold items 0-3, 4-7 and 8-9. A trailing worker may get
@@ -58,11 +58,15 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         cancelToken.ThrowIfCancellationRequested();
                         // The handler is attached only around this one call and detached right
                         // after. Failures from other calls therefore do not land on this entity.
+                        long ID;
+                        lock (service)
+                        {
                         service.Failed += failedAddHandler;
                         // A fresh tick count is sent with each request as its per-call value.
-                        long ID = service.Add(EntityJsonConverter.ToJsonObject((IEntity)entity),
+                        ID = service.Add(EntityJsonConverter.ToJsonObject((IEntity)entity),
                             accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
                         service.Failed -= failedAddHandler;
+                        }
                         entity.ID = ID;
                         // An ID of 0 means the ad was not created. A created ad that should be
                         // paused is queued here and switched to paused by a separate call below.
@@ -70,7 +74,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         {
                             changeToPausedEntities.Add(entity);
                         }
-                        result.Add(ID);
+                        lock (result) { result.Add(ID); }
                     }
 
                     // Only queued ads without errors are sent to be paused.
@@ -79,20 +83,21 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         ((AdService)service).UpdateList(changeToPausedEntities.Where(p => !p.HasError).Select(p => p.ID), accessToken.ApiKey,
                                 accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken, "pause", null,
                                 null, null);
-                        result.AddRange(changeToPausedEntities.Select(p=>p.ID));
+                        lock (result) { result.AddRange(changeToPausedEntities.Select(p=>p.ID)); }
                     }
 
-                    List<long> lstCreativeID = result.Where(p => p != 0).ToList();
+                    List<long> lstCreativeID = addEntities.Select(p => p.ID).Where(p => p != 0).ToList();
                     if (lstCreativeID.Count > 0)
                     {
-                        JsonObject joResult = ((AdService)service).GetStatus(result, accessToken.ApiKey,
+                        JsonObject joResult = ((AdService)service).GetStatus(lstCreativeID, accessToken.ApiKey,
                             accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
                         ResolveStatus(addEntities, joResult);
                     }
                     // Signals that this worker has finished its slice.
                     context.AutoResetEvent.Set();
                 }, cancelToken, threadCount);
-            return result;
+            // IDs in the order of the entities given, since the caller pairs them by position.
+            return entities.Select(p => p.ID).ToList();
         }
         
         public List<long> Edit(int accountKey, IEnumerable<IEntity> entities, System.Threading.CancellationToken cancelToken)
@@ -160,27 +165,31 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         entity.Errors.AddRange(args.Errors);
                     };
 				    cancelToken.ThrowIfCancellationRequested();
+				    long ID;
+				    lock (service)
+				    {
 				    service.Failed += failedEditHandler;
 
-					long ID = service.Edit(EntityJsonConverter.ToJsonObject(entity),
+					ID = service.Edit(EntityJsonConverter.ToJsonObject(entity),
                         accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
                     service.Failed -= failedEditHandler;
+				    }
 
-					result.Add(ID);
+					lock (result) { result.Add(ID); }
 				}
                 if (changeToEnabledEntities.Count > 0)
                 {
                     ((AdService)service).UpdateList(changeToEnabledEntities.Where(p => !p.HasError).Select(p => p.ID), accessToken.ApiKey,
                                 accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken, "enable", null,
                                 null, null);
-                    result.AddRange(changeToEnabledEntities.Select(p => p.ID));
+                    lock (result) { result.AddRange(changeToEnabledEntities.Select(p => p.ID)); }
                 }
                 if (changeToPausedEntities.Count > 0)
                 {
                     ((AdService)service).UpdateList(changeToPausedEntities.Where(p => !p.HasError).Select(p => p.ID), accessToken.ApiKey,
                                 accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken, "pause", null,
                                 null, null);
-                    result.AddRange(changeToPausedEntities.Select(p => p.ID));
+                    lock (result) { result.AddRange(changeToPausedEntities.Select(p => p.ID)); }
                 }
 
                 // Status is read back only for nonzero IDs. An empty or all-zero result skips the
