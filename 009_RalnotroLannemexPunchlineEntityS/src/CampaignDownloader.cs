@@ -122,10 +122,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             sourceKeys.Everyone(p =>
                 {
                     // A campaign counts as changed when its key appears in any of the three
-                    // results, whatever the stored value is.
-                    bool hasChange = allAdGroups.ContainsKey(p)
-                        || allAds.ContainsKey(p)
-                        || allConflicts.ContainsKey(p);
+                    // results with a stored value of true.
+                    bool hasChange = (allAdGroups.ContainsKey(p) && allAdGroups[p])
+                        || (allAds.ContainsKey(p) && allAds[p])
+                        || (allConflicts.ContainsKey(p) && allConflicts[p]);
                     result.Add(p, hasChange);
                 });
             return result;
