@@ -45,8 +45,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         }
 
         /// <summary>
-        /// Returns one id per entity, 0 where creation failed; ids are added as threads finish, so
-        /// their order need not match the input.
+        /// Returns one id per entity, 0 where creation failed, in the order of the input.
         /// </summary>
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
@@ -70,14 +69,15 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     AccessTokenInfo accessToken = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
                     // The handler captures this item so service failures land on its own Errors
                     // list; it is detached right after the call.
+                    var itemService = new CampaignService();
                     EventHandler<FailedEventArgs> dofailed = (_, args) => { entity.Errors.AddRange(args.Errors); };
-                    this.service.Failed += dofailed;
-                    var id = ((CampaignService)service).Add(EntityJsonConverter.ToJsonObject(entity),
+                    itemService.Failed += dofailed;
+                    var id = itemService.Add(EntityJsonConverter.ToJsonObject(entity),
                                                             accessToken.ApiKey,
                                                             accessToken.AccessToken,
                                                             DateTime.Now.Ticks.ToString(),
                                                             cancelToken);
-                    this.service.Failed -= dofailed;
+                    itemService.Failed -= dofailed;
                     entity.ID = id;
 
                     //Campaign写完后,如果是未开启状态,需要把改成暂停状态,先把对象存在集合里面,
@@ -103,17 +103,16 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     }
                 }
 
-                //对待修改的Campaign执行修改操作
-                if (changeToPausedEntities.Count > 0)
-                {
-                    // Runs inside each worker on the shared list, so a campaign collected by
-                    // another thread may be edited more than once.
-                    this.Edit(accountKey, changeToPausedEntities, cancelToken);
-                }
-
                 context.AutoResetEvent.Set();
             }, cancelToken, threadCount);
-            return result;
+
+            //对待修改的Campaign执行修改操作
+            if (changeToPausedEntities.Count > 0)
+            {
+                // Runs once after all workers finish, on the full collected list.
+                this.Edit(accountKey, changeToPausedEntities, cancelToken);
+            }
+            return entities.Select(p => p.ID).ToList();
         }
 
         /// <summary>
@@ -135,14 +134,15 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 {
                     cancelToken.ThrowIfCancellationRequested();
                     AccessTokenInfo accessToken = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
+                    var itemService = new CampaignService();
                     EventHandler<FailedEventArgs> dofailed = (_, args) => { entity.Errors.AddRange(args.Errors); };
-                    this.service.Failed += dofailed;
-                    var id = ((CampaignService)service).Edit(EntityJsonConverter.ToJsonObject(entity),
+                    itemService.Failed += dofailed;
+                    var id = itemService.Edit(EntityJsonConverter.ToJsonObject(entity),
                                                              accessToken.ApiKey,
                                                              accessToken.AccessToken,
                                                              DateTime.Now.Ticks.ToString(),
                                                              cancelToken);
-                    this.service.Failed -= dofailed;
+                    itemService.Failed -= dofailed;
                     lock (syncObj)
                     {
                         result.Add(id);
