@@ -581,7 +581,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 // The handler runs asynchronously and the callback calls EndInvoke to finish each
                 // call. The same args object is reused and keeps changing, so a handler may see
                 // counts or a stage newer than the ones it was raised for.
-                Downloading.BeginInvoke(this, e, eventResult => ((EventHandler<DownloadProcessingEventArgs>)((AsyncResult)eventResult).AsyncDelegate).EndInvoke(eventResult), null);
+                foreach (EventHandler<DownloadProcessingEventArgs> handler in Downloading.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, e, eventResult => ((EventHandler<DownloadProcessingEventArgs>)((AsyncResult)eventResult).AsyncDelegate).EndInvoke(eventResult), null);
+                }
             }
         }
 
