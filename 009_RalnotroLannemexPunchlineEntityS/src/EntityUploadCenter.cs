@@ -383,12 +383,12 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 e.UploadProgresses[et].DeleteCount = uploadContext.EntityContexts[et].EntityToBeDeleted.Count;
             }
 
-            if (Uploading != null)
+            var uploading = Uploading;
+            if (uploading != null)
             {
-                // Listeners are invoked asynchronously on the thread pool, so they may read the
-                // shared event args while this method keeps changing it. The callback calls
-                // EndInvoke so that each asynchronous call is completed.
-                Uploading.BeginInvoke(this, e, eventResult => ((EventHandler<UploadProcessingEventArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)eventResult).AsyncDelegate).EndInvoke(eventResult), null);
+                // Listeners are invoked synchronously on the uploading thread, so they read the
+                // shared event args before this method changes it again.
+                uploading(this, e);
             }
         }
 
