@@ -36,7 +36,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
             List<long> result = new List<long>();
-            List<IEntity> changeToPausedEntities = new List<IEntity>();
 
             var totalCount = entities.Count<IEntity>();
             var threadCount = ThreadHelper.DetermineThreadNumber(totalCount);
@@ -44,6 +43,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
             {
                 var index = (state as ThreadHelperContext).Index;
                 var autoResetEvent = (state as ThreadHelperContext).AutoResetEvent;
+                List<IEntity> changeToPausedEntities = new List<IEntity>();
 
                 var accessToken = AccessTokenManager.GetAccessToken(accountKey, cancelToken);
 
@@ -151,14 +151,18 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     };
                     // The handler is attached only around this one add call so that errors raised
                     // by it land on this group's keywords. The service instance is shared by all
-                    // worker threads, so errors from calls made by other threads at the same time
-                    // can also reach this handler.
-                    this.service.Failed += handler;
+                    // worker threads, so the call is made under a lock that keeps errors from
+                    // other threads' calls away from this handler.
                     var keywordService = this.service as KeywordService;
-                    var entityResult = keywordService.Add(groupEntities.Key, jobj,
-                        accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
+                    List<long> entityResult;
+                    lock (this.service)
+                    {
+                        this.service.Failed += handler;
+                        entityResult = keywordService.Add(groupEntities.Key, jobj,
+                            accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
 
-                    this.service.Failed -= handler;
+                        this.service.Failed -= handler;
+                    }
 
                     // The converter records each keyword's order in the request, and the platform
                     // returns IDs in that same order, so result i belongs to the keyword with
@@ -176,7 +180,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                             changeToPausedEntities.Add(dic[i]);
                         }
                     }
-                    result.AddRange(entityResult);
+                    lock (result)
+                    {
+                        result.AddRange(entityResult);
+                    }
                 }
 
                 if (changeToPausedEntities.Count > 0)
@@ -186,7 +193,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         cancelToken, "pause");
                     // Paused IDs are appended again after being added above, so an ID can appear
                     // twice in the result.
-                    result.AddRange(changeToPausedEntities.Select(p => p.ID));
+                    lock (result)
+                    {
+                        result.AddRange(changeToPausedEntities.Select(p => p.ID));
+                    }
                 }
 
 
@@ -194,7 +204,11 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
                 // Zero IDs mark keywords the platform did not create, so they are left out of the
                 // status query.
-                var resultIds = result.ToList().Where(p => p != 0).ToList<long>();
+                List<long> resultIds;
+                lock (result)
+                {
+                    resultIds = result.ToList().Where(p => p != 0).ToList<long>();
+                }
                 //get status
                 if (resultIds.Count > 0)
                 {
@@ -281,24 +295,37 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     {
                         entity.Errors.AddRange(e.Errors);
                     };
-                    service.Failed += handler;
-                    var entityResult = (service as KeywordService).Edit(EntityJsonConverter.ToJsonObject(entity), accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
-                    service.Failed -= handler;
-                    result.Add(entityResult);
+                    long entityResult;
+                    lock (service)
+                    {
+                        service.Failed += handler;
+                        entityResult = (service as KeywordService).Edit(EntityJsonConverter.ToJsonObject(entity), accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
+                        service.Failed -= handler;
+                    }
+                    lock (result)
+                    {
+                        result.Add(entityResult);
+                    }
                 }
                 if (changeToEnabledEntities.Count > 0)
                 {
                     (service as KeywordService).UpdateList(changeToEnabledEntities.Select(p => p.ID),
                         accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(),
                         cancelToken, "enable");
-                    result.AddRange(changeToEnabledEntities.Select(p => p.ID));
+                    lock (result)
+                    {
+                        result.AddRange(changeToEnabledEntities.Select(p => p.ID));
+                    }
                 }
                 if (changeToPausedEntities.Count > 0)
                 {
                     (service as KeywordService).UpdateList(changeToPausedEntities.Select(p => p.ID),
                         accessToken.ApiKey, accessToken.AccessToken, DateTime.Now.Ticks.ToString(),
                         cancelToken, "pause");
-                    result.AddRange(changeToPausedEntities.Select(p => p.ID));
+                    lock (result)
+                    {
+                        result.AddRange(changeToPausedEntities.Select(p => p.ID));
+                    }
                 }
                 // Statuses are read for the whole slice, not only for the keywords that were
                 // changed.
