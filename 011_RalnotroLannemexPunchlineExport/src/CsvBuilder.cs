@@ -117,7 +117,7 @@ namespace Ralnotro.Lannemex.Punchline.Export
                             // rows from two results.
                             if (batch > BatchSize)
                             {
-                                sw.WriteLine(sb.ToString());
+                                sw.Write(sb.ToString());
                                 sb.Clear();
                                 batch = 0;
                             }
