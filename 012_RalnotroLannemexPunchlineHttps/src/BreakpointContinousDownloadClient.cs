@@ -267,6 +267,8 @@ namespace Ralnotro.Lannemex.Punchline.Https
                     req.AddRange(fs.Length);
                     req.AllowWriteStreamBuffering = false;
                     HttpWebResponse rsp = (HttpWebResponse)req.GetResponse();
+                    if (rsp.StatusCode != HttpStatusCode.PartialContent)
+                        fs.SetLength(0);
                     responseContentLength = rsp.ContentLength;
                     // ContentLength counts only the remaining bytes. For example, 6000 remaining
                     // plus 4096 on disk gives 10096.
@@ -318,7 +320,7 @@ namespace Ralnotro.Lannemex.Punchline.Https
                     watch.Stop();
                     // Equal counts mean the stream ended normally. A shorter stream goes to the
                     // break path.
-                    if (this.Received == responseContentLength)
+                    if (this.Received == responseContentLength || responseContentLength < 0)
                     {
                         e = new DownloadEventArgs
                         {
@@ -421,10 +423,11 @@ namespace Ralnotro.Lannemex.Punchline.Https
             HttpLogger.D(GetType().Name,"Download started");
             if (this.DownloadStarted != null)
             {
-                // BeginInvoke accepts only a single-target delegate, so a second subscriber makes
-                // raising this event throw. EndInvoke rethrows any handler exception on the pool
+                // BeginInvoke accepts only a single-target delegate, so each subscriber is
+                // invoked separately. EndInvoke rethrows any handler exception on the pool
                 // thread.
-                this.DownloadStarted.BeginInvoke(this, e, delegate(IAsyncResult result)
+                foreach (DownloadStartedEventHandler handler in this.DownloadStarted.GetInvocationList())
+                handler.BeginInvoke(this, e, delegate(IAsyncResult result)
                 {
                     DownloadStartedEventHandler dlgt = ((AsyncResult)result).AsyncDelegate as DownloadStartedEventHandler;
                     dlgt.EndInvoke(result);
@@ -443,7 +446,8 @@ namespace Ralnotro.Lannemex.Punchline.Https
                 FormatLength((int)(e.ProgressedBytes / 1024.0 / (e.ProgressedElapseSeconds / 1000.0)), 5)));
             if (this.DownLoadProgeressed != null)
             {
-                this.DownLoadProgeressed.BeginInvoke(this, e, delegate(IAsyncResult result)
+                foreach (DownloadProgeressedEventHandler handler in this.DownLoadProgeressed.GetInvocationList())
+                handler.BeginInvoke(this, e, delegate(IAsyncResult result)
                 {
                     DownloadProgeressedEventHandler dlgt = ((AsyncResult)result).AsyncDelegate as DownloadProgeressedEventHandler;
                     dlgt.EndInvoke(result);
@@ -471,7 +475,8 @@ namespace Ralnotro.Lannemex.Punchline.Https
             HttpLogger.D(GetType().Name, "Download continued");
             if (this.DownloadContinued != null)
             {
-                this.DownloadContinued.BeginInvoke(this, e, delegate(IAsyncResult result)
+                foreach (DownloadContinuedEventHandler handler in this.DownloadContinued.GetInvocationList())
+                handler.BeginInvoke(this, e, delegate(IAsyncResult result)
                 {
                     DownloadContinuedEventHandler dlgt = ((AsyncResult)result).AsyncDelegate as DownloadContinuedEventHandler;
                     dlgt.EndInvoke(result);
@@ -484,7 +489,8 @@ namespace Ralnotro.Lannemex.Punchline.Https
             HttpLogger.D(GetType().Name, "Download completed");
             if (this.DownloadCompeleted != null)
             {
-                this.DownloadCompeleted.BeginInvoke(this, e, delegate(IAsyncResult result)
+                foreach (DownloadCompeletedEventHandler handler in this.DownloadCompeleted.GetInvocationList())
+                handler.BeginInvoke(this, e, delegate(IAsyncResult result)
                 {
                     DownloadCompeletedEventHandler dlgt = ((AsyncResult)result).AsyncDelegate as DownloadCompeletedEventHandler;
                     dlgt.EndInvoke(result);

@@ -25,18 +25,19 @@ namespace Ralnotro.Punchline.Tests.Https
         }
 
         /// <summary>
-        /// Serves content at /update.exe, honouring "Range: bytes=N-" with 206 and the bytes from N; 404 elsewhere.
+        /// Serves content at /update.exe, honouring "Range: bytes=N-" with 206 and the bytes from N, and at
+        /// /full.exe, ignoring the range (200 and the whole file); 404 elsewhere.
         /// </summary>
         private void Serve(HttpListenerContext c)
         {
-            if (c.Request.Url.AbsolutePath != "/update.exe")
+            if (c.Request.Url.AbsolutePath != "/update.exe" && c.Request.Url.AbsolutePath != "/full.exe")
             {
                 c.Response.StatusCode = 404;
                 return;
             }
             rangeHeader = c.Request.Headers["Range"];
             int from = 0;
-            if (rangeHeader != null)
+            if (rangeHeader != null && c.Request.Url.AbsolutePath == "/update.exe")
             {
                 from = int.Parse(rangeHeader.Substring("bytes=".Length).TrimEnd('-'));
                 c.Response.StatusCode = 206;
@@ -84,6 +85,13 @@ namespace Ralnotro.Punchline.Tests.Https
                 Assert.Equal("bytes=4000-", rangeHeader);
                 Assert.Equal(content.Length, e.TotalSize);
                 Assert.Equal(content, File.ReadAllBytes(file));
+
+                // A server that ignores the range sends the whole file, which replaces the partial one.
+                string full = Path.Combine(folder, "full.exe");
+                File.WriteAllBytes(full, content.Take(4000).ToArray());
+                e = Download(server.Url + "full.exe", full, out continued);
+                Assert.Null(e.Error);
+                Assert.Equal(content, File.ReadAllBytes(full));
 
                 // The updater's view reads a completed event with no error as finished.
                 e = Download(server.Url + "missing.exe", Path.Combine(folder, "missing.exe"), out continued);
