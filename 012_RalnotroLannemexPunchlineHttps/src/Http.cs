@@ -84,8 +84,7 @@ namespace Ralnotro.Lannemex.Punchline.Https
         private static HttpWebRequest CreateRequest(string url, string method, int timeout, WebHeaderCollection requestHeaders, string contentType, string referer, bool allowAutoRedirect)
         {
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-            // HttpMethod.Get is "Get"; the request line needs the upper-case name.
-            req.Method = method.ToUpperInvariant();
+            req.Method = method;
             if (timeout > 0)
             {
                 req.Timeout = timeout * 1000;

@@ -9,6 +9,6 @@ namespace Ralnotro.Lannemex.Punchline.Https
         /// These are plain strings so they can go wherever a method name string is expected.
         /// </summary>
         public const string Post = "POST";
-        public const string Get = "Get";
+        public const string Get = "GET";
     }
 }
