@@ -71,6 +71,8 @@ namespace Ralnotro.Lannemex.Punchline.Json
                     return null;
 
                 object o = _items[index];
+                if (o == null)
+                    return new JsonValue(o);
                 // Exact type checks: only the dictionary, object[] and List<object> shapes
                 // produced by parsing and by Add are treated as containers.
                 if (o.GetType() == typeof(Dictionary<string, object>))
@@ -79,7 +81,11 @@ namespace Ralnotro.Lannemex.Punchline.Json
                 }
                 else if (o.GetType() == typeof(object[]))
                 {
-                    return new JsonArray(o as object[]);
+                    // Swaps the parsed object[] for a list held by this array, so additions
+                    // made through the returned wrapper land here.
+                    List<object> list = new List<object>(o as object[]);
+                    _items[index] = list;
+                    return new JsonArray(list);
                 }
                 else if (o.GetType() == typeof(List<object>))
                 {
@@ -87,8 +93,8 @@ namespace Ralnotro.Lannemex.Punchline.Json
                 }
                 else
                 {
-                    // Anything else, including a JSON null, becomes a JsonValue; a null item
-                    // throws on GetType above before reaching here.
+                    // Anything else becomes a JsonValue; a null item is returned as a JsonValue
+                    // above before reaching here.
                     return new JsonValue(o);
                 }
             }
