@@ -89,7 +89,11 @@ namespace Ralnotro.Lannemex.Punchline.Json
                 }
                 else if (o.GetType() == typeof(object[]))
                 {
-                    return new JsonArray(o as object[]);
+                    // Swaps the parsed object[] for a list held by this object, so additions
+                    // made through the returned wrapper land here.
+                    List<object> list = new List<object>(o as object[]);
+                    _properties[name] = list;
+                    return new JsonArray(list);
                 }
                 else if (o.GetType() == typeof(List<object>))
                 {
@@ -101,23 +105,23 @@ namespace Ralnotro.Lannemex.Punchline.Json
                 }
             }
 
-            // Uses Add, so setting a key that already exists throws instead of replacing it; a
-            // null value throws ArgumentException.
+            // Replaces any value already stored under the key; a null value throws
+            // ArgumentException.
             set
             {
                 if (value is JsonObject)
                 {
                     // Stores the inner dictionary itself, so later edits to the assigned object
                     // show up here.
-                    _properties.Add(name, (value as JsonObject)._properties);
+                    _properties[name] = (value as JsonObject)._properties;
                 }
                 else if (value is JsonArray)
                 {
-                    _properties.Add(name, (value as JsonArray)._items);
+                    _properties[name] = (value as JsonArray)._items;
                 }
                 else if (value is JsonValue)
                 {
-                    _properties.Add(name, (value as JsonValue)._o);
+                    _properties[name] = (value as JsonValue)._o;
                 }
                 else
                 {
