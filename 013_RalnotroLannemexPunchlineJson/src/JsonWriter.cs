@@ -89,7 +89,7 @@ namespace Ralnotro.Lannemex.Punchline.Json
             if (jv.IsInt)
                 sb.Append(jv.GetInt().ToString());
             else if (jv.IsDouble)
-                sb.Append(jv.GetDouble().ToString());
+                sb.Append(jv.GetDouble().ToString(CultureInfo.InvariantCulture));
             else
             {
                 sb.Append("\"");
