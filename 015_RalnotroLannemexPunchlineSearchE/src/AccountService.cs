@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Globalization;
 using Ralnotro.Lannemex.Punchline.Common;
 using Ralnotro.Lannemex.Punchline.Enviroment;
 using Ralnotro.Lannemex.Punchline.Json;
@@ -192,7 +193,7 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
         }
 
         /// <summary>
-        /// Sent once, with no retry. The budget is formatted with the current culture.
+        /// Sent once, with no retry. The budget is formatted with the invariant culture.
         /// </summary>
         public void UpdateBudget(double newBudget, string apiKey, string accessToken, string serveToken, CancellationToken token)
         {
@@ -205,7 +206,7 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
             string result = string.Empty;
             try
             {
-                result = Http.Post(url, string.Format("budget={0}", newBudget), ref responseHeader, syncEvent: token.WaitHandle, requestHeaders: header.Header);
+                result = Http.Post(url, string.Format(CultureInfo.InvariantCulture, "budget={0}", newBudget), ref responseHeader, syncEvent: token.WaitHandle, requestHeaders: header.Header);
             }
             catch (WebException ex)
             {
