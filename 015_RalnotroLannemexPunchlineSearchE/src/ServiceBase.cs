@@ -5,6 +5,7 @@ using Ralnotro.Lannemex.Punchline.Json.JsonObjectSerializer;
 using Ralnotro.Lannemex.Punchline.Https;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Threading;
 using System.Web;
@@ -338,9 +339,8 @@ namespace Ralnotro.Lannemex.Punchline.SearchEngine
                 }
                 else if (joBody.IsDouble(key))
                 {
-                    // double.ToString() uses the current culture, so on some locales 1.5 can be
-                    // sent as "1,5".
-                    value = joBody.GetDouble(key).ToString();
+                    // The invariant culture keeps "." as the decimal separator on every locale.
+                    value = joBody.GetDouble(key).ToString(CultureInfo.InvariantCulture);
                 }
                 else if (joBody.IsArray(key))
                 {
