@@ -514,6 +514,12 @@ namespace Ralnotro.Lannemex.Punchline.UI
             dqm.ProcessNotifier.QueryFinished+=(_,_a) => { EndAnimation(); };
             dqm.QueryCompleted += (sender, e) =>
             {
+                // A result that arrives after another option was chosen belongs to the wrong source.
+                if (!this.IsDownloadCampaignFromExsitingList)
+                {
+                    return;
+                }
+
                 // The result replaces the list instead of appending, so a late result cannot leave
                 // duplicates.
                 ClearCampaigns();
@@ -527,6 +533,8 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 }
 
                 this.TotalCampaignCount = this.Campaigns.Count;
+                this.SelectedCampaignCount = SelectedCampaigns.Count;
+                RefreshComfirmCommandStatus();
 
             };
 
@@ -582,6 +590,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
             campaignsManager.DownloadCompleted += (sender, e) =>
             {
+                if (!this.IsDownloadCampaignFromNewestList)
+                {
+                    return;
+                }
+
                 var entityBases = e.EntityBases;
 
                 ClearCampaigns();
@@ -598,6 +611,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 }
 
                 this.TotalCampaignCount = this.Campaigns.Count;
+                RefreshComfirmCommandStatus();
 
 
             };
