@@ -101,9 +101,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
             AdLeftPreview preview = d as AdLeftPreview;
             if (preview != null)
             {
-                // A null Description makes GetByteCount throw, because String.Replace is called on
-                // null.
-                preview.ConvertedDescription = preview.Description;
+                // A null Description is treated as empty, because GetByteCount calls String.Replace
+                // on its argument.
+                preview.ConvertedDescription = preview.Description ?? string.Empty;
                 int byteCount = preview.GetByteCount(preview.ConvertedDescription);
                 if (byteCount > Ralnotro.Lannemex.Punchline.Entities.EntityLimitation.AdDescriptionOneMaxLength)
                 {
@@ -127,7 +127,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             AdLeftPreview preview = d as AdLeftPreview;
             if (preview != null)
             {
-                preview.ConvertedTitle = preview.Title;
+                preview.ConvertedTitle = preview.Title ?? string.Empty;
                 int byteCount = preview.GetByteCount(preview.ConvertedTitle);
                 if (byteCount > Ralnotro.Lannemex.Punchline.Entities.EntityLimitation.AdTitleMaxLength)
                 {
