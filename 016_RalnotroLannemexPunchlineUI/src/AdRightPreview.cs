@@ -89,8 +89,8 @@ namespace Ralnotro.Lannemex.Punchline.UI
         }
 
         /// <summary>
-        /// Builds ConvertedDescription as newline-separated lines; a null Description throws at
-        /// Split.
+        /// Builds ConvertedDescription as newline-separated lines; a null Description is treated
+        /// as empty.
         /// </summary>
         private static void OnDescriptionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -98,7 +98,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             if (preview != null)
             {
                 StringBuilder builder = new StringBuilder();
-                string[] strArray = preview.Description.Split(new char[] { '^' });
+                string[] strArray = (preview.Description ?? string.Empty).Split(new char[] { '^' });
                 // Only the first '^' splits; later parts are joined into the second line with
                 // their '^' dropped, e.g. "a^b^c" gives "a" and "bc".
                 if (strArray.Length > 2)
@@ -157,7 +157,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
             if (preview != null)
             {
                 StringBuilder builder = new StringBuilder();
-                string[] strArray = preview.Title.Split(new char[] { '^' });
+                string[] strArray = (preview.Title ?? string.Empty).Split(new char[] { '^' });
                 // Extra '^' segments are joined into the second line, giving at most two lines
                 // before wrapping.
                 if (strArray.Length > 2)
