@@ -32,15 +32,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
             if (replaceEditViewModel.IsMatchWholeWord)
             {
-                // The search text goes into the regex unescaped, so characters such as '.' or '+'
-                // act as regex syntax; with whole-word on, "ab" matches in "x ab y" but not in
+                // The search text is escaped before it goes into the regex, so characters such as
+                // '.' or '+' match literally; with whole-word on, "ab" matches in "x ab y" but not in
                 // "xaby".
                 pattern = string.Format("\\b{0}\\b",
-                    replaceEditViewModel.OriginalText);
+                    Regex.Escape(replaceEditViewModel.OriginalText));
             }
             else
             {
-                pattern = replaceEditViewModel.OriginalText;
+                pattern = Regex.Escape(replaceEditViewModel.OriginalText);
             }
 
             RegexOptions regexOptions = RegexOptions.None;
