@@ -121,11 +121,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
             else
             {
                 entityGlobalPropvider.SetPassword(this._account.AccountEntity.Key, false, System.Threading.CancellationToken.None, null);
-                // The session cache is only added to, never overwritten, so an existing entry for
-                // this key keeps its earlier value.
+                // The session cache gets a new entry for this key, or an existing entry is updated
+                // to the current password.
                 if (!AccountPassword.Passwords.ContainsKey(this._account.AccountEntity.Key))
                 {
                     AccountPassword.Passwords.Add(this._account.AccountEntity.Key, this._account.AccountEntity.Password);
+                }
+                else
+                {
+                    AccountPassword.Passwords[this._account.AccountEntity.Key] = this._account.AccountEntity.Password;
                 }
             }
         }
