@@ -44,14 +44,15 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             if (this.eventListener == null)
             {
-                // The detach action removes ChangeProvider_ViewChanged, while the subscription
-                // below adds eventListener.OnEvent, so the two handlers differ.
+                // The detach action removes the same eventListener.OnEvent handler that the
+                // subscription below adds, using the provider captured here.
+                IEntityReportViewChangeProvider provider = this.ChangeProvider;
                 this.eventListener = new WeakEventListener<EntityReportViewChangeNotifier, ChangeEventArgs>(this)
                                          {
                                              OnDetachAction =
                                                  weakEventListener =>
-                                                 this.ChangeProvider.ViewChanged -=
-                                                 this.ChangeProvider_ViewChanged
+                                                 provider.ViewChanged -=
+                                                 weakEventListener.OnEvent
                                          };
                 // The handler goes through the instance argument rather than a captured this, so
                 // the listener does not itself hold the notifier strongly.
