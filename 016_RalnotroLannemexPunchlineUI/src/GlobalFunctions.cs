@@ -394,6 +394,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
         /// </summary>
         public void OnUploadChanges()
         {
+            if (CurrentContext.CurrentAccount == null)
+            {
+                MessageBox.Show("请选择一个账户!");
+                return;
+            }
             if (!CurrentContext.CurrentAccount.AccountEntity.IsSavePassword)
             {
                 if (!AccountPassword.Passwords.ContainsKey(CurrentContext.CurrentAccount.AccountEntity.Key))
@@ -601,10 +606,10 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = "backup file|*.backup";
-            // The default name is the account name, an underscore, then today's date as
+            // The default name is the account name (empty when none is selected), an underscore, then today's date as
             // yyyy_MM_dd. The text .backup sits inside the date format and comes out literally.
             // Month and day are two digits, so the third day of the month is written 03.
-            saveFileDialog.FileName = string.Format("{0}_{1:yyyy_MM_dd.backup}",CurrentContext.CurrentAccount.Name,System.DateTime.Today);
+            saveFileDialog.FileName = string.Format("{0}_{1:yyyy_MM_dd.backup}",CurrentContext.CurrentAccount == null ? string.Empty : CurrentContext.CurrentAccount.Name,System.DateTime.Today);
             // The WPF dialog returns a nullable bool. GetValueOrDefault treats null the same as a
             // cancelled dialog.
             if (saveFileDialog.ShowDialog().GetValueOrDefault())
