@@ -86,9 +86,12 @@ namespace Ralnotro.Lannemex.Punchline.UI
             {
                 foreach (ColumnInfo info2 in item)
                 {
-                    // Every column in the muster must have a saved entry; a column added after the
-                    // last save throws KeyNotFoundException here.
-                    if (dic[info2.PropertyInfo.Field])
+                    // A column added after the last save has no saved entry and keeps its current
+                    // visibility.
+                    bool visible;
+                    if (!dic.TryGetValue(info2.PropertyInfo.Field, out visible))
+                        continue;
+                    if (visible)
                     {
                         info2.IsVisible = true;
                     }
