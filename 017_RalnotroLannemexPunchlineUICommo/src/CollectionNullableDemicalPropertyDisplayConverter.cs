@@ -24,7 +24,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         {
             // Editing always marks the value as shared. Cleared input gives null, and text that is
             // not a number throws.
-            var txtValue = value == null ? (decimal?)null : System.Convert.ToDecimal(value.ToString());
+            var txtValue = value == null || string.IsNullOrEmpty(value.ToString()) ? (decimal?)null : System.Convert.ToDecimal(value.ToString());
             return new CollectionProperty<decimal?> { IsSame = true, Value = txtValue };
         }
     }
