@@ -22,6 +22,16 @@ namespace Ralnotro.Lannemex.Punchline.UICommon.DataStruct
         private static void OnSelectedItemChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             BindableSelectedItemBehavior behavior = (BindableSelectedItemBehavior) sender;
+            if (e.NewValue == null)
+            {
+                object current = behavior.AssociatedObject.SelectedItem;
+                TreeViewItem selectedTvi = current != null ? behavior.AssociatedObject.ContainerFromItem(current) : null;
+                if (selectedTvi != null)
+                {
+                    selectedTvi.SetValue(TreeViewItem.IsSelectedProperty, false);
+                }
+                return;
+            }
             // Only selects items whose containers already exist; items under never-expanded nodes
             // are not found.
             TreeViewItem tvi = behavior.AssociatedObject.ContainerFromItem(e.NewValue);
