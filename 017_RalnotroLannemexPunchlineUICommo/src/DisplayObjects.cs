@@ -81,9 +81,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 return true;
             }
 
-            // The type check is exact, so subclasses such as DisplayErrorCode never compare equal
+            // The type check is exact, so only instances of the same runtime type compare equal
             // through this overload.
-            if(obj.GetType()!= typeof(DisplayObject<T>))
+            if(obj.GetType()!= GetType())
             {
                 return false;
             }
