@@ -58,7 +58,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             EntityImporter = EntityImporterFactory.GetEntityImporter(_externalReportType);
             AsyncWorker.DoWork += _asyncWorker_DoWork;
             AsyncWorker.RunWorkerCompleted += _asyncWorker_RunWorkerCompleted;
-            EntityImporter.ImportProgressed += EntityImporter_ImportProgressed;
+            if (EntityImporter != null)
+            {
+                EntityImporter.ImportProgressed += EntityImporter_ImportProgressed;
+            }
         }
 
         #region 执行动作
