@@ -65,11 +65,11 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             var deadList = new List<WeakReference>();
             foreach (WeakReference notifyObserver in _notifyObservers)
             {
-                // The target can still be collected between the IsAlive check and the read of
-                // Target, leaving o null.
-                if (notifyObserver.IsAlive)
+                // Target is read once and kept in o, so an observer collected at any point is
+                // treated as dead rather than called.
+                var o = notifyObserver.Target as INofityObserver<NotifyMessage>;
+                if (o != null)
                 {
-                    var o = notifyObserver.Target as INofityObserver<NotifyMessage>;
                     o.OnNext(message);
                 }
                 else
