@@ -335,7 +335,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         {
             get
             {
-                return this.CurrentPosition >= 0 && this.CurrentPosition < this.PageSize;
+                return this.CurrentPosition >= 0 && this.CurrentPosition < this.ActualCount;
             }
         }
 
@@ -1065,6 +1065,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                     // replays from _cachedPageIndex.
                     if (this.IsRefreshDeferred)
                     {
+                        this._cachedPageIndex = 0;
                         this.SetFlag(CollectionViewFlags.IsMoveToPageDeferred, true);
                     }
                     else
@@ -1161,8 +1162,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             this.ResetCurrentItem();
 
             // PageIndex already holds the new value while PageChanging handlers run. If a handler
-            // cancels, it keeps that value, and only the PageIndex notification and PageChanged
-            // are skipped.
+            // cancels, the previous value is restored, and the PageIndex notification and
+            // PageChanged are skipped.
+            int oldPageIndex = this._pageIndex;
             this._pageIndex = pageIndex;
             this.IsPageChanging = true;
             try
@@ -1175,6 +1177,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 }
                 else
                 {
+                    this._pageIndex = oldPageIndex;
                     return false;
                 }
             }
