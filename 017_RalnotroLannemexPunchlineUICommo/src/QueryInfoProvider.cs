@@ -45,9 +45,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 case EntityType.Keyword:
                     return FieldMetadata.KeywordConflictQueryProperties.ToList();
                 case EntityType.Ad:
-                    // Unlike the other cases this returns the metadata list itself, so callers
-                    // that modify the result change it for everyone.
-                    return FieldMetadata.AdConflictQueryProperties;
+                    // Like the other cases this returns a copy, so callers that modify the
+                    // result leave the metadata untouched.
+                    return FieldMetadata.AdConflictQueryProperties.ToList();
                 default:
                     throw new System.InvalidCastException("不支持的类型!");
             }
@@ -66,9 +66,9 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 case EntityType.Keyword:
                     return FieldMetadata.KeywordFullQueryStatistics.ToList();
                 case EntityType.Ad:
-                    // Returned without copying, as above; changes by a caller alter the shared Ad
-                    // statistics list.
-                    return FieldMetadata.AdFullQueryStatistics;
+                    // Returned as a copy, as above; changes by a caller leave the shared Ad
+                    // statistics list untouched.
+                    return FieldMetadata.AdFullQueryStatistics.ToList();
                 default:
                     throw new System.InvalidCastException("不支持的类型!");
             }
