@@ -23,7 +23,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         /// <summary>
         /// Collapses the leftover commas, e.g. ",,}" becomes "}".
         /// </summary>
-        private static readonly Regex _commaRegex = new Regex(@",+(?<k>[,\]}])");
+        private static readonly Regex _commaRegex = new Regex(@",+(?<k>[,\]}])|(?<k>\{),+");
 
         private static readonly string _compressVersion = "01";
         /// <summary>
@@ -258,8 +258,10 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                         // A value is only replaced if that saves characters. Example: a
                         // 10-character value seen 3 times saves 11 times 2, which is 22
                         // characters, against 1 times 3 plus 1, which is 4.
+                        // Ids starting with 0, 1 or 2 would read as escapes, so such keys are not used.
                         if ((patternString.Length + 1) * (number - 1)
-                            > (GetCompressId(index * 2).Length * number) + 1)
+                            > (GetCompressId(index * 2).Length * number) + 1
+                            && GetCompressId(index * 2)[0] > '2')
                         {
                             preCheckString = preCheckString.Replace("[" + patternString + "]", "'" + GetCompressId(index * 2));
                             preCheckString = preCheckString.Replace("\"" + patternString + "\"", "'" + GetCompressId(index * 2 + 1));
