@@ -141,7 +141,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         {
             // Any result that is not a Dictionary<int, bool>, including null, reaches handlers as
             // a null SubsetConflictCheckResult.
-            RaiseCheckCompletedEvent(args.Result as Dictionary<int, bool>);
+            RaiseCheckCompletedEvent(args.Cancelled || args.Error != null ? null : args.Result as Dictionary<int, bool>);
         }
 
         /// <summary>
