@@ -45,7 +45,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             // The preview event runs before the click changes selection, so IsSelected is true
             // only when the item was already selected. The click that first selects it runs
             // nothing.
-            if (tvi != null&&tvi.IsSelected)
+            var source = e.OriginalSource as DependencyObject;
+            if (tvi != null&&tvi.IsSelected&&(source == null || tvi.ContainerFromElement(source) == null))
             {
                 // Command and parameter are read at click time, so later changes to either take
                 // effect without re-registering.
