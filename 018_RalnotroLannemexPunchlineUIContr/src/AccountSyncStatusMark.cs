@@ -14,11 +14,12 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
     {
         /// <summary>
         /// Replaces the base mapping completely. ConflictStatus is ignored and ToolTipText is never
-        /// set. Only Updated and Warning assign an icon. Every other status leaves ImageSource as
-        /// it was, so the icon is not cleared when the status returns to Syncronized.
+        /// set. Only Updated and Warning assign an icon. Every other status clears ImageSource,
+        /// so no icon is shown when the status returns to Syncronized.
         /// </summary>
         protected override void SetImageSource()
         {
+            this.ImageSource = null;
             switch (this.SyncStatus)
             {
                 case SyncStatusType.UpToDate:
