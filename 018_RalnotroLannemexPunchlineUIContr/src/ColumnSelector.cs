@@ -93,18 +93,27 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        // New groups are consecutive, so the n-th one goes to NewStartingIndex +
-                        // n.
+                        // New groups are consecutive, so the n-th one sits at NewStartingIndex +
+                        // n in the muster.
                         int i = 0;
                         foreach (var newItem in e.NewItems)
                         {
-                            AddColumnInfosPanel(newItem as ColumnInfoCollection, e.NewStartingIndex + i++);
+                            var newInfos = newItem as ColumnInfoCollection;
+                            if (newInfos.Count > 0)
+                            {
+                                AddColumnInfosPanel(newInfos, PanelIndex(e.NewStartingIndex + i));
+                            }
+                            i++;
                         }
                         break;
                     case NotifyCollectionChangedAction.Remove:
                         foreach (var oldItem in e.OldItems)
                         {
-                            RemoveColumnInfosPanel(oldItem as ColumnInfoCollection, e.OldStartingIndex);
+                            var oldInfos = oldItem as ColumnInfoCollection;
+                            if (oldInfos.Count > 0)
+                            {
+                                RemoveColumnInfosPanel(oldInfos, PanelIndex(e.OldStartingIndex));
+                            }
                         }
                         break;
                     case NotifyCollectionChangedAction.Reset:
@@ -112,6 +121,24 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                         break;
                 }
             }
+        }
+
+        private int PanelIndex(int musterIndex)
+        {
+            int index = 0;
+            int i = 0;
+            foreach (var columnInfos in ColumnInfos)
+            {
+                if (i++ >= musterIndex)
+                {
+                    break;
+                }
+                if (columnInfos.Count > 0)
+                {
+                    index++;
+                }
+            }
+            return index;
         }
 
         private void AddColumnInfosPanel(ColumnInfoCollection infos)
