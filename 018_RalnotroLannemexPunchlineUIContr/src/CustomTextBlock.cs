@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -31,8 +30,6 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         public static readonly DependencyProperty WildcardRightProperty;
 
         public static readonly DependencyProperty WildcardTextProperty;
-
-        private readonly static Regex _regex;
 
         private TextBlock _textBlock;
 
@@ -175,10 +172,6 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             CustomTextBlock.WildcardLeftProperty = DependencyProperty.Register("WildcardLeft", typeof(char), typeof(CustomTextBlock), new PropertyMetadata('{'));
             CustomTextBlock.WildcardRightProperty = DependencyProperty.Register("WildcardRight", typeof(char), typeof(CustomTextBlock), new PropertyMetadata('}'));
             CustomTextBlock.WildcardTextProperty = DependencyProperty.Register("WildcardText", typeof(string), typeof(CustomTextBlock), new PropertyMetadata(string.Empty, new PropertyChangedCallback(CustomTextBlock.WildcardTexProtertyChangedCallback)));
-            // The pattern is fixed to literal braces and only decides whether a segment exists.
-            // The actual split in SetText uses WildcardLeft and WildcardRight. The lazy [^}]*?
-            // makes a segment end at the first '}', and "{}" also counts as a match.
-            CustomTextBlock._regex = new Regex("{([^}]*?)}", RegexOptions.Singleline);
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(CustomTextBlock), new FrameworkPropertyMetadata(typeof(CustomTextBlock)));
         }
 
@@ -219,17 +212,28 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             this.SubText(text, this.Foreground, this.Background);
         }
 
+        private int IndexOfUnescaped(string text, char c, int start)
+        {
+            int i = text.IndexOf(c, start);
+            while (i > 0 && text[i - 1] == this.Escape)
+            {
+                i = text.IndexOf(c, i + 1);
+            }
+            return i;
+        }
+
         private void SetText(string text)
         {
             if (text != null)
             {
-                // Each pass emits the text before the first WildcardLeft, then the text up to and
-                // including the next WildcardRight, and recurses on the rest. Recursion depth
-                // equals the number of segments. Null adds nothing, and text with no match becomes
-                // a single plain run.
-                if (CustomTextBlock._regex.IsMatch(text))
+                // Each pass emits the text before the first unescaped WildcardLeft, then the text
+                // up to and including the next unescaped WildcardRight, and recurses on the rest.
+                // Recursion depth equals the number of segments. Null adds nothing, and text with
+                // no match becomes a single plain run.
+                int index = this.IndexOfUnescaped(text, this.WildcardLeft, 0);
+                int end = index < 0 ? -1 : this.IndexOfUnescaped(text, this.WildcardRight, index + 1);
+                if (end >= 0)
                 {
-                    int index = text.IndexOf(this.WildcardLeft);
                     // When the text starts with the bracket, this is empty and an empty run is
                     // added.
                     string str = text.Substring(0, index);
@@ -237,7 +241,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
                     text = text.Substring(index);
                     // The +1 keeps the closing bracket inside the segment. SetWildcardText strips
                     // it again.
-                    index = text.IndexOf(this.WildcardRight) + 1;
+                    index = end - index + 1;
                     str = text.Substring(0, index);
                     this.SetWildcardText(str);
                     text = text.Substring(index);
