@@ -62,10 +62,10 @@ DependencyProperty.Register(
                 if (value != null)
                 {
                     List<string> valueList = value.ToString().ToListByLine();
-                    // DateTime.Parse throws on an empty line, so a value whose first line is empty
-                    // cannot be read back through this setter.
-                    SelectedDate1 = valueList.Count < 1 ? (DateTime?)null : DateTime.Parse(valueList[0]);
-                    SelectedDate2 = valueList.Count < 2 ? (DateTime?)null : DateTime.Parse(valueList[1]);
+                    // An empty line stands for a missing date, so a value with only one date
+                    // can be read back through this setter.
+                    SelectedDate1 = valueList.Count < 1 || string.IsNullOrWhiteSpace(valueList[0]) ? (DateTime?)null : DateTime.Parse(valueList[0]);
+                    SelectedDate2 = valueList.Count < 2 || string.IsNullOrWhiteSpace(valueList[1]) ? (DateTime?)null : DateTime.Parse(valueList[1]);
                 }
                 else
                 {
