@@ -183,7 +183,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         protected override void BeforeConfirm()
         {
             // The stored list keeps first-seen order; only OnSort reorders entries.
-            this.NegativeKeywords = Text.ToListByLine().Distinct().Where(p => !string.IsNullOrEmpty(p)).ToList();
+            this.NegativeKeywords = (Text.ToListByLine() ?? new List<string>()).Distinct().Where(p => !string.IsNullOrEmpty(p)).ToList();
         }
 
         private VisualCommand _sortCommand;
@@ -205,7 +205,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             // Sorting also removes duplicates and blank lines, and OrderBy uses the default
             // culture-aware string comparison; assigning Text triggers validation.
-            var sortedList = Text.ToListByLine().Distinct().Where(p => !string.IsNullOrEmpty(p)).OrderBy(p=>p).ToList();
+            var sortedList = (Text.ToListByLine() ?? new List<string>()).Distinct().Where(p => !string.IsNullOrEmpty(p)).OrderBy(p=>p).ToList();
             Text = sortedList.ToLines();
         }
     }
