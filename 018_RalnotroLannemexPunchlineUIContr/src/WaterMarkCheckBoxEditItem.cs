@@ -50,7 +50,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             {
                 // A copy is taken so that later edits to InstantValue do not alter the committed
                 // IsChecked object.
-                item.InstantValue = item.IsChecked.Clone();
+                item.InstantValue = item.IsChecked != null ? item.IsChecked.Clone() : null;
             }
         }
 
@@ -123,7 +123,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             base.OnCancel();
             // Restores the pending value from the committed one, which recalculates HasChanges
             // through OnInstantValueChanged.
-            this.InstantValue = this.IsChecked.Clone();
+            this.InstantValue = this.IsChecked != null ? this.IsChecked.Clone() : null;
         }
 
         public override void ConfirmChange()
