@@ -92,7 +92,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             if (item != null)
             {
                 // Copied so that pending edits never touch the committed SelectedValue instance.
-                item.InstantValue = item.SelectedValue.Clone();
+                item.InstantValue = item.SelectedValue != null ? item.SelectedValue.Clone() : null;
             }
         }
 
@@ -126,7 +126,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             base.OnCancel();
             // Cancelling reverts the pending value to a copy of the committed one, and HasChanges
             // is recalculated from that.
-            this.InstantValue = this.SelectedValue.Clone();
+            this.InstantValue = this.SelectedValue != null ? this.SelectedValue.Clone() : null;
         }
 
         public override void ConfirmChange()
