@@ -54,7 +54,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             base.OnCancel();
             // Reverts the pending date to a copy of the committed one.
-            this.InstantValue = this.DateTime.Clone();
+            this.InstantValue = this.DateTime != null ? this.DateTime.Clone() : null;
         }
 
         protected override void OnInstantValueChanged()
@@ -150,7 +150,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             {
                 // Resets the pending edit whenever the committed date is replaced, including from
                 // ConfirmChange.
-                item.InstantValue = item.DateTime.Clone();
+                item.InstantValue = item.DateTime != null ? item.DateTime.Clone() : null;
             }
         }
 
