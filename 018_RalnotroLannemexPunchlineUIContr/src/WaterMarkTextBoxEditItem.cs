@@ -81,7 +81,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
             if (item != null)
             {
                 // Copied so typing into the pending value cannot change the committed Text object.
-                item.InstantValue = item.Text.Clone();
+                item.InstantValue = item.Text != null ? item.Text.Clone() : null;
             }
         }
 
@@ -137,7 +137,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         {
             base.OnCancel();
             // Cancel restores the pending text from the committed Text.
-            this.InstantValue = this.Text.Clone();
+            this.InstantValue = this.Text != null ? this.Text.Clone() : null;
         }
 
         public override void ConfirmChange()
