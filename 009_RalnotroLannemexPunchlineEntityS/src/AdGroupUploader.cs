@@ -56,12 +56,17 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     {
                         adGroup.Errors.AddRange(eventArgs.Errors);
                     };
-                    // The handler is attached only around this one call, so service errors raised
-                    // by it are added to this group's Errors list.
-                    service.Failed += failedHandler;
-                    long adGroupID = service.Add(EntityJsonConverter.ToJsonObject<IEntity>(adGroup), accessToken.ApiKey,
-                        accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
-                    service.Failed -= failedHandler;
+                    // The handler is attached only around this one call, made under a lock on the
+                    // shared service, so service errors raised by it are added to this group's
+                    // Errors list alone.
+                    long adGroupID;
+                    lock (service)
+                    {
+                        service.Failed += failedHandler;
+                        adGroupID = service.Add(EntityJsonConverter.ToJsonObject<IEntity>(adGroup), accessToken.ApiKey,
+                            accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
+                        service.Failed -= failedHandler;
+                    }
 
                     // The returned ID is written back onto the entity so that the later Edit call
                     // serialises the group with its new ID. A failed add leaves the ID at 0.
@@ -72,10 +77,10 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     // as added.
                     if (adGroupID != 0 && ((AdGroup)adGroup).Status == AdGroupStatus.Enabled)
                     {
-                        changeToPausedEntities.Add(adGroup);
+                        lock (changeToPausedEntities) { changeToPausedEntities.Add(adGroup); }
                     }
 
-                    result.Add(adGroupID);
+                    lock (result) { result.Add(adGroupID); }
                 }
                 // Signals that this thread has finished its chunk.
                 threadContext.AutoResetEvent.Set();
@@ -88,7 +93,8 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                 Edit(accountKey, changeToPausedEntities, cancelToken);
             }
 
-            return result;
+            // IDs in the order of the entities given, since the caller pairs them by position.
+            return entities.Select(p => p.ID).ToList();
         }
 
         public List<long> Edit(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
@@ -109,11 +115,15 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     {
                         adGroup.Errors.AddRange(eventArgs.Errors);
                     };
-                    service.Failed += failedHandler;
-                    long adGroupID = service.Edit(EntityJsonConverter.ToJsonObject<IEntity>(adGroup), accessToken.ApiKey,
-                        accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
-                    service.Failed -= failedHandler;
-                    result.Add(adGroupID);
+                    long adGroupID;
+                    lock (service)
+                    {
+                        service.Failed += failedHandler;
+                        adGroupID = service.Edit(EntityJsonConverter.ToJsonObject<IEntity>(adGroup), accessToken.ApiKey,
+                            accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken);
+                        service.Failed -= failedHandler;
+                    }
+                    lock (result) { result.Add(adGroupID); }
                 }
                 threadContext.AutoResetEvent.Set();
             }, cancelToken, threadCount);
@@ -139,7 +149,7 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
                     // The input ID is recorded when the service returns a non-zero result, and 0
                     // otherwise. Callers can tell removed groups apart from failed ones this way.
-                    result.Add(resultID != 0 ? id : 0);
+                    lock (result) { result.Add(resultID != 0 ? id : 0); }
                 }
                 threadContext.AutoResetEvent.Set();
             }, cancelToken, threadCount);

@@ -38,6 +38,8 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             Assert.Equal(new[] { groupId, 3001, groupId }, keywordIds.Select(p => Convert.ToInt64(standIn.Server.Find("keyword", p)["groupId"])));
             Assert.Equal(3.5m, Convert.ToDecimal(standIn.Server.Find("keyword", 4001)["price"]));
             Assert.Null(standIn.Server.Find("creative", 5002));
+            // More than ten groups are sent by several workers; each keeps the ID of its own name.
+            Assert.Equal(Enumerable.Range(1, 11).Select(i => (object)("Grove" + i)), standIn.Kept<long[]>("groves").Select(p => standIn.Server.Find("group", p)["name"]));
         }
 
         private static void ChangeAndUpload()
@@ -50,6 +52,7 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             var keyword = Keyword(group, "oak");
             // New keywords under one group, another, then the first again.
             var others = new[] { Keyword(Row<AdGroup>(account.Key, 3001), "fern"), Keyword(group, "acorn") };
+            var groves = Enumerable.Range(1, 11).Select(i => AdGroup(campaign, "Grove" + i)).ToList();
 
             var rose = Row<Keyword>(account.Key, 4001);
             rose.Price = 3.5m;
@@ -67,6 +70,7 @@ namespace Ralnotro.Punchline.Tests.EntitySynchronization
             Assert.Null(Row<Ad>(account.Key, 5002));
             ApiStandIn.Keep("campaign", trees.ID);
             ApiStandIn.Keep("group", oaks.ID);
+            ApiStandIn.Keep("groves", groves.Select(g => Rows<IEntity>(EntityType.AdGroup, account.Key).Single(p => p.Key == g.Key).ID).ToArray());
             ApiStandIn.Keep("keywords", new[] { keyword }.Concat(others).Select(k => Rows<IEntity>(EntityType.Keyword, account.Key).Single(p => p.Key == k.Key).ID).ToArray());
         }
 
