@@ -609,7 +609,8 @@ namespace Ralnotro.Lannemex.Punchline.Entities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Title is one of the compared properties, so equal entities hash alike.
+            return Title == null ? 0 : Title.GetHashCode();
         }
         #endregion
     }

@@ -486,7 +486,8 @@ namespace Ralnotro.Lannemex.Punchline.Entities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Name is one of the compared properties, so equal entities hash alike.
+            return Name == null ? 0 : Name.GetHashCode();
         }
         #endregion
     }
