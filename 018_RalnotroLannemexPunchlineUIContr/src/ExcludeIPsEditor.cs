@@ -158,7 +158,7 @@ namespace Ralnotro.Lannemex.Punchline.UIControls
         /// </summary>
         protected override void BeforeConfirm()
         {
-            this.ExcludeIPs = Text.ToListByLine().Distinct().Where(p => !string.IsNullOrEmpty(p)).ToList();
+            this.ExcludeIPs = (Text.ToListByLine() ?? new List<string>()).Distinct().Where(p => !string.IsNullOrEmpty(p)).ToList();
         }
     }
 }
