@@ -34,7 +34,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         {
             // Any result that is not a Dictionary<int, bool>, including null, reaches
             // CheckCompleted handlers as a null SubsetConflictCheckResult.
-            RaiseCheckCompletedEvent(args.Result as Dictionary<int, bool>);
+            RaiseCheckCompletedEvent(args.Cancelled || args.Error != null ? null : args.Result as Dictionary<int, bool>);
         }
 
         #endregion
