@@ -33,7 +33,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         /// <returns>添加推广组后返回的ID列表</returns>
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
-            List<long> result = new List<long>();
             List<IEntity> changeToPausedEntities = new List<IEntity>();
             // The source is enumerated again by every thread through Skip and Take, so it must
             // give the same items in the same order on each pass.
@@ -79,8 +78,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     {
                         lock (changeToPausedEntities) { changeToPausedEntities.Add(adGroup); }
                     }
-
-                    lock (result) { result.Add(adGroupID); }
                 }
                 // Signals that this thread has finished its chunk.
                 threadContext.AutoResetEvent.Set();

@@ -31,8 +31,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
 
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
-            List<long> result = new List<long>();
-            
             int totalCount = entities.Count();
             int threadCount = ThreadHelper.DetermineThreadNumber(totalCount);
 
@@ -74,7 +72,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         {
                             changeToPausedEntities.Add(entity);
                         }
-                        lock (result) { result.Add(ID); }
                     }
 
                     // Only queued ads without errors are sent to be paused.
@@ -83,7 +80,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                         ((AdService)service).UpdateList(changeToPausedEntities.Where(p => !p.HasError).Select(p => p.ID), accessToken.ApiKey,
                                 accessToken.AccessToken, DateTime.Now.Ticks.ToString(), cancelToken, "pause", null,
                                 null, null);
-                        lock (result) { result.AddRange(changeToPausedEntities.Select(p=>p.ID)); }
                     }
 
                     List<long> lstCreativeID = addEntities.Select(p => p.ID).Where(p => p != 0).ToList();

@@ -49,7 +49,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
         /// </summary>
         public List<long> Add(int accountKey, IEnumerable<IEntity> entities, CancellationToken cancelToken)
         {
-            List<long> result = new List<long>();
             //Campaign写完后,需要把未开启的Campaign转成暂停状态
             List<IEntity> changeToPausedEntities = new List<IEntity>();
             object syncObj = new object();
@@ -94,12 +93,6 @@ namespace Ralnotro.Lannemex.Punchline.EntitySynchronization
                     if (id != 0 && !((Campaign)entity).EndDate.HasValue)
                     {
                         ((Campaign)entity).EndDate = NotSetEndDate;
-                    }
-
-                    // List<T> is not thread-safe, so every shared add goes through the lock.
-                    lock (syncObj)
-                    {
-                        result.Add(id);
                     }
                 }
 
