@@ -606,8 +606,9 @@ namespace Ralnotro.Lannemex.Punchline.UI
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter = "backup file|*.backup";
-            // The default name is the account name (empty when none is selected), an underscore, then today's date as
-            // yyyy_MM_dd. The text .backup sits inside the date format and comes out literally.
+            // The default name is the account name (empty when none is selected), an underscore,
+            // then today's date as yyyy_MM_dd. The text .backup sits inside the date format and
+            // comes out literally.
             // Month and day are two digits, so the third day of the month is written 03.
             saveFileDialog.FileName = string.Format("{0}_{1:yyyy_MM_dd.backup}",CurrentContext.CurrentAccount == null ? string.Empty : CurrentContext.CurrentAccount.Name,System.DateTime.Today);
             // The WPF dialog returns a nullable bool. GetValueOrDefault treats null the same as a
