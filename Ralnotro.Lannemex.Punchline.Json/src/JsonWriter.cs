@@ -84,12 +84,17 @@ namespace Ralnotro.Lannemex.Punchline.Json
 
         internal static void ToString(JsonValue jv, StringBuilder sb)
         {
-            // Neither int nor double, so bool or null values fall to the string branch; a null
-            // throws there.
-            if (jv.IsInt)
+            // Parsed values may also be null, bool or decimal; each is written as its JSON literal.
+            if (jv._o == null)
+                sb.Append("null");
+            else if (jv._o is bool)
+                sb.Append((bool)jv._o ? "true" : "false");
+            else if (jv.IsInt)
                 sb.Append(jv.GetInt().ToString());
             else if (jv.IsDouble)
                 sb.Append(jv.GetDouble().ToString(CultureInfo.InvariantCulture));
+            else if (jv._o is decimal)
+                sb.Append(((decimal)jv._o).ToString(CultureInfo.InvariantCulture));
             else
             {
                 sb.Append("\"");

@@ -85,6 +85,10 @@ namespace Ralnotro.Punchline.Tests.Json
             Assert.Equal("a", item.GetArray("tags").GetString(0));
             Assert.Equal("b", item.GetArray("tags").GetArray(1).GetString(0));
             Assert.Equal("12", again.GetString("count"));
+
+            // Booleans, nulls and fractions are written back as JSON literals.
+            const string literals = "{\"on\":true,\"none\":null,\"price\":1.5}";
+            Assert.Equal(literals, JsonObject.Parse(literals).ToString());
         }
     }
 }
