@@ -104,6 +104,7 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     }
 
                     this.OnPropertyChanged("Account");
+                    this.RefreshRevokeEntitesCommandStatus();
 
                     // A new conflict view model is built on every account change, including a
                     // change to null. The conflict view model is then given whatever _account now
@@ -462,15 +463,12 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
         protected override void RefreshRevokeEntitesCommandStatus()
         {
-            if (this._account != null)
-            {
-                // Revoke is enabled only when the entity is neither Complete nor Incomplete, so it
-                // applies to unsynced local changes. When no account is set, the command state is
-                // left as it was.
-                RevokeEntitiesCommand.RaiseCanExecute(this._account.AccountEntity.SyncStatus != SyncStatusType.UpToDate
-                                                      && this._account.AccountEntity.SyncStatus !=
-                                                      SyncStatusType.LocalNew);
-            }
+            // Revoke is enabled only when the entity is neither Complete nor Incomplete, so it
+            // applies to unsynced local changes. When no account is set, it is disabled.
+            RevokeEntitiesCommand.RaiseCanExecute(this._account != null
+                                                  && this._account.AccountEntity.SyncStatus != SyncStatusType.UpToDate
+                                                  && this._account.AccountEntity.SyncStatus !=
+                                                  SyncStatusType.LocalNew);
         }
 
         #endregion
