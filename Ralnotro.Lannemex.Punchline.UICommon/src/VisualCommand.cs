@@ -111,6 +111,11 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
             get { return _alwaysExecutable; }
         }
 
+        protected bool CanExecuteCache
+        {
+            get { return _canExecuteCache; }
+        }
+
         public virtual bool CanExecute(object parameter)
         {
             if (_action != null)

@@ -20,8 +20,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         public override bool CanExecute(object parameter)
         {
             // When the command is always executable, which is the default, the parameter type is
-            // not checked.
-            return _tAction != null && (AlwaysExecutable || parameter is T);
+            // not checked; otherwise the parameter must be a T and RaiseCanExecute must allow it.
+            return _tAction != null && (AlwaysExecutable || (parameter is T && CanExecuteCache));
         }
 
         public override void Execute(object parameter)
