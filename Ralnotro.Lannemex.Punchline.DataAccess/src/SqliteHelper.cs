@@ -522,7 +522,7 @@ namespace Ralnotro.Lannemex.Punchline.DataAccess
         {
             DataTable dt = new DataTable();
             //获取总记录数
-            recordOut = Convert.ToInt32(ExecuteScalar(connString, "select count(*) from " + tableName, CommandType.Text));
+            recordOut = Convert.ToInt32(ExecuteScalar(connString, "select count(*) from " + tableName + " where " + strWhere, CommandType.Text));
 
             string strSql = "select {0} from {1} where {2} order by {3} limit {4} offset {5} ";
             //当前起始记录

@@ -23,6 +23,12 @@ namespace Ralnotro.Punchline.Tests.DataAccess
             Assert.StartsWith(Path.Combine(AppVariables.BASE_DATA_PATH, "db"), file);
             SqliteHelper.CheckDatabaseVersion();
             Assert.Equal(0L, Convert.ToInt64(Store.Scalar("SELECT COUNT(*) FROM Account")));
+
+            // A page of filtered rows counts only the rows that the filter lets through.
+            Store.Scalar("INSERT INTO Account (LoginName) VALUES ('rose'); INSERT INTO Account (LoginName) VALUES ('tulip')");
+            int count;
+            Assert.Single(SqliteHelper.SelectPaging(SqliteHelper.CONNECTION_STRING, "Account", "LoginName", "LoginName = 'tulip'", "LoginName", 10, 1, out count).Rows);
+            Assert.Equal(1, count);
         }
 
         private static void LeaveAnOldDatabase()
