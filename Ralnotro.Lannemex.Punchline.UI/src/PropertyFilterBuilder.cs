@@ -102,6 +102,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
 
                     IFilter filter2 = null; //end lt
                     var endFilterItem = UIFilterFactory.Get(CompareType.LessThan, propertyName, out filter2);
+                    // The bounds are read from the two-value input as Between reads them.
+                    var bounds = new BetweenFilter();
+                    bounds.SetCompareValue(compareItem.CurrentCompareInputItem);
+                    ((ValueFilter)startFilterItem).Value = bounds.Start;
+                    ((ValueFilter)endFilterItem).Value = bounds.End;
                     filterGroup.Filters.Add(filter1);
                     filterGroup.Filters.Add(filter2);
                     
@@ -109,14 +114,17 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 }
                 case CompareType.IntervalRightClosed:
                 {
-                    // The two bounds are joined with OR here, unlike the interval case above,
-                    // which uses AND.
-                    var filterGroup = new FilterGroup() {  FilterType = FilterType.Or, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
-                    IFilter filter1 = null; //start ge
-                    var startFilterItem = UIFilterFactory.Get(CompareType.GreaterThanOrEqual, propertyName, out filter1);
+                    // Open at the start and closed at the end; both bounds must hold, as above.
+                    var filterGroup = new FilterGroup() {  FilterType = FilterType.And, Filters = new System.Collections.Generic.List<EntityQuery.IFilter>()};
+                    IFilter filter1 = null; //start gt
+                    var startFilterItem = UIFilterFactory.Get(CompareType.GreaterThan, propertyName, out filter1);
 
                     IFilter filter2 = null;//end le
                     var endFilterItem = UIFilterFactory.Get(CompareType.LessThanOrEqual, propertyName, out filter2);
+                    var bounds = new BetweenFilter();
+                    bounds.SetCompareValue(compareItem.CurrentCompareInputItem);
+                    ((ValueFilter)startFilterItem).Value = bounds.Start;
+                    ((ValueFilter)endFilterItem).Value = bounds.End;
                     filterGroup.Filters.Add(filter1);
                     filterGroup.Filters.Add(filter2);
                     return filterGroup;
@@ -125,8 +133,6 @@ namespace Ralnotro.Lannemex.Punchline.UI
                 default:
                     IFilter baseFilter = null;
                     var filterItem = UIFilterFactory.Get(compareItem.CompareType, propertyName, out baseFilter);
-                    // Only the default path copies input values into the filter; the two interval
-                    // shapes above return their filters without compare values.
                     filterItem.SetCompareValue(compareItem.CurrentCompareInputItem);
                     return baseFilter;
             }            
@@ -213,11 +219,11 @@ namespace Ralnotro.Lannemex.Punchline.UI
                     var valueFilter = filterItem as ValueFilter;
                     if (valueFilter != null)
                     {
-                        // Number and predicate inputs are converted to Int32, so a value that is
-                        // not integral or exceeds the Int32 range throws here.
+                        // Number and predicate inputs are converted to decimal, so fractions are
+                        // kept.
                         if (compareInputItem.ValueType == ValueType.Float ||compareInputItem.ValueType == ValueType.Predicate)
                         {
-                            valueFilter.Value = Convert.ToInt32(compareInputItem.Value);
+                            valueFilter.Value = Convert.ToDecimal(compareInputItem.Value);
                         }
                         else
                         {
