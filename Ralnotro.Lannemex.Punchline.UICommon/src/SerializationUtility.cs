@@ -28,7 +28,8 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
         private static readonly string _compressVersion = "01";
         /// <summary>
         /// Marks a compressed payload: two quote characters, a two-digit version, then a colon.
-        /// Plain text that already contains this marker is never compressed.
+        /// Plain text that already contains this marker is only escaped and marked, with an empty
+        /// key table.
         /// </summary>
         private static readonly Regex _compressedRegex = new Regex(@"''(?<v>\d{2}):");
         private static readonly Regex _bracketRgex = new Regex(@"\[(?<v>[^\[\]]*)\]");
@@ -132,7 +133,7 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                 string[] parts = serializeString.Split(new string[] { "''" }, StringSplitOptions.None);
                 serializeString = parts[0];
 
-                if (!string.IsNullOrEmpty(parts[1]))
+                if (parts.Length > 1)
                 {
                     switch (ver)
                     {
@@ -280,6 +281,12 @@ namespace Ralnotro.Lannemex.Punchline.UICommon
                         serializeString = preCheckString + "''" + _compressVersion + ":" + key2Value.TrimEnd(';');
                     }
                 }
+            }
+            else
+            {
+                // Escaping turns the text's own marker into "'0'0", so the decoder finds only this
+                // one.
+                serializeString = serializeString.Replace("'", "'0").Replace(";", "'1").Replace("&", "'2") + "''" + _compressVersion + ":";
             }
             return serializeString;
         }
